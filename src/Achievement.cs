@@ -24,7 +24,8 @@ public enum AchievementType
     LoyalAdViewer,
     Researcher,
     TechnologyOwner,
-    DataCollector
+    DataCollector,
+    None
 }
 
 /// <summary>

@@ -232,7 +232,7 @@ public class AnalyticsHandler : Singleton<AnalyticsHandler>, ISaveable
         }
     }
 
-    public void RaiseAnalyticsEvent(string eventName, float? eventValue, bool writeToPlayFab = false)
+    public void RaiseAnalyticsEvent(string eventName, float? eventValue = null, bool writeToPlayFab = false)
     {
         // Simulated runs send nothing and are not queued either.
         if (Singleton<SimulationManager>.Instance.IsSimulated)

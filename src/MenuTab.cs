@@ -79,7 +79,7 @@ public class MenuTab : MonoBehaviour
     /// Tab values are used as indexes into buttons and ScrollPanels and are cast to
     /// BottomMenuState, so all of these must keep the same order.
     /// </summary>
-    public void SelectButton(Tab targetTab, bool playSFX)
+    public void SelectButton(Tab targetTab, bool playSFX = true)
     {
         for (int i = 0; i < buttons.Length; i++)
         {

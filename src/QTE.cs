@@ -47,7 +47,7 @@ public class QTE : MonoBehaviour
     /// Subscribes to screen taps and resets the rolled sub-types so a pooled instance never reuses
     /// a previous reward.
     /// </summary>
-    public void StartQTE(bool isPremium, bool isLeftToRight, bool isFreeQTE)
+    public void StartQTE(bool isPremium, bool isLeftToRight, bool isFreeQTE = false)
     {
         Singleton<InputHandler>.Instance.OnScreenTappedEvent += ScreenTapped;
         PremiumType = PremiumQTEType.None;

@@ -234,7 +234,7 @@ public class UIManager : Singleton<UIManager>
         bossBanner.gameObject.SetActive(false);
     }
 
-    public void SpawnDamageText(string s, Vector3 pos, bool isCrit, float targetScale = 0)
+    public void SpawnDamageText(string s, Vector3 pos, bool isCrit = false, float targetScale = 0)
     {
         Transform damageText = PoolManager.Pools["UIPool"].Spawn(FloatingTextPrefab.transform);
         damageText.GetComponent<FloatingTextLabel>().Play(s, pos, isCrit, targetScale);

@@ -152,7 +152,7 @@ public class WarpDrive : MonoBehaviour
 	/// </summary>
 	public void BeginWarp(bool sectorCleared = true)
 	{
-		Singleton<UIManager>.Instance.HideInGameUI(addPause: true, hideCoin: true);
+		Singleton<UIManager>.Instance.HideInGameUI(true, true);
 		Singleton<BGManager>.Instance.StartIntroScroll();
 		Singleton<BGManager>.Instance.BeginBlackOut();
 		// Pauses on behalf of this object; only FadeComplete calls StopPausing, so the fade chain
@@ -449,7 +449,7 @@ public class WarpDrive : MonoBehaviour
 	/// Handlers fire once at the next FadeComplete and are then removed; one added twice is removed
 	/// twice too.
 	/// </summary>
-	public void RegisterFadeCompleteEvents(FadeCompleteCallback[] events)
+	public void RegisterFadeCompleteEvents(params FadeCompleteCallback[] events)
 	{
 		foreach (var callback in events) {
 			fadeCompleteEvent += callback;
@@ -457,7 +457,7 @@ public class WarpDrive : MonoBehaviour
 		}
 	}
 
-	public void RegisterWhiteOutEvents(WhiteScreenCallback[] events)
+	public void RegisterWhiteOutEvents(params WhiteScreenCallback[] events)
 	{
 		foreach (var callback in events) {
 			whiteoutEvent += callback;

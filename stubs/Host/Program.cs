@@ -1,0 +1,135 @@
+// Stand-in for the Unity player: loads the first scene, steps frames and takes typed lines from standard input.
+//   tap X Y      touch the screen at pixel (X, Y) (1080x1920, origin bottom left) for one frame
+//   click PATH   press the active Button (or Toggle) whose object path is PATH, e.g. Canvas/MenuPanel/CloseBtn
+//   wait S       let S seconds of game time pass
+//   show         print the texts on screen (active text components), with their object paths
+//   buttons      print the paths of the active buttons
+//   quit         send OnApplicationPause(true) and OnApplicationQuit, then exit (also at the end of input)
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
+
+public static class Program
+{
+    const float FrameTime = 1f / 30f;
+
+    public static int Main(string[] args)
+    {
+        string firstScene = args.Length > 0 ? args[0] : "Loader";
+        SceneManager.LoadScene(firstScene);
+        EngineLoop.Run(0.5f, FrameTime);
+        string line;
+        while ((line = Console.ReadLine()) != null && !Application.QuitRequested)
+        {
+            string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#"))
+            {
+                continue;
+            }
+            string rest = words.Length > 1 ? words[1].Trim() : string.Empty;
+            switch (words[0])
+            {
+                case "tap":
+                    string[] xy = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    Tap(new Vector3(Parse(xy[0]), Parse(xy[1]), 0f));
+                    break;
+                case "click":
+                    Console.WriteLine(Click(rest) ? "clicked " + rest : "no active button at " + rest);
+                    EngineLoop.Run(FrameTime * 2, FrameTime);
+                    break;
+                case "wait":
+                    EngineLoop.Run(Parse(rest), FrameTime);
+                    break;
+                case "show":
+                    foreach (string text in ShownTexts())
+                    {
+                        Console.WriteLine(text);
+                    }
+                    break;
+                case "buttons":
+                    foreach (UnityEngine.UI.Selectable button in Object.FindObjectsOfType<UnityEngine.UI.Selectable>())
+                    {
+                        Console.WriteLine(PathOf(button.transform) + (button.interactable ? string.Empty : " (not interactable)"));
+                    }
+                    break;
+                case "quit":
+                    Quit();
+                    return 0;
+                default:
+                    Console.WriteLine("unknown command: " + words[0]);
+                    break;
+            }
+            Console.Out.Flush();
+        }
+        Quit();
+        return 0;
+    }
+
+    static float Parse(string number)
+    {
+        return float.Parse(number, CultureInfo.InvariantCulture);
+    }
+
+    public static void Tap(Vector3 screenPoint)
+    {
+        Input.SetPointer(screenPoint, true);
+        EngineLoop.Step(FrameTime);
+        Input.SetPointer(screenPoint, false);
+        EngineLoop.Step(FrameTime);
+    }
+
+    public static bool Click(string path)
+    {
+        foreach (UnityEngine.UI.Button button in Object.FindObjectsOfType<UnityEngine.UI.Button>())
+        {
+            if (PathOf(button.transform) == path && button.interactable)
+            {
+                button.Click();
+                return true;
+            }
+        }
+        foreach (UnityEngine.UI.Toggle toggle in Object.FindObjectsOfType<UnityEngine.UI.Toggle>())
+        {
+            if (PathOf(toggle.transform) == path && toggle.interactable)
+            {
+                toggle.Click();
+                return true;
+            }
+        }
+        return false;
+    }
+
+    public static List<string> ShownTexts()
+    {
+        List<string> texts = new List<string>();
+        foreach (TMPro.TMP_Text text in Object.FindObjectsOfType<TMPro.TMP_Text>())
+        {
+            if (text.enabled && !string.IsNullOrEmpty(text.text))
+            {
+                texts.Add(PathOf(text.transform) + ": " + text.text);
+            }
+        }
+        texts.Sort(StringComparer.Ordinal);
+        return texts;
+    }
+
+    public static string PathOf(Transform transform)
+    {
+        string path = transform.name;
+        for (Transform parent = transform.parent; parent != null; parent = parent.parent)
+        {
+            path = parent.name + "/" + path;
+        }
+        return path;
+    }
+
+    static void Quit()
+    {
+        EngineLoop.SendApplicationPause(true);
+        EngineLoop.SendApplicationQuit();
+        EngineLoop.Step(FrameTime);
+    }
+}
