@@ -147,7 +147,7 @@ namespace UnityEngine
                         {
                             break;
                         }
-                        g.ActivateComponent(c);
+                        g.ActivateOrDefer(c);
                     }
                     else
                     {
@@ -162,6 +162,35 @@ namespace UnityEngine
                             Coroutines.StopAll(mb);
                         }
                     }
+                }
+            }
+        }
+
+        /// <summary>
+        /// While a scene is being built, as while Unity loads one, Awake and OnEnable wait until the whole scene
+        /// stands and its references are set; then they run in the order the components were added.
+        /// </summary>
+        internal static List<Component> s_Deferred;
+
+        private void ActivateOrDefer(Component c)
+        {
+            if (s_Deferred != null)
+            {
+                s_Deferred.Add(c);
+                return;
+            }
+            ActivateComponent(c);
+        }
+
+        internal static void RunDeferred()
+        {
+            List<Component> deferred = s_Deferred;
+            s_Deferred = null;
+            foreach (Component c in deferred)
+            {
+                if (!c.m_Destroyed && c.gameObject != null && c.gameObject.m_Activated)
+                {
+                    c.gameObject.ActivateComponent(c);
                 }
             }
         }
@@ -251,7 +280,7 @@ namespace UnityEngine
             Component c = AddComponentRaw(componentType);
             if (m_Activated)
             {
-                ActivateComponent(c);
+                ActivateOrDefer(c);
             }
             return c;
         }

@@ -2,6 +2,8 @@
 // scene "<name>" destroys every root object not marked DontDestroyOnLoad and then calls the public static Build()
 // of the game's class "<name>Scene" (e.g. "Base" -> BaseScene.Build()). Asked for during a frame, the load
 // happens at the end of that frame; otherwise at once.
+// While Build() runs, Awake and OnEnable of the new components wait, as in a Unity scene load, until the scene
+// stands with its references set; then they run in the order the components were added.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -72,6 +74,7 @@ namespace UnityEngine.SceneManagement
             scene.m_Name = sceneName;
             scene.m_Handle = s_NextHandle++;
             s_Active = scene;
+            GameObject.s_Deferred = new List<Component>();
             try
             {
                 build.Invoke(null, BindingFlags.DoNotWrapExceptions, null, null, null);
@@ -80,6 +83,7 @@ namespace UnityEngine.SceneManagement
             {
                 Messages.ReportException(e, null);
             }
+            GameObject.RunDeferred();
         }
 
         private static MethodInfo FindBuild(string sceneName)
