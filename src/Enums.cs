@@ -1,15 +1,19 @@
-/// <summary>Quest life cycle; saved as int and compared by order (below Ready, from Removed on).</summary>
+/// <summary>
+/// Quest life cycle; saved as int and compared by order (below Ready, from Removed on: QuestManager.Load
+/// "greater than 5"). Locked is 0, the saved state of a quest a new game has not saved yet; a quest saved
+/// while showing its last message (Exit) loads as done.
+/// </summary>
 public enum QuestState
 {
-    None,
+    None = -1,
     Locked,
     Listening,
     Ready,
     Intro,
     Active,
     Completed,
-    Exit,
     Removed,
+    Exit,
     Discarded
 }
 

@@ -1,6 +1,7 @@
 // Stand-in for the Unity player: loads the first scene, steps frames and takes typed lines from standard input.
 //   tap X Y      touch the screen at pixel (X, Y) (1080x1920, origin bottom left) for one frame
-//   click PATH   press the active Button (or Toggle) whose object path is PATH, e.g. Canvas/MenuPanel/CloseBtn
+//   click PATH   press the active Button (or Toggle) whose object path is PATH, e.g. Canvas/MenuPanel/CloseBtn;
+//                PATH#N presses the N-th of several at the same path
 //   wait S       let S seconds of game time pass
 //   show         print the texts on screen (active text components), with their object paths
 //   buttons      print the paths of the active buttons
@@ -81,23 +82,25 @@ public static class Program
         EngineLoop.Step(FrameTime);
     }
 
+    /// <summary>
+    /// Presses the active, interactable button or toggle at the path; "PATH#N" takes the N-th of several
+    /// at the same path (rows copied from one prefab), counted from 1 in the order `buttons` lists them.
+    /// </summary>
     public static bool Click(string path)
     {
-        foreach (UnityEngine.UI.Button button in Object.FindObjectsOfType<UnityEngine.UI.Button>())
+        int index = 1;
+        int hash = path.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(path.Substring(hash + 1), out index))
         {
-            if (PathOf(button.transform) == path && button.interactable)
-            {
-                button.Click();
-                return true;
-            }
+            path = path.Substring(0, hash);
         }
-        foreach (UnityEngine.UI.Toggle toggle in Object.FindObjectsOfType<UnityEngine.UI.Toggle>())
+        foreach (UnityEngine.UI.Selectable selectable in Object.FindObjectsOfType<UnityEngine.UI.Selectable>())
         {
-            if (PathOf(toggle.transform) == path && toggle.interactable)
+            if (PathOf(selectable.transform) != path || !selectable.interactable || --index > 0)
             {
-                toggle.Click();
-                return true;
+                continue;
             }
+            return selectable.Click();
         }
         return false;
     }

@@ -84,12 +84,12 @@ namespace UnityEngine
         }
 
         /// <summary>True while emitting or while emitted particles still live (children too when asked).</summary>
-        public bool IsAlive()
+        public new bool IsAlive()
         {
             return IsAlive(true);
         }
 
-        public bool IsAlive(bool withChildren)
+        public new bool IsAlive(bool withChildren)
         {
             bool alive = false;
             ForSystems(withChildren, ps => alive |= ps.isPlaying || ps.HasLiveParticles());
