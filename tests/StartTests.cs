@@ -50,6 +50,9 @@ public class StartTests
         string quests = QuestStates();
         EngineLoop.SendApplicationPause(true);
         EngineLoop.SendApplicationQuit();
+        // The cloud save goes out two seconds after the quit's save.
+        EngineLoop.Run(3f, FrameTime);
+        Assert.Contains("\"Gold\"", PlayFab.LocalServer.GetPlayer().SaveData);
 
         Boot(folder, false);
         Assert.Equal(gold, (double)CurrencyManager.Instance.Gold.Hidden);

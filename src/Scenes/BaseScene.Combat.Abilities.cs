@@ -41,7 +41,7 @@ public static partial class BaseScene
         field.transform.position = EnemyTarget;
         field.transform.localScale = Vector3.zero;
         field.gameObject.SetActive(false);
-        CombatSet(Debuff, "debuffSpriteRenderer", field);
+        SceneKit.Set(Debuff, "debuffSpriteRenderer", field);
         AbilityManager.DebuffAbility = Debuff;
 
         DoubleAttack = CombatAbility<DoubleAttack>("DoubleAttack", holder, new Color(0.2f, 1f, 0.6f));
@@ -50,8 +50,8 @@ public static partial class BaseScene
         SpiritBomb = CombatAbility<SpiritBomb>("SpiritBomb", holder, new Color(1f, 0.8f, 0.3f));
         SpiritBombEffect nova = SceneKit.Obj<SpiritBombEffect>("GoldenNova", SpiritBomb.transform);
         nova.transform.position = new Vector3(0f, 0.5f, 0f);
-        CombatSet(nova, "spiritBallEffect", CombatFx("SpiritBall", nova.transform, true));
-        CombatSet(nova, "bombBlast", CombatFx("Blast", nova.transform));
+        SceneKit.Set(nova, "spiritBallEffect", CombatFx("SpiritBall", nova.transform, true));
+        SceneKit.Set(nova, "bombBlast", CombatFx("Blast", nova.transform));
         nova.gameObject.SetActive(false);
         SpiritBombCoinSpawner novaCoins = SceneKit.Obj<SpiritBombCoinSpawner>("NovaCoins", SpiritBomb.transform);
         novaCoins.coinPrefab = CoinSpawner.coinPrefab;
@@ -59,26 +59,26 @@ public static partial class BaseScene
         novaCoins.YDistanceLimits = new Vector2(-2f, 1f);
         novaCoins.minScale = 0.8f;
         novaCoins.maxScale = 1.2f;
-        CombatSet(SpiritBomb, "sBombEffect", nova);
-        CombatSet(SpiritBomb, "coinSpawner", novaCoins);
+        SceneKit.Set(SpiritBomb, "sBombEffect", nova);
+        SceneKit.Set(SpiritBomb, "coinSpawner", novaCoins);
         AbilityManager.SpiritBombAbility = SpiritBomb;
 
         GoldenEnemy = CombatAbility<GoldenEnemy>("GoldenEnemy", holder, new Color(1f, 0.85f, 0f));
         AbilityManager.GoldenEnemyAbility = GoldenEnemy;
 
         AutoTapper = CombatAbility<AutoTapper>("AutoTapper", holder, new Color(0.3f, 1f, 1f));
-        CombatSet(AutoTapper, "autoTapEffect", CombatFx("AutoTap", AutoTapper.transform));
+        SceneKit.Set(AutoTapper, "autoTapEffect", CombatFx("AutoTap", AutoTapper.transform));
         AbilityManager.AutoTapperAbility = AutoTapper;
 
         SuperLaser = SceneKit.Obj<SuperLaser>("SuperLaser", combatRoot);
-        CombatSet(SuperLaser, "particleEffect", CombatFx("SuperLaserBeam", SuperLaser.transform, false, 2f));
+        SceneKit.Set(SuperLaser, "particleEffect", CombatFx("SuperLaserBeam", SuperLaser.transform, false, 2f));
     }
 
     static T CombatAbility<T>(string name, Transform parent, Color color) where T : AbilityBase
     {
         T ability = SceneKit.Obj<T>(name, parent);
-        CombatSet(ability, "AbilityColor", color);
-        CombatSet(ability, "AbilityTxtColor", Color.white);
+        SceneKit.Set(ability, "AbilityColor", color);
+        SceneKit.Set(ability, "AbilityTxtColor", Color.white);
         return ability;
     }
 }

@@ -15,9 +15,9 @@ public static partial class BaseScene
         EnemyShipManager.config = EnemyConfig;
         EnemyShipManager.HealthData = new HealthInfo();
         EnemyShipManager.LevelData = new EnemyLevelInfo();
-        CombatSet(EnemyShipManager, "DelayBetweenTwoShipSpawns", 2f);
-        CombatSet(EnemyShipManager, "EnemyExplosionVFX", CombatFx("EnemyExplosion", combatPrefabs, true).gameObject);
-        CombatSet(EnemyShipManager, "BossExplosionVFX", CombatFx("BossExplosion", combatPrefabs, true, 1.5f).gameObject);
+        SceneKit.Set(EnemyShipManager, "DelayBetweenTwoShipSpawns", 2f);
+        SceneKit.Set(EnemyShipManager, "EnemyExplosionVFX", CombatFx("EnemyExplosion", combatPrefabs, true).gameObject);
+        SceneKit.Set(EnemyShipManager, "BossExplosionVFX", CombatFx("BossExplosion", combatPrefabs, true, 1.5f).gameObject);
         EnemyShipManager.joiningSpark_up = CombatFx("JoiningSparkUp", combatPrefabs, true, 0.5f).transform;
         EnemyShipManager.joiningSpark_down = CombatFx("JoiningSparkDown", combatPrefabs, true, 0.5f).transform;
 
@@ -29,27 +29,27 @@ public static partial class BaseScene
         hull.radius = 1.4f;
         hull.enabled = false;
         CombatFloat(EnemyShip.gameObject, 0.1f, 0.1f);
-        CombatSet(EnemyShip, "floater", EnemyShip.GetComponent<SpaceFloat>());
+        SceneKit.Set(EnemyShip, "floater", EnemyShip.GetComponent<SpaceFloat>());
         Shaker shaker = EnemyShip.gameObject.AddComponent<Shaker>();
-        CombatSet(shaker, "intensity", 20f);
-        CombatSet(shaker, "amplitude", 0.05f);
-        CombatSet(shaker, "shakeDuration", 0.15f);
+        SceneKit.Set(shaker, "intensity", 20f);
+        SceneKit.Set(shaker, "amplitude", 0.05f);
+        SceneKit.Set(shaker, "shakeDuration", 0.15f);
         EnemyShip.exhaust = CombatFx("Exhaust", EnemyShip.transform);
-        CombatSet(EnemyShip, "megaBossEntryEffect", CombatFx("MegaBossEntry", EnemyShip.transform));
-        CombatSet(EnemyShip, "megaBossAssemblyEffect", CombatFx("MegaBossAssembly", EnemyShip.transform));
-        CombatSet(EnemyShip, "scanEffect", CombatFx("Scan", EnemyShip.transform));
-        CombatSet(EnemyShip, "cinematicBossIndices", new List<int> { 0, 0, 1, 0 });
-        CombatSet(EnemyShip, "cinematicBossIndices_2Heads", new List<int> { 0, 1, 0, 1, 0 });
+        SceneKit.Set(EnemyShip, "megaBossEntryEffect", CombatFx("MegaBossEntry", EnemyShip.transform));
+        SceneKit.Set(EnemyShip, "megaBossAssemblyEffect", CombatFx("MegaBossAssembly", EnemyShip.transform));
+        SceneKit.Set(EnemyShip, "scanEffect", CombatFx("Scan", EnemyShip.transform));
+        SceneKit.Set(EnemyShip, "cinematicBossIndices", new List<int> { 0, 0, 1, 0 });
+        SceneKit.Set(EnemyShip, "cinematicBossIndices_2Heads", new List<int> { 0, 1, 0, 1, 0 });
         EnemyShipManager.EnemyShipObject = EnemyShip;
 
         BlackHole blackHole = CombatBossAbility<BlackHole>("BlackHole", BossAbilityType.BlackHole, new Vector3(0f, 0.5f, 0f));
-        CombatSet(blackHole, "blackHoleCollider", CombatAbilityCollider(blackHole.gameObject, 1f));
+        SceneKit.Set(blackHole, "blackHoleCollider", CombatAbilityCollider(blackHole.gameObject, 1f));
         Cloak cloak = CombatBossAbility<Cloak>("Cloak", BossAbilityType.Regenerative, EnemyTarget);
         EMP emp = CombatBossAbility<EMP>("EMP", BossAbilityType.EMP, EnemyTarget);
-        CombatSet(emp, "empCollider", CombatAbilityCollider(emp.gameObject, 0.5f));
-        CombatSet(emp, "startRadius", 0.5f);
-        CombatSet(emp, "targetRadius", 3f);
-        CombatSet(EnemyShipManager, "abilities", new BossAbility[] { blackHole, cloak, emp });
+        SceneKit.Set(emp, "empCollider", CombatAbilityCollider(emp.gameObject, 0.5f));
+        SceneKit.Set(emp, "startRadius", 0.5f);
+        SceneKit.Set(emp, "targetRadius", 3f);
+        SceneKit.Set(EnemyShipManager, "abilities", new BossAbility[] { blackHole, cloak, emp });
 
         SceneKit.Pool("SpecialParts", EnemyShip.transform);
         foreach (SectorSkeletonBundle sector in EnemyConfig.skeletonBundleData)
@@ -66,8 +66,8 @@ public static partial class BaseScene
     {
         T ability = SceneKit.Obj<T>(name, EnemyShipManager.transform);
         ability.transform.position = position;
-        CombatSet(ability, "_abilityType", type);
-        CombatSet(ability, "effect", CombatFx("Effect", ability.transform, false, 3f));
+        SceneKit.Set(ability, "_abilityType", type);
+        SceneKit.Set(ability, "effect", CombatFx("Effect", ability.transform, false, 3f));
         return ability;
     }
 
@@ -161,15 +161,15 @@ public static partial class BaseScene
         MegaBossParentPart parent = head.AddComponent<MegaBossParentPart>();
         parent.baseExhaust = CombatFx("BaseExhaust", head.transform, true).gameObject;
         SpriteRenderer flow = SceneKit.Obj("FlowMap", head.transform).AddComponent<SpriteRenderer>();
-        CombatSet(parent, "flowMap", flow);
+        SceneKit.Set(parent, "flowMap", flow);
         for (int i = 0; i < PlayerShip.parts.Length; i++)
         {
             MegaBossPart segment = SceneKit.Obj<MegaBossPart>("Segment" + i, head.transform);
             segment.transform.localPosition = new Vector3(i % 2 == 0 ? -3f : 3f, 2f + i, 0f);
-            CombatSet(segment, "sprRenderer", CombatSprite(segment.gameObject, "MegaBossSegment" + i));
-            CombatSet(segment, "sparkType", i % 2 == 0 ? MegaBossPart.SparkType.Up : MegaBossPart.SparkType.Down);
-            CombatSet(segment, "_bossScale", 1f);
-            CombatSet(segment, "_bossPosition", new Vector3(0f, -1f, 0f));
+            SceneKit.Set(segment, "sprRenderer", CombatSprite(segment.gameObject, "MegaBossSegment" + i));
+            SceneKit.Set(segment, "sparkType", i % 2 == 0 ? MegaBossPart.SparkType.Up : MegaBossPart.SparkType.Down);
+            SceneKit.Set(segment, "_bossScale", 1f);
+            SceneKit.Set(segment, "_bossPosition", new Vector3(0f, -1f, 0f));
         }
         data.heads = new[] { head };
         data.wings = new GameObject[0];
@@ -187,8 +187,8 @@ public static partial class BaseScene
         SpriteRenderer black = SceneKit.Obj("SuperBlackOverlay", BGManager.transform).AddComponent<SpriteRenderer>();
         black.color = new Color(0f, 0f, 0f, 0f);
         black.gameObject.SetActive(false);
-        CombatSet(BGManager, "hideOverlay", hide);
-        CombatSet(BGManager, "superBlackOverlay", black);
+        SceneKit.Set(BGManager, "hideOverlay", hide);
+        SceneKit.Set(BGManager, "superBlackOverlay", black);
         BGManager.boostSlowCurve = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
 
         int sectors = EnemyConfig.skeletonBundleData.Count;
@@ -211,7 +211,7 @@ public static partial class BaseScene
                 tiles[t].sprite = SceneKit.Sprite(prefix + "_Tile" + t);
                 tiles[t].transform.localPosition = new Vector3(0f, 19.2f * t, 10f);
             }
-            CombatSet(layer, "tiles", tiles);
+            SceneKit.Set(layer, "tiles", tiles);
             AssetBundle.Register(entry.bgLayerName, layer.gameObject);
             foreach (string objectName in entry.bgObjectNames)
             {
@@ -221,6 +221,6 @@ public static partial class BaseScene
                 AssetBundle.Register(objectName, drifter.gameObject);
             }
         }
-        CombatSet(BGManager, "bundleConfigData", table);
+        SceneKit.Set(BGManager, "bundleConfigData", table);
     }
 }

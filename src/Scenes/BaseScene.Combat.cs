@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -158,14 +157,14 @@ public static partial class BaseScene
         FleetManager.perkMarker_White = SceneKit.Sprite("PerkMarkerWhite");
         Transform entryStart = SceneKit.Obj("ShipEntryStart", FleetManager.transform).transform;
         entryStart.position = new Vector3(0f, -8f, 0f);
-        CombatSet(FleetManager, "exhaustSpawnInterval", 1.5f);
-        CombatSet(FleetManager, "ShipEntryStartPosition", entryStart);
-        CombatSet(FleetManager, "ShipEntryEasCurve", AnimationCurve.EaseInOut(0f, 0f, 1f, 1f));
+        SceneKit.Set(FleetManager, "exhaustSpawnInterval", 1.5f);
+        SceneKit.Set(FleetManager, "ShipEntryStartPosition", entryStart);
+        SceneKit.Set(FleetManager, "ShipEntryEasCurve", AnimationCurve.EaseInOut(0f, 0f, 1f, 1f));
         foreach (string cls in new[] { "void", "arcane", "infernal" })
         {
-            CombatSet(FleetManager, cls + "ExhaustPrefab", CombatFx(cls + "Exhaust", combatPrefabs, true).gameObject);
-            CombatSet(FleetManager, cls + "ExhaustLoopPrefab", CombatFx(cls + "ExhaustLoop", combatPrefabs, true).gameObject);
-            CombatSet(FleetManager, cls + "ShipEntryEffect", CombatFx(cls + "ShipEntry", combatPrefabs, true, 1.5f));
+            SceneKit.Set(FleetManager, cls + "ExhaustPrefab", CombatFx(cls + "Exhaust", combatPrefabs, true).gameObject);
+            SceneKit.Set(FleetManager, cls + "ExhaustLoopPrefab", CombatFx(cls + "ExhaustLoop", combatPrefabs, true).gameObject);
+            SceneKit.Set(FleetManager, cls + "ShipEntryEffect", CombatFx(cls + "ShipEntry", combatPrefabs, true, 1.5f));
         }
 
         GameObject[] classProjectiles = new GameObject[4];
@@ -200,8 +199,8 @@ public static partial class BaseScene
             ship.ShootingData.ShootingPositions = new[] { muzzle };
             Transform exhaust = SceneKit.Obj("ExhaustPosition", ship.transform).transform;
             exhaust.localPosition = new Vector3(0f, -0.6f, 0f);
-            CombatSet(ship, "_exhaustPosition", exhaust);
-            CombatSet(ship, "darkTexture", SceneKit.Sprite("FleetShip" + data.shipIndex + "Dark"));
+            SceneKit.Set(ship, "_exhaustPosition", exhaust);
+            SceneKit.Set(ship, "darkTexture", SceneKit.Sprite("FleetShip" + data.shipIndex + "Dark"));
             FleetShips.Add(ship);
         }
     }
@@ -214,7 +213,7 @@ public static partial class BaseScene
         coin.CollectionDistance = 1f;
         coin.worldDriftingVelocity = Vector3.down * 0.2f;
         coin.motionDriftSpeed = 0.2f;
-        CombatSet(coin, "ps", CombatFx("CoinSparkle", coin.transform, true));
+        SceneKit.Set(coin, "ps", CombatFx("CoinSparkle", coin.transform, true));
         CoinSpawner.coinPrefab = coin.gameObject;
         CoinSpawner.sprites = new[] { SceneKit.Sprite("Coin") };
         CoinSpawner.XDistanceLimits = new Vector2(-1.5f, 1.5f);
@@ -251,10 +250,10 @@ public static partial class BaseScene
         WarpDrive = SceneKit.Obj<WarpDrive>("WarpDrive", combatRoot);
         foreach (string effect in new[] { "warpDrive", "warpHole", "warpDrive_bot", "researchWarpDrive" })
         {
-            CombatSet(WarpDrive, effect, CombatFx(effect, WarpDrive.transform));
+            SceneKit.Set(WarpDrive, effect, CombatFx(effect, WarpDrive.transform));
         }
-        CombatSet(WarpDrive, "playerShip", PlayerShip);
-        CombatSet(WarpDrive, "fleetShips", FleetManager);
+        SceneKit.Set(WarpDrive, "playerShip", PlayerShip);
+        SceneKit.Set(WarpDrive, "fleetShips", FleetManager);
         WarpDrive.stars = CombatFx("Stars", WarpDrive.transform, true).gameObject;
 
         Image fade = SceneKit.Image("WarpFade", Canvas.transform);
@@ -263,8 +262,8 @@ public static partial class BaseScene
         Image loading = SceneKit.Image("WarpLoading", Canvas.transform);
         loading.color = new Color(1f, 1f, 1f, 0f);
         loading.gameObject.SetActive(false);
-        CombatSet(WarpDrive, "fadePanel", fade);
-        CombatSet(WarpDrive, "loadingImg", loading);
+        SceneKit.Set(WarpDrive, "fadePanel", fade);
+        SceneKit.Set(WarpDrive, "loadingImg", loading);
     }
 
     /// <summary>A rotation that turns the object's up axis from position towards the enemy.</summary>
@@ -282,10 +281,10 @@ public static partial class BaseScene
         CircleCollider2D collider = projectile.gameObject.AddComponent<CircleCollider2D>();
         collider.isTrigger = true;
         collider.radius = 0.25f;
-        CombatSet(projectile, "projectileParticle", CombatFx("Trail", projectile.transform, true));
-        CombatSet(projectile, "MuzzleVFXPrefabs", new[] { CombatFx(name + "Muzzle", combatPrefabs, true, 0.3f).gameObject });
-        CombatSet(projectile, "DestructionVFXPrefab", CombatFx(name + "Impact", combatPrefabs, true, 0.5f).gameObject);
-        CombatSet(projectile, "impactSoundName", string.Empty);
+        SceneKit.Set(projectile, "projectileParticle", CombatFx("Trail", projectile.transform, true));
+        SceneKit.Set(projectile, "MuzzleVFXPrefabs", new[] { CombatFx(name + "Muzzle", combatPrefabs, true, 0.3f).gameObject });
+        SceneKit.Set(projectile, "DestructionVFXPrefab", CombatFx(name + "Impact", combatPrefabs, true, 0.5f).gameObject);
+        SceneKit.Set(projectile, "impactSoundName", string.Empty);
         return projectile.gameObject;
     }
 
@@ -315,24 +314,9 @@ public static partial class BaseScene
     static void CombatFloat(GameObject obj, float amplitude, float speed)
     {
         SpaceFloat floater = obj.AddComponent<SpaceFloat>();
-        CombatSet(floater, "amplitudeX", amplitude);
-        CombatSet(floater, "amplitudeY", amplitude);
-        CombatSet(floater, "speedX", speed * 10f);
-        CombatSet(floater, "speedY", speed * 10f);
-    }
-
-    /// <summary>Sets a serialized field (private ones too, as the editor does), found on the type or its bases.</summary>
-    static void CombatSet(object target, string field, object value)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (info != null)
-            {
-                info.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
+        SceneKit.Set(floater, "amplitudeX", amplitude);
+        SceneKit.Set(floater, "amplitudeY", amplitude);
+        SceneKit.Set(floater, "speedX", speed * 10f);
+        SceneKit.Set(floater, "speedY", speed * 10f);
     }
 }

@@ -30,48 +30,48 @@ public static partial class BaseScene
                 DOVirtual.DelayedCall(0.5f, jeeves.OnAppear);
             }
         };
-        Wire(jeeves, "anim", anim);
-        Wire(jeeves, "jeevesHolder", holder);
+        SceneKit.Set(jeeves, "anim", anim);
+        SceneKit.Set(jeeves, "jeevesHolder", holder);
         GameObject exclaim = SceneKit.Image("Exclaim", portrait.transform).gameObject;
         exclaim.SetActive(false);
-        Wire(jeeves, "exclaim", exclaim);
+        SceneKit.Set(jeeves, "exclaim", exclaim);
 
         RectTransform progressHolder = SceneKit.Ui("ProgressBarHolder", holder);
-        Wire(jeeves, "progressBarHolder", progressHolder);
-        Wire(jeeves, "progressBar", Bar("ProgressBar", progressHolder));
-        Wire(jeeves, "defaultProgressPosY", 0f);
-        Wire(jeeves, "targetProgressPosY", -60f);
+        SceneKit.Set(jeeves, "progressBarHolder", progressHolder);
+        SceneKit.Set(jeeves, "progressBar", Bar("ProgressBar", progressHolder));
+        SceneKit.Set(jeeves, "defaultProgressPosY", 0f);
+        SceneKit.Set(jeeves, "targetProgressPosY", -60f);
 
         Image box = SceneKit.Image("QuestBox", holder);
         RectTransform questBox = box.rectTransform;
         questBox.anchoredPosition = new Vector2(300f, 0f);
         questBox.sizeDelta = new Vector2(480f, 50f);
         questBox.localRotation = Quaternion.Euler(0f, 0f, -90f);
-        Wire(jeeves, "questBox", questBox);
-        Wire(jeeves, "questBoxCanvas", box.gameObject.AddComponent<CanvasGroup>());
-        Wire(jeeves, "questBoxTargetSize", new Vector2(480f, 240f));
-        Wire(jeeves, "questBoxDefaultSize", new Vector2(480f, 50f));
-        Wire(jeeves, "questHolderBG", SceneKit.Image("Glow", questBox));
-        Wire(jeeves, "questStripParent", SceneKit.Ui<VerticalLayoutGroup>("Strips", questBox));
+        SceneKit.Set(jeeves, "questBox", questBox);
+        SceneKit.Set(jeeves, "questBoxCanvas", box.gameObject.AddComponent<CanvasGroup>());
+        SceneKit.Set(jeeves, "questBoxTargetSize", new Vector2(480f, 240f));
+        SceneKit.Set(jeeves, "questBoxDefaultSize", new Vector2(480f, 50f));
+        SceneKit.Set(jeeves, "questHolderBG", SceneKit.Image("Glow", questBox));
+        SceneKit.Set(jeeves, "questStripParent", SceneKit.Ui<VerticalLayoutGroup>("Strips", questBox));
         RectTransform tabs = SceneKit.Ui("Tabs", questBox);
-        Wire(jeeves, "tabCanvas", tabs.gameObject.AddComponent<CanvasGroup>());
-        Wire(jeeves, "questTabParent", tabs.gameObject.AddComponent<HorizontalLayoutGroup>());
+        SceneKit.Set(jeeves, "tabCanvas", tabs.gameObject.AddComponent<CanvasGroup>());
+        SceneKit.Set(jeeves, "questTabParent", tabs.gameObject.AddComponent<HorizontalLayoutGroup>());
         TextMeshProUGUI noQuest = Label("NoQuest", questBox, "QUESTS_NEW_NOQUEST");
         noQuest.gameObject.SetActive(false);
-        Wire(jeeves, "noQuestTxt", noQuest);
+        SceneKit.Set(jeeves, "noQuestTxt", noQuest);
         RectTransform rewardHolder = SceneKit.Ui("RewardHolder", questBox);
         rewardHolder.anchoredPosition = new Vector2(0f, 20f);
-        Wire(jeeves, "rewardHolder", rewardHolder);
+        SceneKit.Set(jeeves, "rewardHolder", rewardHolder);
         TextMeshProUGUI rewardTxt = SceneKit.Text("Reward", rewardHolder);
         rewardTxt.gameObject.SetActive(false);
-        Wire(jeeves, "rewardTxt", rewardTxt);
+        SceneKit.Set(jeeves, "rewardTxt", rewardTxt);
         box.gameObject.SetActive(false);
 
         ParticleSystem flash = SceneKit.Ui<ParticleSystem>("Flash", holder);
         flash.gameObject.SetActive(false);
-        Wire(jeeves, "flash", flash);
-        Wire(jeeves, "questStripPrefab", QuestStripPrefab().gameObject);
-        Wire(jeeves, "questTabPrefab", QuestTabPrefab().gameObject);
+        SceneKit.Set(jeeves, "flash", flash);
+        SceneKit.Set(jeeves, "questStripPrefab", QuestStripPrefab().gameObject);
+        SceneKit.Set(jeeves, "questTabPrefab", QuestTabPrefab().gameObject);
         holder.gameObject.SetActive(false);
     }
 
@@ -87,29 +87,29 @@ public static partial class BaseScene
         Transform t = strip.transform;
 
         RectTransform quest = SceneKit.Ui("Quest", t);
-        Wire(strip, "questState", quest.gameObject);
-        Wire(strip, "objectiveTxt", SceneKit.Text("Objective", quest));
+        SceneKit.Set(strip, "questState", quest.gameObject);
+        SceneKit.Set(strip, "objectiveTxt", SceneKit.Text("Objective", quest));
         RectTransform progressHolder = SceneKit.Ui("Progress", quest);
-        Wire(strip, "progressBarHolder", progressHolder);
-        Wire(strip, "progressBar", Bar("Bar", progressHolder));
-        Wire(strip, "progressTxt", SceneKit.Text("Amount", progressHolder));
-        Wire(strip, "subText", SceneKit.Text("SubText", quest));
+        SceneKit.Set(strip, "progressBarHolder", progressHolder);
+        SceneKit.Set(strip, "progressBar", Bar("Bar", progressHolder));
+        SceneKit.Set(strip, "progressTxt", SceneKit.Text("Amount", progressHolder));
+        SceneKit.Set(strip, "subText", SceneKit.Text("SubText", quest));
         Button action = SceneKit.Button("ActionButton", quest, strip.OnButtonPressed);
-        Wire(strip, "actionButton", action);
-        Wire(strip, "btnImg", action.GetComponent<Image>());
-        Wire(strip, "btnTxt", SceneKit.Text("Text", action.transform));
+        SceneKit.Set(strip, "actionButton", action);
+        SceneKit.Set(strip, "btnImg", action.GetComponent<Image>());
+        SceneKit.Set(strip, "btnTxt", SceneKit.Text("Text", action.transform));
         GameObject pulse = SceneKit.Image("ClaimPulse", action.transform).gameObject;
         pulse.SetActive(false);
-        Wire(strip, "claimPulse", pulse);
+        SceneKit.Set(strip, "claimPulse", pulse);
 
         RectTransform message = SceneKit.Ui("Message", t);
         TypewriterText typewriter = message.gameObject.AddComponent<TypewriterText>();
-        Wire(typewriter, "txtBox", SceneKit.Text("Text", message));
-        Wire(typewriter, "_letterDelay", 0.02f);
-        Wire(strip, "endTxt", typewriter);
+        SceneKit.Set(typewriter, "txtBox", SceneKit.Text("Text", message));
+        SceneKit.Set(typewriter, "_letterDelay", 0.02f);
+        SceneKit.Set(strip, "endTxt", typewriter);
         Button next = SceneKit.Button("NextButton", message, strip.NextDialogue);
-        Wire(strip, "messageBoxButton", SceneKit.Text("Text", next.transform));
-        Wire(strip, "messageState", message.gameObject);
+        SceneKit.Set(strip, "messageBoxButton", SceneKit.Text("Text", next.transform));
+        SceneKit.Set(strip, "messageState", message.gameObject);
         quest.gameObject.SetActive(false);
         message.gameObject.SetActive(false);
         return strip;
@@ -119,21 +119,21 @@ public static partial class BaseScene
     {
         QuestTab tab = Prefab<QuestTab>("QuestTab");
         Transform t = tab.transform;
-        Wire(tab, "selfRect", (RectTransform)t);
+        SceneKit.Set(tab, "selfRect", (RectTransform)t);
         Image bg = SceneKit.Image("Background", t);
-        Wire(tab, "bg", bg);
+        SceneKit.Set(tab, "bg", bg);
         Button button = SceneKit.Button("Button", t, tab.ShowQuest);
-        Wire(tab, "actionButton", button);
-        Wire(tab, "iconHolder", SceneKit.Image("Icon", button.transform));
+        SceneKit.Set(tab, "actionButton", button);
+        SceneKit.Set(tab, "iconHolder", SceneKit.Image("Icon", button.transform));
         RectTransform progress = SceneKit.Ui("Progress", t);
-        Wire(tab, "progressBarHolder", progress.gameObject);
+        SceneKit.Set(tab, "progressBarHolder", progress.gameObject);
         tab.progressBar = Bar("Bar", progress);
         GameObject pointer = SceneKit.Image("Pointer", t).gameObject;
         pointer.SetActive(false);
-        Wire(tab, "pointer", pointer);
+        SceneKit.Set(tab, "pointer", pointer);
         ParticleSystem pulse = SceneKit.Ui<ParticleSystem>("Pulse", t);
         pulse.gameObject.SetActive(false);
-        Wire(tab, "pulse", pulse);
+        SceneKit.Set(tab, "pulse", pulse);
         QuestTab = tab;
         return tab;
     }
@@ -151,39 +151,39 @@ public static partial class BaseScene
         QuestAssignmentWindow = window.gameObject.AddComponent<QuestAssignmentWindow>();
         QuestAssignmentWindow questWindow = QuestAssignmentWindow;
         Image bg = SceneKit.Image("Background", window);
-        Wire(questWindow, "bg", bg.gameObject.AddComponent<CanvasGroup>());
+        SceneKit.Set(questWindow, "bg", bg.gameObject.AddComponent<CanvasGroup>());
         Label("Title", bg.transform, "QUESTS_NEW_TITLE");
-        Wire(questWindow, "timerTxt", SceneKit.Text("Timer", bg.transform));
+        SceneKit.Set(questWindow, "timerTxt", SceneKit.Text("Timer", bg.transform));
         TextMeshProUGUI noSlot = Label("NoSlot", bg.transform, "QUESTS_NEW_NOSLOT");
         noSlot.gameObject.SetActive(false);
-        Wire(questWindow, "noSlotMsg", noSlot.gameObject);
-        Wire(questWindow, "newQuestHolder", SceneKit.Ui<VerticalLayoutGroup>("Quests", bg.transform).GetComponent<RectTransform>());
+        SceneKit.Set(questWindow, "noSlotMsg", noSlot.gameObject);
+        SceneKit.Set(questWindow, "newQuestHolder", SceneKit.Ui<VerticalLayoutGroup>("Quests", bg.transform).GetComponent<RectTransform>());
         TextMeshProUGUI noQuest = Label("NoQuest", bg.transform, "QUESTS_NEW_NOQUEST");
-        Wire(questWindow, "noQuestTxt", noQuest.gameObject);
-        Wire(questWindow, "_animationCurve", AnimationCurve.EaseInOut(0f, 0f, 1f, 1f));
+        SceneKit.Set(questWindow, "noQuestTxt", noQuest.gameObject);
+        SceneKit.Set(questWindow, "_animationCurve", AnimationCurve.EaseInOut(0f, 0f, 1f, 1f));
         SceneKit.Button("CloseButton", bg.transform, questWindow.Hide);
 
         AvailableQuestStrip strip = Prefab<AvailableQuestStrip>("AvailableQuest");
         Transform t = strip.transform;
         RectTransform active = SceneKit.Ui("Active", t);
-        Wire(strip, "activeState", active.gameObject.AddComponent<CanvasGroup>());
+        SceneKit.Set(strip, "activeState", active.gameObject.AddComponent<CanvasGroup>());
         RectTransform accepted = SceneKit.Ui("Accepted", t);
-        Wire(strip, "acceptedState", accepted.gameObject.AddComponent<CanvasGroup>());
+        SceneKit.Set(strip, "acceptedState", accepted.gameObject.AddComponent<CanvasGroup>());
         Label("Text", accepted, "QUESTS_NEW_ACCEPTED");
         accepted.gameObject.SetActive(false);
-        Wire(strip, "icon", SceneKit.Image("Icon", active));
-        Wire(strip, "objectiveTxt", SceneKit.Text("Objective", active));
-        Wire(strip, "subTxt", SceneKit.Text("SubText", active));
+        SceneKit.Set(strip, "icon", SceneKit.Image("Icon", active));
+        SceneKit.Set(strip, "objectiveTxt", SceneKit.Text("Objective", active));
+        SceneKit.Set(strip, "subTxt", SceneKit.Text("SubText", active));
         Button accept = SceneKit.Button("AcceptButton", active, strip.AcceptQuest);
-        Wire(strip, "acceptBtn", accept);
-        Wire(strip, "acceptBtnText", SceneKit.Text("Text", accept.transform));
+        SceneKit.Set(strip, "acceptBtn", accept);
+        SceneKit.Set(strip, "acceptBtnText", SceneKit.Text("Text", accept.transform));
         Image[] stars = new Image[3];
         for (int i = 0; i < stars.Length; i++)
         {
             stars[i] = SceneKit.Image("Star" + i, active);
         }
-        Wire(strip, "stars", stars);
-        Wire(questWindow, "newQuestStripPrefab", strip.gameObject);
+        SceneKit.Set(strip, "stars", stars);
+        SceneKit.Set(questWindow, "newQuestStripPrefab", strip.gameObject);
         window.gameObject.SetActive(false);
     }
 
@@ -210,15 +210,15 @@ public static partial class BaseScene
 
         RectTransform arrow = SceneKit.Image("QuestArrow", canvas).rectTransform;
         arrow.gameObject.SetActive(false);
-        Wire(quests, "arrowPointer", arrow);
+        SceneKit.Set(quests, "arrowPointer", arrow);
         GameObject tapRing = SceneKit.Image("TapRing", canvas).gameObject;
         tapRing.SetActive(false);
-        Wire(quests, "tapRing", tapRing);
+        SceneKit.Set(quests, "tapRing", tapRing);
         Button newQuests = SceneKit.Button("NewQuestsButton", InGameScreen.transform, quests.ShowQuestWindow);
         GameObject notif = SceneKit.Image("Notification", newQuests.transform).gameObject;
         notif.SetActive(false);
-        Wire(quests, "newQuestsBtn", newQuests.gameObject);
-        Wire(quests, "newQuestsNotif", notif);
+        SceneKit.Set(quests, "newQuestsBtn", newQuests.gameObject);
+        SceneKit.Set(quests, "newQuestsNotif", notif);
 
         RectTransform overlay = SceneKit.Image("TutorialOverlay", canvas).rectTransform;
         overlay.anchorMin = Vector2.zero;
@@ -229,7 +229,7 @@ public static partial class BaseScene
         {
             RectTransform pointer = SceneKit.Image("Pointer" + i, overlay).rectTransform;
             pointer.gameObject.SetActive(false);
-            Wire(quests.bgOverlay, i == 1 ? "pointer" : "pointer_2", pointer);
+            SceneKit.Set(quests.bgOverlay, i == 1 ? "pointer" : "pointer_2", pointer);
         }
         overlay.gameObject.SetActive(false);
     }
@@ -239,7 +239,7 @@ public static partial class BaseScene
         RectTransform panel = SceneKit.Ui("AchievementPanel", canvas);
         AchievementPanel = panel.gameObject.AddComponent<AchievementPanel>();
         Label("Title", panel, "ACHIEVEMENTS_TITLE");
-        Wire(AchievementPanel, "crystalTarget", SceneKit.Image("Crystals", panel).rectTransform);
+        SceneKit.Set(AchievementPanel, "crystalTarget", SceneKit.Image("Crystals", panel).rectTransform);
         RectTransform list = SceneKit.Ui<VerticalLayoutGroup>("List", panel).GetComponent<RectTransform>();
 
         AchievementStrip prefab = AchievementStripObject(Prefab<AchievementStrip>("AchievementStrip"));
@@ -247,8 +247,8 @@ public static partial class BaseScene
         AchievementManager.Config = AchievementConfig;
         AchievementManager.emptyStar = SceneKit.Sprite("StarEmpty");
         AchievementManager.filledStar = SceneKit.Sprite("StarFilled");
-        Wire(AchievementManager, "achievementUIPanelParent", list);
-        Wire(AchievementManager, "achievementStripPrefab", prefab);
+        SceneKit.Set(AchievementManager, "achievementUIPanelParent", list);
+        SceneKit.Set(AchievementManager, "achievementStripPrefab", prefab);
         SceneKit.Button("PlayGamesButton", panel, AchievementManager.ShowAchievementUI);
         AchievementManager.RepeatableAchievementStrip = AchievementStripObject(SceneKit.Ui<AchievementStrip>("RepeatableAchievement", list));
         panel.gameObject.SetActive(false);
@@ -257,21 +257,21 @@ public static partial class BaseScene
     static AchievementStrip AchievementStripObject(AchievementStrip strip)
     {
         Transform t = strip.transform;
-        Wire(strip, "nameTxt", SceneKit.Text("Name", t));
-        Wire(strip, "descriptionTxt", SceneKit.Text("Description", t));
-        Wire(strip, "progressTxt", SceneKit.Text("Progress", t));
-        Wire(strip, "rewardTxt", SceneKit.Text("Reward", t));
-        Wire(strip, "progressBar", Bar("ProgressBar", t));
+        SceneKit.Set(strip, "nameTxt", SceneKit.Text("Name", t));
+        SceneKit.Set(strip, "descriptionTxt", SceneKit.Text("Description", t));
+        SceneKit.Set(strip, "progressTxt", SceneKit.Text("Progress", t));
+        SceneKit.Set(strip, "rewardTxt", SceneKit.Text("Reward", t));
+        SceneKit.Set(strip, "progressBar", Bar("ProgressBar", t));
         Image[] stars = new Image[5];
         for (int i = 0; i < stars.Length; i++)
         {
             stars[i] = SceneKit.Image("Star" + i, t);
         }
-        Wire(strip, "stars", stars);
-        Wire(strip, "claimButton", SceneKit.Button("ClaimButton", t));
+        SceneKit.Set(strip, "stars", stars);
+        SceneKit.Set(strip, "claimButton", SceneKit.Button("ClaimButton", t));
         GameObject done = SceneKit.Image("AllDone", t).gameObject;
         done.SetActive(false);
-        Wire(strip, "allDoneMark", done);
+        SceneKit.Set(strip, "allDoneMark", done);
         return strip;
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -93,15 +92,15 @@ public static partial class BaseScene
         UIManager.DebugPanelTrigger.interactable = false;
         GameObject debugPanel = SceneKit.Ui("DebugPanel", canvas).gameObject;
         debugPanel.SetActive(false);
-        Wire(UIManager, "debugPanel", debugPanel);
-        Wire(UIManager, "_jeevesPotrait", SceneKit.Sprite("JeevesPortrait"));
+        SceneKit.Set(UIManager, "debugPanel", debugPanel);
+        SceneKit.Set(UIManager, "_jeevesPotrait", SceneKit.Sprite("JeevesPortrait"));
 
         RectTransform banner = SceneKit.Ui("BossBanner", canvas);
         banner.gameObject.AddComponent<CanvasGroup>();
         banner.anchorMin = banner.anchorMax = new Vector2(0.5f, 1f);
         banner.anchoredPosition = new Vector2(0f, 450f);
-        Wire(UIManager, "bossBanner", banner);
-        Wire(UIManager, "bannerTxt", SceneKit.Text("BannerText", banner));
+        SceneKit.Set(UIManager, "bossBanner", banner);
+        SceneKit.Set(UIManager, "bannerTxt", SceneKit.Text("BannerText", banner));
         banner.gameObject.SetActive(false);
     }
 
@@ -115,7 +114,7 @@ public static partial class BaseScene
         UIManager.menuPanel = MenuPanel;
         UIManager.AdTintPanel = ProcessingScreen;
         UIManager.languagePanel = LanguagePanel;
-        Wire(UIManager, "fleetShipPanel", FleetShipPanel);
+        SceneKit.Set(UIManager, "fleetShipPanel", FleetShipPanel);
         InGameScreen.OfferButton.onClick.AddPersistentListener(IntroOfferHandler.ShowOfferPopup);
         SceneKit.Button("CloseButton", AchievementPanel.transform, MenuPanel.HideAchievements);
         QuestManager.dockBtn = BottomPanel.transform.Find("DockButton").gameObject;
@@ -139,19 +138,19 @@ public static partial class BaseScene
         timerTxtHolder.anchoredPosition = new Vector2(-120f, 0f);
         TopPanel.BossTimer = SceneKit.Text("BossTimer", timerTxtHolder);
         timerTxtHolder.gameObject.SetActive(false);
-        Wire(TopPanel, "BossTimerTxtHolder", timerTxtHolder);
+        SceneKit.Set(TopPanel, "BossTimerTxtHolder", timerTxtHolder);
         TopPanel.abilityTriggers = SceneKit.Ui("AbilityTriggers", TopPanel.BossTimerHolder).gameObject;
         TopPanel.abilityTriggers.SetActive(false);
         TopPanel.PlayerGold = SceneKit.Text("Gold", panel, "0");
         TopPanel.ResearchLvlTxt = SceneKit.Text("ResearchLevel", panel);
         TopPanel.BossButton = SceneKit.Button("BossButton", panel, TopPanel.BossButtonPressed);
-        Wire(TopPanel, "bossButtonImg", TopPanel.BossButton.GetComponent<Image>());
-        Wire(TopPanel, "bossFightTexture", SceneKit.Sprite("BossFight"));
-        Wire(TopPanel, "bossLeaveTexture", SceneKit.Sprite("BossLeave"));
-        Wire(TopPanel, "BossButtonText", SceneKit.Text("Text", TopPanel.BossButton.transform));
+        SceneKit.Set(TopPanel, "bossButtonImg", TopPanel.BossButton.GetComponent<Image>());
+        SceneKit.Set(TopPanel, "bossFightTexture", SceneKit.Sprite("BossFight"));
+        SceneKit.Set(TopPanel, "bossLeaveTexture", SceneKit.Sprite("BossLeave"));
+        SceneKit.Set(TopPanel, "BossButtonText", SceneKit.Text("Text", TopPanel.BossButton.transform));
         GameObject arrow = SceneKit.Image("ArrowPointer", TopPanel.BossButton.transform).gameObject;
         arrow.SetActive(false);
-        Wire(TopPanel, "arrowPointer", arrow);
+        SceneKit.Set(TopPanel, "arrowPointer", arrow);
         TopPanel.BossButton.gameObject.SetActive(false);
     }
 
@@ -166,15 +165,15 @@ public static partial class BaseScene
         GameObject idleArrow = SceneKit.Image("Arrow", idleGold.transform).gameObject;
         Button goldBuff = SceneKit.Button("GoldBuffButton", screen, InGameScreen.HandleGoldBuffBtn);
         RectTransform timerHolder = SceneKit.Ui("TimerHolder", goldBuff.transform);
-        Wire(InGameScreen, "dailyBossBtn", dailyBoss);
-        Wire(InGameScreen, "idleGoldBtn", idleGold);
-        Wire(InGameScreen, "IdleGoldArrow", idleArrow);
-        Wire(InGameScreen, "idleGoldEffect", SceneKit.Ui<ParticleSystem>("IdleGoldEffect", idleGold.transform));
-        Wire(InGameScreen, "goldBuffBtn", goldBuff);
-        Wire(InGameScreen, "timerHolder", timerHolder.gameObject);
-        Wire(InGameScreen, "timerTxtBox", SceneKit.Text("Timer", timerHolder));
+        SceneKit.Set(InGameScreen, "dailyBossBtn", dailyBoss);
+        SceneKit.Set(InGameScreen, "idleGoldBtn", idleGold);
+        SceneKit.Set(InGameScreen, "IdleGoldArrow", idleArrow);
+        SceneKit.Set(InGameScreen, "idleGoldEffect", SceneKit.Ui<ParticleSystem>("IdleGoldEffect", idleGold.transform));
+        SceneKit.Set(InGameScreen, "goldBuffBtn", goldBuff);
+        SceneKit.Set(InGameScreen, "timerHolder", timerHolder.gameObject);
+        SceneKit.Set(InGameScreen, "timerTxtBox", SceneKit.Text("Timer", timerHolder));
         InGameScreen.OfferButton = SceneKit.Button("OfferButton", screen);
-        Wire(InGameScreen, "offerRing", SceneKit.Image("Ring", InGameScreen.OfferButton.transform).rectTransform);
+        SceneKit.Set(InGameScreen, "offerRing", SceneKit.Image("Ring", InGameScreen.OfferButton.transform).rectTransform);
         foreach (GameObject hidden in new[] { dailyBoss.gameObject, idleGold.gameObject, idleArrow, goldBuff.gameObject, timerHolder.gameObject, InGameScreen.OfferButton.gameObject })
         {
             hidden.SetActive(false);
@@ -229,16 +228,16 @@ public static partial class BaseScene
         element.canvasGrp = element.gameObject.AddComponent<CanvasGroup>();
         element.icon = SceneKit.Image("Icon", element.transform);
         element.text = SceneKit.Text("Text", element.transform);
-        Wire(BuffPanel, "elementPrefab", element);
+        SceneKit.Set(BuffPanel, "elementPrefab", element);
         buffs.gameObject.SetActive(false);
     }
 
     static void BuildFeedback(Transform canvas)
     {
         FloatingTextLabel = DamageText("FloatingText", Color.white, new Color(1f, 1f, 1f, 0f));
-        Wire(UIManager, "FloatingTextPrefab", FloatingTextLabel.gameObject);
+        SceneKit.Set(UIManager, "FloatingTextPrefab", FloatingTextLabel.gameObject);
         FloatingTextLabel abilityText = DamageText("AbilityDamageText", new Color(1f, 0.5f, 0f), new Color(1f, 0.5f, 0f, 0f));
-        Wire(UIManager, "AbilityDamageTextPrefab", abilityText.gameObject);
+        SceneKit.Set(UIManager, "AbilityDamageTextPrefab", abilityText.gameObject);
 
         FeedbackObj = Prefab<FeedbackObj>("Feedback");
         string[] types = System.Enum.GetNames(typeof(FeedbackType));
@@ -247,38 +246,38 @@ public static partial class BaseScene
         {
             visuals[i] = SceneKit.Image(types[i], FeedbackObj.transform).gameObject;
         }
-        Wire(FeedbackObj, "typeVisuals", visuals);
-        Wire(FeedbackObj, "msgTxt", SceneKit.Text("Message", FeedbackObj.transform));
-        Wire(FeedbackObj, "cnvGrp", FeedbackObj.gameObject.AddComponent<CanvasGroup>());
-        Wire(UIManager, "feedbackObjPrefab", FeedbackObj.transform);
+        SceneKit.Set(FeedbackObj, "typeVisuals", visuals);
+        SceneKit.Set(FeedbackObj, "msgTxt", SceneKit.Text("Message", FeedbackObj.transform));
+        SceneKit.Set(FeedbackObj, "cnvGrp", FeedbackObj.gameObject.AddComponent<CanvasGroup>());
+        SceneKit.Set(UIManager, "feedbackObjPrefab", FeedbackObj.transform);
 
         AbilityFeedbackObj = Prefab<AbilityFeedbackObj>("AbilityFeedback");
-        Wire(AbilityFeedbackObj, "bg", SceneKit.Image("Background", AbilityFeedbackObj.transform));
-        Wire(AbilityFeedbackObj, "txt", SceneKit.Text("Text", AbilityFeedbackObj.transform));
-        Wire(AbilityFeedbackObj, "cnvGrp", AbilityFeedbackObj.gameObject.AddComponent<CanvasGroup>());
-        Wire(UIManager, "abilityFeedbackObj", AbilityFeedbackObj.transform);
-        Wire(UIManager, "abilityFeedbackHolder", SceneKit.Ui("AbilityFeedbackHolder", canvas));
+        SceneKit.Set(AbilityFeedbackObj, "bg", SceneKit.Image("Background", AbilityFeedbackObj.transform));
+        SceneKit.Set(AbilityFeedbackObj, "txt", SceneKit.Text("Text", AbilityFeedbackObj.transform));
+        SceneKit.Set(AbilityFeedbackObj, "cnvGrp", AbilityFeedbackObj.gameObject.AddComponent<CanvasGroup>());
+        SceneKit.Set(UIManager, "abilityFeedbackObj", AbilityFeedbackObj.transform);
+        SceneKit.Set(UIManager, "abilityFeedbackHolder", SceneKit.Ui("AbilityFeedbackHolder", canvas));
 
         FleetShipFeedbackObj = ShipFeedback<FleetShipFeedbackObj>("FleetFeedback", canvas);
-        Wire(UIManager, "feedbackObj", FleetShipFeedbackObj);
+        SceneKit.Set(UIManager, "feedbackObj", FleetShipFeedbackObj);
         TechnologyFeedbackObj = ShipFeedback<TechnologyFeedbackObj>("TechnologyFeedback", canvas);
 
         QuestFeedbackObj = SceneKit.Ui<QuestFeedbackObj>("QuestFeedback", canvas);
-        Wire(QuestFeedbackObj, "icon", SceneKit.Image("Icon", QuestFeedbackObj.transform));
-        Wire(QuestFeedbackObj, "cnvGrp", QuestFeedbackObj.gameObject.AddComponent<CanvasGroup>());
+        SceneKit.Set(QuestFeedbackObj, "icon", SceneKit.Image("Icon", QuestFeedbackObj.transform));
+        SceneKit.Set(QuestFeedbackObj, "cnvGrp", QuestFeedbackObj.gameObject.AddComponent<CanvasGroup>());
         QuestFeedbackObj.gameObject.SetActive(false);
 
         UpgradePanel = SceneKit.Ui<UpgradePanel>("UpgradePanel", canvas);
         UpgradePanel.Curve = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
-        Wire(UpgradePanel, "cnvGrp", UpgradePanel.gameObject.AddComponent<CanvasGroup>());
-        Wire(UpgradePanel, "shipImage", SceneKit.Image("Ship", UpgradePanel.transform));
+        SceneKit.Set(UpgradePanel, "cnvGrp", UpgradePanel.gameObject.AddComponent<CanvasGroup>());
+        SceneKit.Set(UpgradePanel, "shipImage", SceneKit.Image("Ship", UpgradePanel.transform));
         Sprite[] stages = new Sprite[5];
         for (int i = 0; i < stages.Length; i++)
         {
             stages[i] = SceneKit.Sprite("ShipUpgrade" + i);
         }
-        Wire(UpgradePanel, "upgradeSprites", stages);
-        Wire(UpgradePanel, "stateNameTxt", SceneKit.Text("StateName", UpgradePanel.transform));
+        SceneKit.Set(UpgradePanel, "upgradeSprites", stages);
+        SceneKit.Set(UpgradePanel, "stateNameTxt", SceneKit.Text("StateName", UpgradePanel.transform));
         UpgradePanel.gameObject.SetActive(false);
     }
 
@@ -290,23 +289,23 @@ public static partial class BaseScene
         label.rectTransform = text.rectTransform;
         label.colourCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
         label.speed = new Vector2(0f, 150f);
-        Wire(label, "defaultStartColor", start);
-        Wire(label, "defaultEndColor", end);
-        Wire(label, "critColor", Color.yellow);
-        Wire(label, "critEndColor", new Color(1f, 0.92f, 0.016f, 0f));
-        Wire(label, "startScale", Vector3.one);
-        Wire(label, "defaultEndScale", Vector3.one * 1.2f);
-        Wire(label, "critScale", Vector3.one * 1.6f);
+        SceneKit.Set(label, "defaultStartColor", start);
+        SceneKit.Set(label, "defaultEndColor", end);
+        SceneKit.Set(label, "critColor", Color.yellow);
+        SceneKit.Set(label, "critEndColor", new Color(1f, 0.92f, 0.016f, 0f));
+        SceneKit.Set(label, "startScale", Vector3.one);
+        SceneKit.Set(label, "defaultEndScale", Vector3.one * 1.2f);
+        SceneKit.Set(label, "critScale", Vector3.one * 1.6f);
         return label;
     }
 
     static T ShipFeedback<T>(string name, Transform canvas) where T : FleetShipFeedbackObj
     {
         T feedback = SceneKit.Ui<T>(name, canvas);
-        Wire(feedback, "icon", SceneKit.Image("Icon", feedback.transform));
-        Wire(feedback, "nameTxt", SceneKit.Text("Name", feedback.transform));
-        Wire(feedback, "glow", SceneKit.Image("Glow", feedback.transform));
-        Wire(feedback, "cnvGrp", feedback.gameObject.AddComponent<CanvasGroup>());
+        SceneKit.Set(feedback, "icon", SceneKit.Image("Icon", feedback.transform));
+        SceneKit.Set(feedback, "nameTxt", SceneKit.Text("Name", feedback.transform));
+        SceneKit.Set(feedback, "glow", SceneKit.Image("Glow", feedback.transform));
+        SceneKit.Set(feedback, "cnvGrp", feedback.gameObject.AddComponent<CanvasGroup>());
         feedback.gameObject.SetActive(false);
         return feedback;
     }
@@ -323,20 +322,5 @@ public static partial class BaseScene
         Image image = SceneKit.Image(name, parent);
         image.fillAmount = 1f;
         return image;
-    }
-
-    /// <summary>Sets a field the editor would set, private ones too (looked up through the base classes).</summary>
-    static void Wire(object target, string field, object value)
-    {
-        for (System.Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (info != null)
-            {
-                info.SetValue(target, value);
-                return;
-            }
-        }
-        throw new System.MissingFieldException(target.GetType().Name, field);
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -226,16 +225,7 @@ public static partial class BaseScene
             {
                 continue;
             }
-            FieldInfo field = null;
-            for (Type type = target.GetType(); type != null && field == null; type = type.BaseType)
-            {
-                field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            }
-            if (field == null)
-            {
-                throw new MissingFieldException(target.GetType().Name, name);
-            }
-            field.SetValue(target, value);
+            SceneKit.Set(target, name, value);
         }
     }
 }

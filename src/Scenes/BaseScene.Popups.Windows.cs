@@ -58,7 +58,7 @@ public static partial class BaseScene
         foreach (PopupsWindowSpec spec in popupsWindowSpecs)
         {
             PopUpWindow window = BuildPopupsWindow(p, spec);
-            PopupsKit.Set(manager, spec.Field, window);
+            SceneKit.Set(manager, spec.Field, window);
             PopUpWindows.Add(window);
         }
 
@@ -76,16 +76,16 @@ public static partial class BaseScene
 
         VoucherPopup voucher = BuildPopupsPlain<VoucherPopup>(p, "VoucherPopup", "POPUP_VOUCHER");
         manager.voucherPopup = VoucherPopup = voucher;
-        PopupsKit.Set(voucher, "InputTxt", SceneKit.Ui<TMP_InputField>("Input", voucher.transform));
-        PopupsKit.Set(voucher, "msgTxt", SceneKit.Text("Status", voucher.transform));
+        SceneKit.Set(voucher, "InputTxt", SceneKit.Ui<TMP_InputField>("Input", voucher.transform));
+        SceneKit.Set(voucher, "msgTxt", SceneKit.Text("Status", voucher.transform));
         PopupsKit.Button("RedeemBtn", voucher.transform, "BTN_REDEEM", voucher.VerifyVoucherCode);
         settingsVoucherBtn.onClick.AddPersistentListener(voucher.Show);
 
         FeedbackPopup feedback = BuildPopupsPlain<FeedbackPopup>(p, "FeedbackPopup", "POPUP_FEEDBACK");
         FeedbackPopup = feedback;
-        PopupsKit.Set(feedback, "InputTxt", SceneKit.Ui<TMP_InputField>("Input", feedback.transform));
-        PopupsKit.Set(feedback, "msgTxt", SceneKit.Text("Status", feedback.transform));
-        PopupsKit.Set(feedback, "mailer", feedback.gameObject.AddComponent<Mailer>());
+        SceneKit.Set(feedback, "InputTxt", SceneKit.Ui<TMP_InputField>("Input", feedback.transform));
+        SceneKit.Set(feedback, "msgTxt", SceneKit.Text("Status", feedback.transform));
+        SceneKit.Set(feedback, "mailer", feedback.gameObject.AddComponent<Mailer>());
         PopupsKit.Button("SendBtn", feedback.transform, "BTN_SEND", feedback.SendMail);
         settingsFeedbackBtn.onClick.AddPersistentListener(feedback.Show);
 
@@ -134,10 +134,10 @@ public static partial class BaseScene
         window.middleButton = PopupsKit.Button("MiddleBtn", state2.transform, spec.Middle);
         window.middleButtonText = PopupsKit.ButtonLabel(window.middleButton);
 
-        PopupsKit.Set(window, "state_1", state1);
-        PopupsKit.Set(window, "state_2", state2);
-        PopupsKit.Set(window, "canRefuse", spec.CanRefuse);
-        PopupsKit.Set(window, "hasAd", spec.HasAd);
+        SceneKit.Set(window, "state_1", state1);
+        SceneKit.Set(window, "state_2", state2);
+        SceneKit.Set(window, "canRefuse", spec.CanRefuse);
+        SceneKit.Set(window, "hasAd", spec.HasAd);
         return window;
     }
 
@@ -156,11 +156,11 @@ public static partial class BaseScene
     {
         GenericPopup popup = PopupsKit.Window<GenericPopup>(name, parent);
         Transform g = popup.transform;
-        PopupsKit.Set(popup, "popupIcon", SceneKit.Image("Icon", g));
-        PopupsKit.Set(popup, "titleTxt", SceneKit.Text("Title", g));
-        PopupsKit.Set(popup, "popupMsg", SceneKit.Text("Message", g));
+        SceneKit.Set(popup, "popupIcon", SceneKit.Image("Icon", g));
+        SceneKit.Set(popup, "titleTxt", SceneKit.Text("Title", g));
+        SceneKit.Set(popup, "popupMsg", SceneKit.Text("Message", g));
         Button button = PopupsKit.Button("Btn", g, buttonKey, onClick ?? popup.Hide);
-        PopupsKit.Set(popup, "buttonTxt", PopupsKit.ButtonLabel(button));
+        SceneKit.Set(popup, "buttonTxt", PopupsKit.ButtonLabel(button));
         PopupsKit.Modal(popup, button);
         GenericPopups.Add(popup);
         return popup;
@@ -176,8 +176,8 @@ public static partial class BaseScene
         askAgain.isOn = false;
         askAgain.onValueChanged.AddPersistentListener(popup.ToggleChanged);
         PopupsKit.Label("Label", askAgain.transform, "POPUP_NOTIF_DONT_ASK");
-        PopupsKit.Set(popup, "askAgainToggle", askAgain);
-        PopupsKit.Set(popup, "Type", type);
+        SceneKit.Set(popup, "askAgainToggle", askAgain);
+        SceneKit.Set(popup, "Type", type);
         PopupsKit.Button("YesBtn", n, "BTN_YES", popup.YesHandler);
         PopupsKit.Modal(popup, PopupsKit.Button("NoBtn", n, "BTN_NO", popup.NoHandler));
         NotificationPopups.Add(popup);

@@ -75,7 +75,7 @@ public static partial class BaseScene
         MenuScreenBtn achievementBtn = achievements.gameObject.AddComponent<MenuScreenBtn>();
         GameObject alert = SceneKit.Image("Alert", achievements.transform).gameObject;
         alert.SetActive(false);
-        PopupsKit.Set(achievementBtn, "notifObj", alert);
+        SceneKit.Set(achievementBtn, "notifObj", alert);
 
         PopupsKit.Button("SettingsBtn", m, "MENU_SETTINGS", menu.ShowSettings);
         PopupsKit.Button("HelpBtn", m, "MENU_HELP", menu.ShowHelp);
@@ -108,7 +108,7 @@ public static partial class BaseScene
         }
         foreach (var field in fields)
         {
-            PopupsKit.Set(menu, field.Key, field.Value);
+            SceneKit.Set(menu, field.Key, field.Value);
         }
     }
 
@@ -138,8 +138,8 @@ public static partial class BaseScene
             int option = i;
             Button quality = PopupsKit.Button(qualities[i] + "QBtn", s, "SETTINGS_QUALITY_" + qualities[i].ToUpper());
             quality.onClick.AddListener(() => menu.SetQuality(option));
-            PopupsKit.Set(menu, qualities[i].ToLower() + "QBtn", quality.GetComponent<Image>());
-            PopupsKit.Set(menu, qualities[i].ToLower() + "Txt", PopupsKit.ButtonLabel(quality));
+            SceneKit.Set(menu, qualities[i].ToLower() + "QBtn", quality.GetComponent<Image>());
+            SceneKit.Set(menu, qualities[i].ToLower() + "Txt", PopupsKit.ButtonLabel(quality));
         }
 
         settingsVoucherBtn = PopupsKit.Button("VoucherBtn", s, "SETTINGS_VOUCHER");
@@ -149,14 +149,14 @@ public static partial class BaseScene
         Button close = PopupsKit.Button("CloseBtn", s, "BTN_CLOSE", menu.ShowSettings);
         PopupsKit.Modal(panel, close);
 
-        PopupsKit.Set(menu, "sfxBtn", settingsSfxBtn.GetComponent<Image>());
-        PopupsKit.Set(menu, "musicBtn", settingsMusicBtn.GetComponent<Image>());
-        PopupsKit.Set(menu, "notifBtn", notif.GetComponent<Image>());
-        PopupsKit.Set(menu, "dailyBossNotifBtn", bossNotif.GetComponent<Image>());
-        PopupsKit.Set(menu, "fbBtn", fb);
-        PopupsKit.Set(menu, "fbBtnTxt", fbText);
-        PopupsKit.Set(menu, "qualitySelector", selector);
-        PopupsKit.Set(menu, "buildVersionTxt", version);
+        SceneKit.Set(menu, "sfxBtn", settingsSfxBtn.GetComponent<Image>());
+        SceneKit.Set(menu, "musicBtn", settingsMusicBtn.GetComponent<Image>());
+        SceneKit.Set(menu, "notifBtn", notif.GetComponent<Image>());
+        SceneKit.Set(menu, "dailyBossNotifBtn", bossNotif.GetComponent<Image>());
+        SceneKit.Set(menu, "fbBtn", fb);
+        SceneKit.Set(menu, "fbBtnTxt", fbText);
+        SceneKit.Set(menu, "qualitySelector", selector);
+        SceneKit.Set(menu, "buildVersionTxt", version);
         return panel;
     }
 
@@ -176,11 +176,11 @@ public static partial class BaseScene
             PopupsKit.Label("Title", page, "HELP_TITLE_" + i);
             PopupsKit.Label("Text", page, "HELP_TEXT_" + i);
         }
-        PopupsKit.Set(help, "scrollingPanel", strip);
-        PopupsKit.Set(help, "totalPages", pages);
-        PopupsKit.Set(help, "nextBtn", PopupsKit.Button("NextBtn", h, "BTN_NEXT", help.MoveToNext));
-        PopupsKit.Set(help, "previousBtn", PopupsKit.Button("PreviousBtn", h, "BTN_PREVIOUS", help.MoveToPrevious));
-        PopupsKit.Set(help, "wikiBtn", PopupsKit.Button("WikiBtn", h, "HELP_WIKI", help.GoToWiki));
+        SceneKit.Set(help, "scrollingPanel", strip);
+        SceneKit.Set(help, "totalPages", pages);
+        SceneKit.Set(help, "nextBtn", PopupsKit.Button("NextBtn", h, "BTN_NEXT", help.MoveToNext));
+        SceneKit.Set(help, "previousBtn", PopupsKit.Button("PreviousBtn", h, "BTN_PREVIOUS", help.MoveToPrevious));
+        SceneKit.Set(help, "wikiBtn", PopupsKit.Button("WikiBtn", h, "HELP_WIKI", help.GoToWiki));
         PopupsKit.Modal(help, PopupsKit.Button("CloseBtn", h, "BTN_CLOSE", menu.ShowHelp));
         return help.GetComponent<Animator>();
     }
@@ -223,12 +223,12 @@ public static partial class BaseScene
     {
         StatStrip strip = SceneKit.Ui<StatStrip>(name, parent);
         PopupsKit.Label("Name", strip.transform, "STATS_" + name.ToUpper());
-        PopupsKit.Set(strip, "result", SceneKit.Text("Value", strip.transform));
-        PopupsKit.Set(strip, "achType", AchievementType.None);
-        PopupsKit.Set(strip, "statType", CurrentStatType.None);
+        SceneKit.Set(strip, "result", SceneKit.Text("Value", strip.transform));
+        SceneKit.Set(strip, "achType", AchievementType.None);
+        SceneKit.Set(strip, "statType", CurrentStatType.None);
         if (typeField != null)
         {
-            PopupsKit.Set(strip, typeField, type);
+            SceneKit.Set(strip, typeField, type);
         }
         StatStrips.Add(strip);
     }
@@ -257,12 +257,12 @@ public static partial class BaseScene
             marks[i] = SceneKit.Image("Collected", day.transform).gameObject;
             marks[i].SetActive(false);
         }
-        PopupsKit.Set(panel, "dayRewardTxts", rewards);
-        PopupsKit.Set(panel, "dayBGs", backgrounds);
-        PopupsKit.Set(panel, "dayCollectedMarks", marks);
-        PopupsKit.Set(panel, "todaySprite", SceneKit.Sprite("DayToday"));
-        PopupsKit.Set(panel, "otherDaySprite", SceneKit.Sprite("DayOther"));
-        PopupsKit.Set(panel, "fightButton", PopupsKit.Button("FightBtn", d, "BTN_FIGHT"));
+        SceneKit.Set(panel, "dayRewardTxts", rewards);
+        SceneKit.Set(panel, "dayBGs", backgrounds);
+        SceneKit.Set(panel, "dayCollectedMarks", marks);
+        SceneKit.Set(panel, "todaySprite", SceneKit.Sprite("DayToday"));
+        SceneKit.Set(panel, "otherDaySprite", SceneKit.Sprite("DayOther"));
+        SceneKit.Set(panel, "fightButton", PopupsKit.Button("FightBtn", d, "BTN_FIGHT"));
         PopupsKit.Modal(panel, PopupsKit.Button("CloseBtn", d, "BTN_CLOSE", panel.Hide));
     }
 
@@ -272,12 +272,12 @@ public static partial class BaseScene
         ProcessingScreen screen = SceneKit.Ui<ProcessingScreen>("Processing", Canvas.transform);
         screen.gameObject.SetActive(false);
         ProcessingScreen = screen;
-        PopupsKit.Set(screen, "cnvGrp", screen.gameObject.AddComponent<CanvasGroup>());
-        PopupsKit.Set(screen, "staticCircle", SceneKit.Image("StaticCircle", screen.transform));
-        PopupsKit.Set(screen, "rotatingCircle", SceneKit.Image("RotatingCircle", screen.transform));
-        PopupsKit.Set(screen, "msgTxt", SceneKit.Text("Message", screen.transform));
-        PopupsKit.Set(screen, "processingColor", Color.white);
-        PopupsKit.Set(screen, "successColor", Color.green);
-        PopupsKit.Set(screen, "failedColor", Color.red);
+        SceneKit.Set(screen, "cnvGrp", screen.gameObject.AddComponent<CanvasGroup>());
+        SceneKit.Set(screen, "staticCircle", SceneKit.Image("StaticCircle", screen.transform));
+        SceneKit.Set(screen, "rotatingCircle", SceneKit.Image("RotatingCircle", screen.transform));
+        SceneKit.Set(screen, "msgTxt", SceneKit.Text("Message", screen.transform));
+        SceneKit.Set(screen, "processingColor", Color.white);
+        SceneKit.Set(screen, "successColor", Color.green);
+        SceneKit.Set(screen, "failedColor", Color.red);
     }
 }

@@ -71,17 +71,11 @@ public static class LoaderScene
         Button button = template.gameObject.AddComponent<Button>();
         button.onClick.AddPersistentListener(languageBtn.SetLanguage);
 
-        SetField(panel, "btnParent", buttons);
-        SetField(panel, "languageBtnPrefab", template.gameObject);
-        SetField(panel, "unSelectedImg", SceneKit.Sprite("LanguageBtnOff"));
-        SetField(panel, "selectedImg", SceneKit.Sprite("LanguageBtnOn"));
+        SceneKit.Set(panel, "btnParent", buttons);
+        SceneKit.Set(panel, "languageBtnPrefab", template.gameObject);
+        SceneKit.Set(panel, "unSelectedImg", SceneKit.Sprite("LanguageBtnOff"));
+        SceneKit.Set(panel, "selectedImg", SceneKit.Sprite("LanguageBtnOn"));
         root.gameObject.SetActive(false);
         return panel;
-    }
-
-    /// <summary>Sets a [SerializeField] private field, as the inspector does.</summary>
-    public static void SetField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
     }
 }

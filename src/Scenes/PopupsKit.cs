@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;
@@ -14,22 +13,6 @@ public static class PopupsKit
 {
     /// <summary>Length of a window's closing animation; the window is hidden when it ends.</summary>
     public const float CloseTime = 0.25f;
-
-    /// <summary>Sets a serialized field, private ones too, as the inspector does.</summary>
-    public static void Set(object target, string field, object value)
-    {
-        const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo info = type.GetField(field, flags);
-            if (info != null)
-            {
-                info.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
-    }
 
     /// <summary>A text showing the string of the key, shown again in the new language when the language changes.</summary>
     public static TextMeshProUGUI Label(string name, Transform parent, string key)

@@ -5,7 +5,8 @@
 //   wait S       let S seconds of game time pass
 //   show         print the texts on screen (active text components), with their object paths
 //   buttons      print the paths of the active buttons
-//   quit         send OnApplicationPause(true) and OnApplicationQuit, then exit (also at the end of input)
+//   quit         send OnApplicationPause(true) and OnApplicationQuit (the game saves, locally and to the server),
+//                then exit (also at the end of input)
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -129,10 +130,15 @@ public static class Program
         return path;
     }
 
+    /// <summary>
+    /// As a phone does: the app goes to the background, then is closed. After each message a few seconds of
+    /// frames let the game's pending work finish (its cloud save waits two seconds before it is sent).
+    /// </summary>
     static void Quit()
     {
         EngineLoop.SendApplicationPause(true);
+        EngineLoop.Run(3f, FrameTime);
         EngineLoop.SendApplicationQuit();
-        EngineLoop.Step(FrameTime);
+        EngineLoop.Run(3f, FrameTime);
     }
 }
