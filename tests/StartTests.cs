@@ -66,7 +66,7 @@ public class StartTests
     }
 
     /// <summary>The log lines of this test, kept to check that nothing went wrong on the way.</summary>
-    static StringWriter CaptureLog()
+    internal static StringWriter CaptureLog()
     {
         StringWriter log = new StringWriter();
         Debug.Output = log;
@@ -76,7 +76,7 @@ public class StartTests
     /// <summary>
     /// No error on the way, except the one the game itself logs when a new player has no cloud save yet.
     /// </summary>
-    static void AssertNoErrors(StringWriter log)
+    internal static void AssertNoErrors(StringWriter log)
     {
         string[] errors = log.ToString().Split('\n')
             .Where(l => (l.StartsWith("ERROR") || l.StartsWith("EXCEPTION")) && !l.StartsWith("ERROR: No Online Data"))
@@ -84,7 +84,7 @@ public class StartTests
         Assert.True(errors.Length == 0, string.Join("\n", errors));
     }
 
-    static string NewDataFolder()
+    internal static string NewDataFolder()
     {
         return Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
     }
@@ -94,7 +94,7 @@ public class StartTests
     /// GAME_DATA_DIR points at the folder, and scene "Loader" loads. A new player picks English on the
     /// language panel; a returning one must not see it. Returns once the game has loaded.
     /// </summary>
-    static void Boot(string folder, bool newPlayer)
+    internal static void Boot(string folder, bool newPlayer)
     {
         // Scripts that reach for a manager while being destroyed make a new one; those go in the next round.
         for (int round = 0; round < 5; round++)
@@ -157,7 +157,7 @@ public class StartTests
     }
 
     /// <summary>Runs frames until the condition holds; false if it does not within the seconds.</summary>
-    static bool RunUntil(Func<bool> condition, float seconds)
+    internal static bool RunUntil(Func<bool> condition, float seconds)
     {
         for (float t = 0f; t < seconds; t += FrameTime)
         {
@@ -171,7 +171,7 @@ public class StartTests
     }
 
     /// <summary>Taps the middle of the screen, four times a second, until the condition holds.</summary>
-    static void TapUntil(Func<bool> condition, string failure)
+    internal static void TapUntil(Func<bool> condition, string failure)
     {
         for (int i = 0; i < 120 && !condition(); i++)
         {
