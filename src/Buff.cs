@@ -65,7 +65,7 @@ public class Buff : AbilityBase
         // The applied value is saved so cooldown removes exactly what was added, even if the level
         // changes during the effect.
         AffectedValue = CurrentStatValue;
-        GameManager.Instance.GameBonuses.BonusAllCriticalDamageMultiplier += AffectedValue;
+        GameManager.Instance.GameBonuses.BonusAllCriticalDamageMultiplierFromAbility += AffectedValue;
         // The percentage becomes a fraction. Example: 20 adds 0.2.
         GameManager.Instance.GameBonuses.BonusAllASMultiplier += AttackSpeedIncreasePercentage / 100f;
         
@@ -83,7 +83,7 @@ public class Buff : AbilityBase
         
         // This must stay paired with TriggerEffect; re-triggering during an effect does not add
         // twice but can replace AffectedValue.
-        GameManager.Instance.GameBonuses.BonusAllCriticalDamageMultiplier -= AffectedValue;
+        GameManager.Instance.GameBonuses.BonusAllCriticalDamageMultiplierFromAbility -= AffectedValue;
         GameManager.Instance.GameBonuses.BonusAllASMultiplier -= AttackSpeedIncreasePercentage / 100f;
         AudioManager.Instance.StopClip(AudioConstants.SFX_ABILITY_OVERDRIVE);
     }

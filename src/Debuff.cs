@@ -83,7 +83,7 @@ public class Debuff : AbilityBase
         AffectedValue = (float)CurrentStatValue / 100f;
         // AffectedValue is stored so TriggerCooldown subtracts exactly what was added, even if the
         // level changed meanwhile.
-        GameManager.Instance.GameBonuses.BonusAllCriticalRate += AffectedValue;
+        GameManager.Instance.GameBonuses.BonusAllCriticalRateFromAbility += AffectedValue;
 
         // This increment must be paired with the equal decrement in TriggerCooldown, or the
         // multiplier drifts upward each use.
@@ -104,7 +104,7 @@ public class Debuff : AbilityBase
 
         // Removes the same amount added in TriggerEffect; the order of these two undo steps does
         // not matter.
-        GameManager.Instance.GameBonuses.BonusAllCriticalRate -= AffectedValue;
+        GameManager.Instance.GameBonuses.BonusAllCriticalRateFromAbility -= AffectedValue;
 
         EnemyShipManager.Instance.DamageAmplificationMultipler -= (float)DamageAmplificationPercentage / 100;
     }

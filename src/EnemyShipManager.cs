@@ -407,9 +407,9 @@ public class EnemyShipManager : Singleton<EnemyShipManager>, ISaveable
                 Singleton<GameManager>.Instance.gameQuality = QualityMode.High;
             }
 
-            // A previous sector is unloaded only when one was loaded (-1 means none) and the
-            // sector actually changes.
-            if (currentLoadedSector != -1 && sectorNumber != currentLoadedSector)
+            // A previous sector is unloaded whenever one was loaded (-1 means none), the same one
+            // too, since it is loaded again below.
+            if (currentLoadedSector != -1)
             {
                 UnloadPreviousSector();
             }

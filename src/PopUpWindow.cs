@@ -141,6 +141,7 @@ public class PopUpWindow : Popup
 
             Singleton<CoinSpawner>.Instance.Explode(
                 Singleton<EnemyShipManager>.Instance.GetEnemyShipGoldValue(), -1);
+            Singleton<QTEManager>.Instance.DestroyQTE();
         }
 
         Hide();

@@ -111,6 +111,7 @@ public class StartTests
             EngineLoop.Step(FrameTime);
         }
         ForgetStaticListeners();
+        ForgetPendingWork();
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", folder);
 
         SceneManager.LoadScene("Loader");
@@ -144,6 +145,25 @@ public class StartTests
                 if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsInitOnly && !field.IsLiteral && !type.ContainsGenericParameters)
                 {
                     field.SetValue(null, null);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Tweens and delayed calls still running, and server answers still on their way, belong to the previous
+    /// run; a new process starts without them.
+    /// </summary>
+    static void ForgetPendingWork()
+    {
+        foreach (string name in new[] { "DG.Tweening.TweenManager", "StubServices.LaterFrame" })
+        {
+            foreach (FieldInfo field in typeof(EngineLoop).Assembly.GetType(name).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+            {
+                MethodInfo clear = field.FieldType.GetMethod("Clear", Type.EmptyTypes);
+                if (clear != null)
+                {
+                    clear.Invoke(field.GetValue(null), null);
                 }
             }
         }

@@ -1,0 +1,190 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The upgrade jobs played through the dock as the scene code joins it: the main ship and its
+/// modules, the fleet, the abilities, and a press that cannot be paid.
+/// </summary>
+public class UpgradeTests
+{
+    const string ShipStrip = "Canvas/BottomPanel/Lists/ShipList/Content/ShipStrip/";
+    const string FleetStrip = "Canvas/BottomPanel/Lists/FleetList/Content/FleetStrip(Clone)/";
+
+    static void GiveGold(double amount)
+    {
+        CurrencyManager.Instance.Gold.IncrementHidden(amount);
+        CurrencyManager.Instance.Gold.IncrementVisual(amount);
+        EngineLoop.Step(1f / 30f);
+    }
+
+    static PlayerShip Ship
+    {
+        get { return GameManager.Instance.PlayerShipObject; }
+    }
+
+    [Fact]
+    public void MainShipBuysOneAndBulkLevelsThenTakesAModule()
+    {
+        StringWriter log = StartTests.CaptureLog();
+        StartTests.Boot(StartTests.NewDataFolder(), true);
+        Assert.True(StartTests.RunUntil(() => Ship.HasSpawned, 5f));
+        GiveGold(1000d);
+
+        double gold = CurrencyManager.Instance.Gold.Hidden;
+        double cost = Ship.NextUpgradeCost;
+        double damage = Ship.GetCurrentLevelDamage();
+        Assert.True(Program.Click(ShipStrip + "UpgradeButtons/UpgradeBtn"));
+        Assert.Equal(2, (int)Ship.LevelData.CurrentLevel);
+        Assert.Equal(gold - cost, (double)CurrencyManager.Instance.Gold.Hidden);
+        Assert.True(Ship.GetCurrentLevelDamage() > damage);
+
+        // A second press within a second offers the bulk buttons.
+        Assert.True(Program.Click(ShipStrip + "UpgradeButtons/UpgradeBtn"));
+        EngineLoop.Step(1f / 30f);
+        int level = Ship.LevelData.CurrentLevel;
+        gold = CurrencyManager.Instance.Gold.Hidden;
+        Assert.True(Program.Click(ShipStrip + "UpgradeButtons/MiniUpgradeBtn"));
+        Assert.True(Ship.LevelData.CurrentLevel > level + 5, "bulk bought " + (Ship.LevelData.CurrentLevel - level));
+        Assert.True(CurrencyManager.Instance.Gold.Hidden < gold);
+
+        // At the milestone the press offers two modules; the left one's bonus applies.
+        GiveGold(1e9);
+        Ship.Upgrade(25 - Ship.LevelData.CurrentLevel);
+        EngineLoop.Step(1f / 30f);
+        Assert.Equal(PlayerShipState.Milestone, Ship.CurrentState);
+        damage = Ship.GetCurrentLevelDamage();
+        Assert.True(Program.Click(ShipStrip + "UpgradeButtons/UpgradeBtn"));
+        Assert.True(Program.Click(ShipStrip + "ModuleButtons/LeftModuleBtn"));
+        Assert.Equal(1, (int)Ship.ModuleHandlerObject.ActivatedModules);
+        Assert.True(Ship.GetCurrentLevelDamage() > damage, "the module gave no damage");
+        StartTests.AssertNoErrors(log);
+    }
+
+    [Fact]
+    public void FleetShipUnlocksLevelsTakesItsPerkAndFires()
+    {
+        StringWriter log = StartTests.CaptureLog();
+        StartTests.Boot(StartTests.NewDataFolder(), true);
+        Assert.True(StartTests.RunUntil(() => Ship.HasSpawned, 5f));
+        Ship.Upgrade(10);
+        // The fleet list counts its rows on each change of gold, after the rows have looked at it.
+        GiveGold(1e6);
+        GiveGold(1d);
+        EngineLoop.Step(1f / 30f);
+        Assert.True(Program.Click("Canvas/BottomPanel/FleetTab"));
+        EngineLoop.Step(1f / 30f);
+
+        FleetShip fleetShip = FleetManager.Instance.Ships[0];
+        double gold = CurrencyManager.Instance.Gold.Hidden;
+        Assert.True(Program.Click(FleetStrip + "Buttons/UpgradeBtn"), "no unlock button");
+        Assert.Equal(FleetShipState.Normal, fleetShip.CurrentState);
+        Assert.True(CurrencyManager.Instance.Gold.Hidden < gold);
+
+        int level = fleetShip.LevelData.CurrentLevel;
+        EngineLoop.Run(1.5f, 1f / 30f);
+        Assert.True(Program.Click(FleetStrip + "Buttons/UpgradeBtn"));
+        Assert.Equal(level + 1, (int)fleetShip.LevelData.CurrentLevel);
+
+        fleetShip.UpgradeUntilNextMilestone();
+        fleetShip.CheckState();
+        EngineLoop.Step(1f / 30f);
+        Assert.Equal(FleetShipState.PerkUpgrade, fleetShip.CurrentState);
+        Assert.True(Program.Click(FleetStrip + "Buttons/UpgradeBtn"));
+        Assert.True(fleetShip.Perks[0].IsActivated);
+        Assert.Equal(1, fleetShip.unlockedPerks);
+
+        // The dock shows the fleet's DPS.
+        StartTests.TapUntil(() => EnemyShipManager.Instance.EnemyShipObject.HasSpawned, "no enemy came");
+        EngineLoop.Run(1f, 1f / 30f);
+        Assert.True(StartTests.RunUntil(() => FleetManager.Instance.EffectiveDPS > 0d, 10f), "no fleet DPS");
+        Assert.True(StartTests.RunUntil(() => Program.ShownTexts().Exists(t => t.StartsWith("Canvas/BottomPanel/DPSText") && !t.EndsWith(" 0")), 5f),
+            "the dock shows no fleet DPS");
+
+        Assert.True(Program.Click(FleetStrip + "InfoBtn"));
+        EngineLoop.Step(1f / 30f);
+        Assert.True(BaseScene.FleetShipPanel.gameObject.activeInHierarchy);
+        Assert.Contains("Canvas/FleetShipPanel/Name: " + Language.Get(fleetShip.Name), Program.ShownTexts());
+        StartTests.AssertNoErrors(log);
+    }
+
+    [Fact]
+    public void APressThatCannotBePaidChangesNothing()
+    {
+        StringWriter log = StartTests.CaptureLog();
+        StartTests.Boot(StartTests.NewDataFolder(), true);
+        Assert.True(StartTests.RunUntil(() => Ship.HasSpawned, 5f));
+        Ship.Upgrade(14);
+        AbilityBase laser = AbilityManager.Instance.Abilities[0];
+        GiveGold(System.Math.Min(Ship.NextUpgradeCost, laser.UpgradeCost) - 1d - CurrencyManager.Instance.Gold.Hidden);
+        double gold = CurrencyManager.Instance.Gold.Hidden;
+
+        Assert.False(Program.Click(ShipStrip + "UpgradeButtons/UpgradeBtn"));
+        Assert.False(Program.Click("Canvas/BottomPanel/Lists/ShipList/Content/LaserStrip/UpgradeBtn"));
+        Assert.Equal(15, (int)Ship.LevelData.CurrentLevel);
+        Assert.Equal(0, (int)laser.CurrentLevel);
+        Assert.Equal(gold, (double)CurrencyManager.Instance.Gold.Hidden);
+        StartTests.AssertNoErrors(log);
+    }
+
+    [Fact]
+    public void AbilitiesUnlockUpgradeAndRunTheirEffectAndCooldown()
+    {
+        StringWriter log = StartTests.CaptureLog();
+        StartTests.Boot(StartTests.NewDataFolder(), true);
+        Assert.True(StartTests.RunUntil(() => Ship.HasSpawned, 5f));
+        Ship.Upgrade(49);
+        GiveGold(1e9);
+        const string list = "Canvas/BottomPanel/Lists/ShipList/Content/";
+
+        Buff buff = AbilityManager.Instance.BuffAbility;
+        double gold = CurrencyManager.Instance.Gold.Hidden;
+        Assert.True(Program.Click(list + "BuffStrip/UpgradeBtn"));
+        Assert.Equal(1, (int)buff.CurrentLevel);
+        Assert.True(CurrencyManager.Instance.Gold.Hidden < gold);
+        float stat = buff.CurrentStatValue;
+        Assert.True(Program.Click(list + "BuffStrip/UpgradeBtn"));
+        Assert.Equal(2, (int)buff.CurrentLevel);
+        Assert.True(buff.CurrentStatValue > stat);
+        EngineLoop.Step(1f / 30f);
+        Assert.Equal(AbilityState.Available, buff.CurrentAbilityState);
+
+        // Used from its icon: the bonus holds for the effect time, then the cooldown runs.
+        Bonuses bonuses = GameManager.Instance.GameBonuses;
+        Assert.True(Program.Click("Canvas/AbilityPanel/Buff"));
+        Assert.Equal(AbilityState.Effect, buff.CurrentAbilityState);
+        Assert.Equal((float)buff.CurrentStatValue, bonuses.BonusAllCriticalDamageMultiplierFromAbility);
+        Assert.True(bonuses.BonusAllASMultiplier > 0f);
+        Assert.False(Program.Click("Canvas/AbilityPanel/Buff"));
+        Assert.True(StartTests.RunUntil(() => buff.CurrentAbilityState == AbilityState.Cooldown, buff.CurrentEffectTime + 1f));
+        Assert.Equal(0f, bonuses.BonusAllCriticalDamageMultiplierFromAbility);
+        // The full cooldown starts when the effect ends.
+        float cooldown = buff.CurrentCooldownTime;
+        Assert.InRange(cooldown, (float)buff.EffectiveCooldownTime - 0.1f, (float)buff.EffectiveCooldownTime);
+        Assert.False(Program.Click("Canvas/AbilityPanel/Buff"));
+        EngineLoop.Run(1f, 1f / 30f);
+        Assert.InRange((float)buff.CurrentCooldownTime, cooldown - 1.1f, cooldown - 0.9f);
+        // The shop's refresh ends the cooldown.
+        buff.RefreshCooldown();
+        EngineLoop.Step(1f / 30f);
+        Assert.Equal(AbilityState.Available, buff.CurrentAbilityState);
+
+        // The short use a bonus box gives shows an entry in the buff panel while it lasts.
+        buff.UseSastaAbility();
+        EngineLoop.Step(1f / 30f);
+        Assert.Contains(Program.ShownTexts(), t => t.StartsWith("Canvas/BuffPanel/") && t.Contains(Language.Get(buff.AbilityName)));
+
+        // Golden enemy and auto-tapper (bought in the shop) do their work while they last.
+        AbilityManager.Instance.GoldenEnemyAbility.UseAbility();
+        Assert.True(EnemyShipManager.Instance.ForcedGoldenEnemySpawn);
+        int taps = 0;
+        InputHandler.Instance.OnScreenTappedEvent += position => taps++;
+        AbilityManager.Instance.AutoTapperAbility.UseAbility();
+        Input.SetPointer(new Vector3(540f, 960f, 0f), true);
+        EngineLoop.Run(1f, 1f / 30f);
+        Input.SetPointer(new Vector3(540f, 960f, 0f), false);
+        EngineLoop.Step(1f / 30f);
+        Assert.True(taps > 10, "the auto-tapper tapped " + taps + " times");
+        StartTests.AssertNoErrors(log);
+    }
+}
