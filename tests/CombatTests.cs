@@ -57,6 +57,11 @@ public class CombatTests
         StringWriter log = BootToFirstEnemy();
         PlayerShip ship = GameManager.Instance.PlayerShipObject;
         double damage = ship.GetCurrentLevelDamage();
+        // No chance crit on the first shot (the ship's base rate is 1 %).
+        ship.LevelData.BaseCriticalRate = 0f;
+        // No shot of the taps before still in flight.
+        RunUntil(() => !Object.FindObjectsOfType<Projectile>().Any(p => p.gameObject.activeInHierarchy), 3f);
+        Assert.True(Enemies.EnemyShipObject.HasSpawned);
         // A tougher enemy, so that both shots land on the same one.
         Enemies.HealthData.MaximumHealth = 1000d;
         Enemies.HealthData.CurrentHealth = 1000d;
