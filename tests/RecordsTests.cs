@@ -1,0 +1,118 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GameAnalyticsSDK;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Object = UnityEngine.Object;
+using static StartTests;
+
+/// <summary>
+/// The record-keeping jobs: achievements, analytics events and segments, cheat reports, daily logins and the
+/// loading tips, played through the scenes as the host plays them.
+/// </summary>
+public class RecordsTests
+{
+    const string ClaimButton = "Canvas/AchievementPanel/List/AchievementStrip(Clone)/ClaimButton";
+
+    static bool Recorded(string gameAnalyticsEvent)
+    {
+        return GameAnalytics.RecordedEvents.Contains(gameAnalyticsEvent);
+    }
+
+    /// <summary>Lets the crystals and delayed work of the test finish, then checks the log.</summary>
+    static void Settle(StringWriter log)
+    {
+        EngineLoop.Run(3f, 1f / 30f);
+        AssertNoErrors(log);
+    }
+
+    /// <summary>A player quits as a phone closes the app, and starts the game again.</summary>
+    static void Restart()
+    {
+        string folder = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+        EngineLoop.SendApplicationPause(true);
+        EngineLoop.SendApplicationQuit();
+        EngineLoop.Run(3f, 1f / 30f);
+        Boot(folder, false);
+    }
+
+    [Fact]
+    public void TappingUnlocksTheTapperAchievementWhoseClaimAfterARestartPaysCrystals()
+    {
+        StringWriter log = CaptureLog();
+        Boot(NewDataFolder(), true);
+        SpaceTitanAchievement tapper = AchievementManager.Instance.Achievements.Find(a => a.Type == AchievementType.Tapper);
+        for (int i = 0; i < 100; i++)
+        {
+            Program.Tap(new Vector3(540f, 960f, 0f));
+        }
+        Assert.True(tapper.completed, "100 taps did not unlock the tapper achievement: " + tapper.Progress);
+
+        // The cloud save, which keeps no completed flag, is the one taken on the restart.
+        Restart();
+        tapper = AchievementManager.Instance.Achievements.Find(a => a.Type == AchievementType.Tapper);
+        Assert.True(Program.Click("Canvas/MenuButton"));
+        Assert.True(Program.Click("Canvas/Menu/AchievementsBtn"));
+        double crystals = CurrencyManager.Instance.Crystals.Hidden;
+        Assert.True(Program.Click(ClaimButton), "no claimable achievement");
+        Assert.Equal(crystals + 5d, (double)CurrencyManager.Instance.Crystals.Hidden);
+        Assert.Equal(1, (int)tapper.Level);
+        Assert.False(Program.Click(ClaimButton));
+        Assert.Contains(Program.ShownTexts(), t => t.EndsWith("/AchievementStrip(Clone)/Description: Tap 1,000 times"));
+        Assert.True(Recorded("design:AchievementEvent:Claimed"));
+        Settle(log);
+    }
+
+    [Fact]
+    public void LoaderEventsAndThePlayersSegmentsReachGameAnalyticsOnceLoggedIn()
+    {
+        StringWriter log = CaptureLog();
+        GameAnalytics.RecordedEvents.Clear();
+        Boot(NewDataFolder(), true);
+
+        // Raised in the loader before any login, sent under the player's id once the game loaded.
+        Assert.Equal(LoginHandler.Instance.PlayFabID, GameAnalytics.CustomId);
+        Assert.True(Recorded("design:UIEvent:FirstLangugagePanelSeen"));
+        Assert.True(Recorded("design:UIEvent:FirstLangugageSelected:en"), string.Join("\n", GameAnalytics.RecordedEvents));
+        // The title data's segments give one dimension each.
+        Assert.Equal("NoComic", GameAnalytics.CustomDimension01);
+        Assert.Equal("Single", GameAnalytics.CustomDimension02);
+        Assert.Equal("0", GameAnalytics.CustomDimension03);
+        Settle(log);
+    }
+
+    [Fact]
+    public void ADetectedSpeedHackIsReportedToTheServer()
+    {
+        StringWriter log = CaptureLog();
+        Boot(NewDataFolder(), true);
+        AntiCheatHandler.Instance.TriggerSpeedHack = true;
+        Assert.True(RunUntil(() => PlayFab.LocalServer.GetPlayer().CloudScriptCalls.Any(c => c.FunctionName == "CheatDetected"), 1f),
+            "no cheat report reached the server");
+        Assert.Contains("SpeedCheat", PlayFab.LocalServer.GetPlayer().CloudScriptCalls.Single(c => c.FunctionName == "CheatDetected").Parameter);
+        Settle(log);
+    }
+
+    [Fact]
+    public void AReturnOnALaterDayRaisesTheDailyLoginEvents()
+    {
+        StringWriter log = CaptureLog();
+        Boot(NewDataFolder(), true);
+        // A save as left by a player who started three days ago and last played yesterday.
+        DateTime today = TimeManager.Instance.ServerTime.Date;
+        DailyLoginHandler.Instance.FirstLoginTime = today.AddDays(-3);
+        DailyLoginHandler.Instance.LastLoginTime = today.AddDays(-1);
+        GameAnalytics.RecordedEvents.Clear();
+        Restart();
+
+        int day = (DailyLoginHandler.Instance.LastLoginTime - DailyLoginHandler.Instance.FirstLoginTime).Days;
+        Assert.True(day >= 3);
+        int distance = EnemyShipManager.Instance.LevelData.CurrentLevel;
+        Assert.True(Recorded("design:DailyLoginEvent:Day" + day + ":Distance:" + distance), string.Join("\n", GameAnalytics.RecordedEvents));
+        Assert.Contains(GameAnalytics.RecordedEvents, e => e.StartsWith("design:DailyLoginEvent:Day" + day + ":Data:"));
+        Settle(log);
+    }
+}
