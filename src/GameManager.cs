@@ -234,6 +234,7 @@ public class GameManager : Singleton<GameManager>
     private void StartGame()
     {
         Singleton<TipsHandler>.Instance.StopTips();
+        Singleton<UIManager>.Instance.introManager.infoImg.gameObject.SetActive(false);
         Singleton<BGManager>.Instance.StartBG();
 
         PlayerShipObject.Spawn();

@@ -115,4 +115,39 @@ public class RecordsTests
         Assert.Contains(GameAnalytics.RecordedEvents, e => e.StartsWith("design:DailyLoginEvent:Day" + day + ":Data:"));
         Settle(log);
     }
+    [Fact]
+    public void ATipShowsWhileTheGameLoadsAndGoesOnceItPlays()
+    {
+        StringWriter log = CaptureLog();
+        string folder = NewDataFolder();
+        Boot(folder, true);
+        EngineLoop.SendApplicationPause(true);
+        EngineLoop.SendApplicationQuit();
+        EngineLoop.Run(3f, 1f / 30f);
+
+        // The restart of Boot, watched frame by frame: a returning player goes straight to "Base".
+        for (int round = 0; round < 5; round++)
+        {
+            foreach (Transform root in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).ToArray())
+            {
+                Object.Destroy(root.gameObject);
+            }
+            EngineLoop.Step(1f / 30f);
+        }
+        foreach (string forget in new[] { "ForgetStaticListeners", "ForgetPendingWork" })
+        {
+            typeof(StartTests).GetMethod(forget, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+        }
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", folder);
+        SceneManager.LoadScene("Loader");
+        string tip = null;
+        Func<string> shownTip = () => Program.ShownTexts().FirstOrDefault(t => t.StartsWith("Canvas/Intro/Info/Tip: "));
+        Assert.True(RunUntil(() => (tip = shownTip()) != null, 5f), "no tip while loading");
+        Assert.False(GameManager.Instance.HasGameLoaded);
+        string[] tips = Enumerable.Range(1, 19).Select(n => "Canvas/Intro/Info/Tip: " + Language.Get("TIP_" + n)).ToArray();
+        Assert.Contains(tip, tips);
+        Assert.True(RunUntil(() => GameManager.Instance.HasGameLoaded, 10f));
+        Assert.Null(shownTip());
+        Settle(log);
+    }
 }
