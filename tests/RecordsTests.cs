@@ -150,4 +150,28 @@ public class RecordsTests
         Assert.Null(shownTip());
         Settle(log);
     }
+    [Fact]
+    public void TheRepeatableAchievementAimsAtItsNextMilestoneAndCarriesItsProgressOver()
+    {
+        StringWriter log = CaptureLog();
+        Boot(NewDataFolder(), true);
+        SpaceTitanAchievement repeatable = AchievementManager.Instance.RepeatableAchievement;
+        const string claim = "Canvas/AchievementPanel/List/RepeatableAchievement/ClaimButton";
+        Assert.True(Program.Click("Canvas/MenuButton"));
+        Assert.True(Program.Click("Canvas/Menu/AchievementsBtn"));
+        Assert.False(Program.Click(claim));
+
+        // Six technologies owned: past the first target (1) and the second (5), short of the third (10).
+        TechnologyHandler.Instance.OnTechnologyUnlockEvent(6);
+        double crystals = CurrencyManager.Instance.Crystals.Hidden;
+        Assert.True(Program.Click(claim));
+        Assert.Equal(crystals + 5d, (double)CurrencyManager.Instance.Crystals.Hidden);
+        Assert.True(repeatable.completed, "the carried-over progress did not meet the next target at once");
+        Assert.True(Program.Click(claim));
+        Assert.Equal(crystals + 15d, (double)CurrencyManager.Instance.Crystals.Hidden);
+        Assert.Equal(2, (int)repeatable.Level);
+        Assert.False(Program.Click(claim));
+        Assert.Contains("Canvas/AchievementPanel/List/RepeatableAchievement/Progress: 6/10", Program.ShownTexts());
+        Settle(log);
+    }
 }
