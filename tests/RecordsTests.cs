@@ -151,7 +151,7 @@ public class RecordsTests
         Settle(log);
     }
     [Fact]
-    public void TheRepeatableAchievementAimsAtItsNextMilestoneAndCarriesItsProgressOver()
+    public void AfterAClaimTheRepeatableAchievementAimsAtItsNextMilestoneAndTheAdViewerAtTheSameAgain()
     {
         StringWriter log = CaptureLog();
         Boot(NewDataFolder(), true);
@@ -172,6 +172,18 @@ public class RecordsTests
         Assert.Equal(2, (int)repeatable.Level);
         Assert.False(Program.Click(claim));
         Assert.Contains("Canvas/AchievementPanel/List/RepeatableAchievement/Progress: 6/10", Program.ShownTexts());
+
+        // The ad viewer's milestone comes round again from zero after each claim.
+        SpaceTitanAchievement adViewer = AchievementManager.Instance.Achievements.Find(a => a.Type == AchievementType.LoyalAdViewer);
+        for (int i = 1; i <= 2; i++)
+        {
+            PopUpWindow.AdShownSuccessEvent();
+            Assert.True(Program.Click(ClaimButton), "ad " + i + " left nothing to claim");
+            Assert.Equal(crystals + 15d + 5d * i, (double)CurrencyManager.Instance.Crystals.Hidden);
+            Assert.Equal(0, (int)adViewer.Level);
+            Assert.Equal(0d, (double)adViewer.Progress);
+            Assert.False(Program.Click(ClaimButton));
+        }
         Settle(log);
     }
 }
