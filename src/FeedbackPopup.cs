@@ -27,5 +27,7 @@ public class FeedbackPopup : Popup
 
     public void SendMail()
     {
+        mailer.Send(InputTxt.text);
+        msgTxt.text = Language.Get("FEEDBACK_SENT");
     }
 }

@@ -323,11 +323,31 @@ public class GameManager : Singleton<GameManager>
         Singleton<UIManager>.Instance.menuPanel.UpdateSettingsPanel();
     }
 
+    /// <summary>
+    /// Leaving the game saves it and schedules the local notifications for the daily boss and the
+    /// next fleet ship; coming back cancels them.
+    /// </summary>
     private void OnApplicationPause(bool isPaused)
     {
+        if (!gameLoaded)
+        {
+            return;
+        }
+
         if (isPaused)
         {
             SaveGame();
+            if (Singleton<EnemyShipManager>.Instance.CurrentEnemyType != EnemyType.DailyBoss)
+            {
+                Singleton<EnemyShipManager>.Instance.CheckForDailyBoss();
+            }
+
+            Singleton<NotificationHandler>.Instance.SetNotificationForNextFleetShipUnlock();
+        }
+        else
+        {
+            Singleton<NotificationHandler>.Instance.CancelNotification(CustomNotificationTypes.DailyBoss);
+            Singleton<NotificationHandler>.Instance.CancelNotification(CustomNotificationTypes.NextFleetShipUnlock);
         }
     }
 

@@ -85,7 +85,10 @@ public static partial class BaseScene
         FeedbackPopup = feedback;
         SceneKit.Set(feedback, "InputTxt", SceneKit.Ui<TMP_InputField>("Input", feedback.transform));
         SceneKit.Set(feedback, "msgTxt", SceneKit.Text("Status", feedback.transform));
-        SceneKit.Set(feedback, "mailer", feedback.gameObject.AddComponent<Mailer>());
+        Mailer mailer = feedback.gameObject.AddComponent<Mailer>();
+        mailer.SmtpHost = "localhost";
+        mailer.Address = "feedback@localhost";
+        SceneKit.Set(feedback, "mailer", mailer);
         PopupsKit.Button("SendBtn", feedback.transform, "BTN_SEND", feedback.SendMail);
         settingsFeedbackBtn.onClick.AddPersistentListener(feedback.Show);
 

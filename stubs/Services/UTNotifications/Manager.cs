@@ -1,8 +1,11 @@
 // Stand-in for the UTNotifications plugin: no system notifications here. Scheduled local notifications are
-// kept in Manager.Instance.ScheduledNotifications (cancel and cancel-all remove them); nothing is ever
-// received or clicked while the game runs in this process.
+// kept in Manager.Instance.ScheduledNotifications (cancel and cancel-all remove them) and, as the device keeps
+// them after the game closes, written to "notifications.json" under Application.persistentDataPath; nothing
+// is ever received or clicked while the game runs in this process.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
 
 namespace UTNotifications
 {
@@ -78,16 +81,25 @@ namespace UTNotifications
                 notificationProfile = notificationProfile,
                 badgeNumber = badgeNumber
             });
+            Keep();
         }
 
         public void CancelNotification(int id)
         {
             ScheduledNotifications.RemoveAll(n => n.id == id);
+            Keep();
         }
 
         public void CancelAllNotifications()
         {
             ScheduledNotifications.Clear();
+            Keep();
+        }
+
+        private void Keep()
+        {
+            string path = Path.Combine(UnityEngine.Application.persistentDataPath, "notifications.json");
+            File.WriteAllText(path, JsonSerializer.Serialize(ScheduledNotifications, new JsonSerializerOptions { IncludeFields = true, WriteIndented = true }));
         }
 
         /// <summary>Nothing is shown in a notification area here, so there is nothing to hide.</summary>

@@ -1,0 +1,107 @@
+using System.IO;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The service jobs played from the settings window: local notifications around a pause, the Facebook
+/// connect and disconnect, and the feedback mail.
+/// </summary>
+public class ServicesTests
+{
+    const float FrameTime = 1f / 30f;
+    const string Settings = "Canvas/Settings/";
+
+    static string OpenSettings()
+    {
+        Assert.True(StartTests.RunUntil(() => GameManager.Instance.PlayerShipObject.HasSpawned, 5f));
+        Assert.True(Program.Click("Canvas/MenuButton"));
+        Assert.True(Program.Click("Canvas/Menu/SettingsBtn"));
+        EngineLoop.Step(FrameTime);
+        return System.Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+    }
+
+    static string[] Scheduled()
+    {
+        return UTNotifications.Manager.Instance.ScheduledNotifications.Select(n => n.title).OrderBy(t => t).ToArray();
+    }
+
+    [Fact]
+    public void LeavingTheGameSchedulesTheDailyBossAndNextFleetShipNotificationsAndComingBackCancelsThem()
+    {
+        StringWriter log = StartTests.CaptureLog();
+        string folder = StartTests.NewDataFolder();
+        StartTests.Boot(folder, true);
+        Assert.True(StartTests.RunUntil(() => GameManager.Instance.PlayerShipObject.HasSpawned, 5f));
+        // A prepared save: one fleet ship unlocked, past the daily boss's distance, today's boss defeated.
+        FleetManager.Instance.Ships[0].UpgradeShip(1);
+        EnemyShipManager.Instance.LevelData.CurrentLevel = GameManager.Instance.Config.GameConstants.DailyBeastMinimumDistanceRequirement + 1;
+        SceneKit.Set(EnemyShipManager.Instance, "LastDailyBossTime", TimeManager.Instance.ServerTime.Date);
+        EngineLoop.SendApplicationPause(true);
+        EngineLoop.SendApplicationQuit();
+        StartTests.Boot(folder, false);
+
+        OpenSettings();
+        Assert.True(Program.Click(Settings + "NotifBtn"));
+        Assert.True(Program.Click(Settings + "BossNotifBtn"));
+        EngineLoop.Run(0.5f, FrameTime);
+        Assert.DoesNotContain(Language.Get("NOTIF_FLEETSHIP_HEADER"), Scheduled());
+
+        EngineLoop.SendApplicationPause(true);
+        Assert.Equal(new[] { Language.Get("NOTIF_FLEETSHIP_HEADER"), Language.Get("NOTIF_DAILYBOSS_HEADER") }, Scheduled());
+        Assert.Contains(Language.Get("NOTIF_FLEETSHIP_BODY"), File.ReadAllText(Path.Combine(folder, "notifications.json")));
+
+        EngineLoop.SendApplicationPause(false);
+        Assert.Empty(Scheduled());
+        StartTests.AssertNoErrors(log);
+    }
+
+    [Fact]
+    public void FacebookConnectLinksTheServerAccountKeptOnRestartAndDisconnectAsksForARestart()
+    {
+        StringWriter log = StartTests.CaptureLog();
+        StartTests.Boot(StartTests.NewDataFolder(), true);
+        string folder = OpenSettings();
+        Assert.Contains(Settings + "FbBtn/Label: " + Language.Get("SETTINGS_CONNECT"), Program.ShownTexts());
+        string playerId = LoginHandler.Instance.PlayFabID;
+
+        Assert.True(Program.Click(Settings + "FbBtn"));
+        Assert.True(StartTests.RunUntil(() => PlayFab.LocalServer.GetPlayer().CustomIds.Count == 0, 2f), "the device id was not unlinked");
+        Assert.Equal(Facebook.Unity.FB.TestUserId, PlayFab.LocalServer.GetPlayer().FacebookId);
+        Assert.Contains(Settings + "FbBtn/Label: " + Language.Get("SETTINGS_DISCONNECT"), Program.ShownTexts());
+
+        // The next start signs in through Facebook into the same account.
+        EngineLoop.SendApplicationPause(true);
+        EngineLoop.SendApplicationQuit();
+        StartTests.Boot(folder, false);
+        Assert.Equal(playerId, (string)LoginHandler.Instance.PlayFabID);
+        OpenSettings();
+        Assert.Contains(Settings + "FbBtn/Label: " + Language.Get("SETTINGS_DISCONNECT"), Program.ShownTexts());
+
+        Assert.True(Program.Click(Settings + "FbBtn"));
+        Assert.False(LoginHandler.Instance.isLoggedInToFacebook);
+        Assert.True(StartTests.RunUntil(() => Program.ShownTexts().Contains("Canvas/Popups/ForceQuitPopup/Message: " + Language.Get("POPUP_FORCEQUIT_MSG")), 2f),
+            "no restart popup");
+        EngineLoop.Run(1f, FrameTime);
+        // The game itself logs its successful Facebook login as an error (src/LoginHandler.cs:246).
+        StartTests.AssertNoErrors(new StringWriter(new System.Text.StringBuilder(log.ToString().Replace("ERROR: FB Login successful", ""))));
+    }
+
+    [Fact]
+    public void TypedFeedbackIsMailedAndThePlayerThanked()
+    {
+        StringWriter log = StartTests.CaptureLog();
+        StartTests.Boot(StartTests.NewDataFolder(), true);
+        string folder = OpenSettings();
+        Assert.True(Program.Click(Settings + "FeedbackBtn"));
+        BaseScene.FeedbackPopup.GetComponentInChildren<TMP_InputField>().text = "More bosses, please!";
+        Assert.True(Program.Click("Canvas/Popups/FeedbackPopup/SendBtn"));
+
+        Assert.Contains("Canvas/Popups/FeedbackPopup/Status: " + Language.Get("FEEDBACK_SENT"), Program.ShownTexts());
+        string mail = File.ReadAllText(Path.Combine(folder, "mail.txt"));
+        Assert.Contains("More bosses, please!", mail);
+        Assert.Contains("Subject: Feedback " + LoginHandler.Instance.PlayFabID, mail);
+        StartTests.AssertNoErrors(log);
+    }
+}
