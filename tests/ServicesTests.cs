@@ -27,33 +27,70 @@ public class ServicesTests
         return UTNotifications.Manager.Instance.ScheduledNotifications.Select(n => n.title).OrderBy(t => t).ToArray();
     }
 
-    [Fact]
-    public void LeavingTheGameSchedulesTheDailyBossAndNextFleetShipNotificationsAndComingBackCancelsThem()
+    /// <summary>
+    /// A prepared save: one fleet ship unlocked, past the daily boss's distance, today's boss defeated.
+    /// </summary>
+    static StringWriter ResumeWithFleetShipAndDefeatedDailyBoss()
     {
         StringWriter log = StartTests.CaptureLog();
         string folder = StartTests.NewDataFolder();
         StartTests.Boot(folder, true);
         Assert.True(StartTests.RunUntil(() => GameManager.Instance.PlayerShipObject.HasSpawned, 5f));
-        // A prepared save: one fleet ship unlocked, past the daily boss's distance, today's boss defeated.
         FleetManager.Instance.Ships[0].UpgradeShip(1);
         EnemyShipManager.Instance.LevelData.CurrentLevel = GameManager.Instance.Config.GameConstants.DailyBeastMinimumDistanceRequirement + 1;
         SceneKit.Set(EnemyShipManager.Instance, "LastDailyBossTime", TimeManager.Instance.ServerTime.Date);
         EngineLoop.SendApplicationPause(true);
         EngineLoop.SendApplicationQuit();
         StartTests.Boot(folder, false);
+        return log;
+    }
 
-        OpenSettings();
+    [Fact]
+    public void LeavingTheGameSchedulesTheDailyBossAndNextFleetShipNotificationsAndComingBackCancelsThem()
+    {
+        StringWriter log = ResumeWithFleetShipAndDefeatedDailyBoss();
+        string folder = OpenSettings();
         Assert.True(Program.Click(Settings + "NotifBtn"));
         Assert.True(Program.Click(Settings + "BossNotifBtn"));
         EngineLoop.Run(0.5f, FrameTime);
         Assert.DoesNotContain(Language.Get("NOTIF_FLEETSHIP_HEADER"), Scheduled());
 
         EngineLoop.SendApplicationPause(true);
-        Assert.Equal(new[] { Language.Get("NOTIF_FLEETSHIP_HEADER"), Language.Get("NOTIF_DAILYBOSS_HEADER") }, Scheduled());
+        Assert.Equal(new[] { Language.Get("NOTIF_FLEETSHIP_HEADER"), Language.Get("NOTIF_DAILYBOSS_HEADER") }.OrderBy(t => t), Scheduled());
+        // The fleet ship's comes when idle gold has paid the rest of its price, a minute later.
+        double idleGold = EnemyShipManager.Instance.GetEnemyShipGoldValue()
+            * GameManager.Instance.GameVariables.GetIdleGoldMultiplierWithDistanceModifier(EnemyShipManager.Instance.LevelData.CurrentLevel);
+        double seconds = (int)((FleetManager.Instance.GetGoldRequiredToUnlockNextShip() - CurrencyManager.Instance.Gold.Visual) / idleGold) + 60;
+        UTNotifications.LocalNotification fleet = UTNotifications.Manager.Instance.ScheduledNotifications.Single(n => n.id == (int)CustomNotificationTypes.NextFleetShipUnlock);
+        Assert.InRange((fleet.triggerAtUtc - System.DateTime.UtcNow).TotalSeconds, seconds - 5, seconds);
         Assert.Contains(Language.Get("NOTIF_FLEETSHIP_BODY"), File.ReadAllText(Path.Combine(folder, "notifications.json")));
 
         EngineLoop.SendApplicationPause(false);
         Assert.Empty(Scheduled());
+        StartTests.AssertNoErrors(log);
+    }
+
+    [Fact]
+    public void ThePopupsYesTurnsItsNotificationOnAndNoKeepsItOff()
+    {
+        StringWriter log = ResumeWithFleetShipAndDefeatedDailyBoss();
+        // As after the first idle gold collected, and after a daily boss reward.
+        PopUpManager.Instance.ShowFleetNotifPopup();
+        Assert.True(Program.Click("Canvas/Popups/FleetNotifPopup/YesBtn"));
+        PopUpManager.Instance.ShowBossNotifPopup();
+        Assert.True(Program.Click("Canvas/Popups/BossNotifPopup/YesBtn"));
+        EngineLoop.Run(0.5f, FrameTime);
+        EngineLoop.SendApplicationPause(true);
+        Assert.Equal(2, Scheduled().Length);
+        EngineLoop.SendApplicationPause(false);
+
+        // A later daily boss reward: no this time.
+        PopUpManager.Instance.ShowBossNotifPopup();
+        Assert.True(Program.Click("Canvas/Popups/BossNotifPopup/NoBtn"));
+        EngineLoop.Run(0.5f, FrameTime);
+        EngineLoop.SendApplicationPause(true);
+        Assert.Equal(new[] { Language.Get("NOTIF_FLEETSHIP_HEADER") }, Scheduled());
+        EngineLoop.SendApplicationPause(false);
         StartTests.AssertNoErrors(log);
     }
 
