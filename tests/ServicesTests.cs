@@ -121,7 +121,7 @@ public class ServicesTests
         Assert.True(StartTests.RunUntil(() => Program.ShownTexts().Contains("Canvas/Popups/ForceQuitPopup/Message: " + Language.Get("POPUP_FORCEQUIT_MSG")), 2f),
             "no restart popup");
         EngineLoop.Run(1f, FrameTime);
-        // The game itself logs its successful Facebook login as an error (src/LoginHandler.cs:246).
+        // The game itself logs its successful Facebook login as an error (src/LoginHandler.cs:252).
         StartTests.AssertNoErrors(new StringWriter(new System.Text.StringBuilder(log.ToString().Replace("ERROR: FB Login successful", ""))));
     }
 
