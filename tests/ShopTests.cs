@@ -12,6 +12,7 @@ using Object = UnityEngine.Object;
 public class ShopTests
 {
     const float FrameTime = 1f / 30f;
+    const string TutorialNext = "Canvas/Jeeves/Holder/QuestBox/Strips/QuestStrip(Clone)/Message/NextButton";
 
     static Currency Crystals
     {
@@ -70,7 +71,19 @@ public class ShopTests
             }
             else if (type == ShopItemType.AutoTapper)
             {
-                Assert.Contains(AbilityManager.Instance.AutoTapperAbility.CurrentAbilityState, new[] { AbilityState.Effect, AbilityState.Cooldown });
+                // The enemy killer's kill was the first: the tutorial holds the game until the tap
+                // tutorial's message is dismissed.
+                StartTests.TapUntil(() => Program.Click(TutorialNext) || !GameManager.Instance.IsPaused, "the game stays paused");
+                Assert.False(GameManager.Instance.IsPaused);
+                // Held down, the screen is tapped every frame while the auto-tapper lasts.
+                Assert.Equal(AbilityState.Effect, AbilityManager.Instance.AutoTapperAbility.CurrentAbilityState);
+                int taps = 0;
+                InputHandler.Instance.OnScreenTappedEvent += position => taps++;
+                Input.SetPointer(new Vector3(540f, 960f, 0f), true);
+                EngineLoop.Run(1f, FrameTime);
+                Input.SetPointer(new Vector3(540f, 960f, 0f), false);
+                EngineLoop.Step(FrameTime);
+                Assert.True(taps > 20, "the auto-tapper tapped " + taps + " times");
             }
             Assert.False(item.UIComponent.ActionButton.interactable, type + " has no reuse delay");
         }
@@ -190,7 +203,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void CometsSpawnOnTimeAndPayOutOrConsole()
+    public void CometsSpawnOnTimeAndPayOutOrConsoleAdCometsAfterTheAd()
     {
         StringWriter log = StartTests.CaptureLog();
         StartTests.Boot(StartTests.NewDataFolder(), true);
@@ -216,27 +229,46 @@ public class ShopTests
             || AbilityManager.Instance.Abilities.Any(a => a.CurrentAbilityState == AbilityState.Effect), 5f), "the comet paid nothing");
         Assert.True(StartTests.RunUntil(() => QTEManager.Instance.ActiveQTES.Count == 0, 2f), "the comet stayed");
 
-        // An ad comet: dismissing pays the consolation and the comet leaves; accepting pays after the ad.
-        foreach (bool accept in new[] { false, true })
+        // Ad comets: dismissing pays the consolation and the comet leaves; accepting pays after the ad:
+        // gold, the golden enemy (its ability), crystals.
+        PopUpManager popups = PopUpManager.Instance;
+        var offers = new[] { (AdQTEType.GoldenReward, popups.goldQTEWindow, false), (AdQTEType.GoldenReward, popups.goldQTEWindow, true),
+            (AdQTEType.GoldenEnemy, popups.goldCarrierWindow, true), (AdQTEType.Crystals, popups.crystalsQTEWindow, true) };
+        foreach ((AdQTEType type, PopUpWindow window, bool accept) in offers)
         {
-            QTEManager.Instance.AdTypeToSpawn = AdQTEType.GoldenReward;
+            QTEManager.Instance.AdTypeToSpawn = type;
             Assert.True(StartTests.RunUntil(() => QTEManager.Instance.ActiveQTES.Count > 0, 1f));
             TapComet();
-            PopUpWindow window = PopUpManager.Instance.goldQTEWindow;
-            Assert.True(window.gameObject.activeSelf, "no comet offer");
+            Assert.True(window.gameObject.activeSelf, "no comet offer: " + type);
             gold = CurrencyManager.Instance.Gold.Hidden;
+            double crystals = Crystals.Hidden;
+            int ads = AdsManager.Instance.adsShownThisSession;
             if (accept)
             {
                 Assert.True(window.rightButton.Click());
-                Assert.True(StartTests.RunUntil(() => window.middleButton.gameObject.activeInHierarchy, 5f), "the ad did not finish");
+                Assert.True(StartTests.RunUntil(() => window.middleButton.gameObject.activeInHierarchy, 5f), "the ad did not finish: " + type);
+                Assert.Equal(ads + 1, AdsManager.Instance.adsShownThisSession);
                 Assert.True(window.middleButton.Click());
             }
             else
             {
                 Assert.True(window.leftButton.Click());
             }
-            Assert.True(StartTests.RunUntil(() => CurrencyManager.Instance.Gold.Hidden > gold, 5f), "no payout, accepted: " + accept);
-            Assert.True(StartTests.RunUntil(() => QTEManager.Instance.ActiveQTES.Count == 0 && !window.gameObject.activeSelf, 2f), "the comet stayed, accepted: " + accept);
+            if (type == AdQTEType.GoldenEnemy)
+            {
+                Assert.True(StartTests.RunUntil(() => EnemyShipManager.Instance.CurrentEnemyType == EnemyType.GoldenEnemy && EnemyShipManager.Instance.EnemyShipObject.HasSpawned, 10f),
+                    "no golden enemy came");
+                Assert.Equal(AbilityState.Effect, AbilityManager.Instance.GoldenEnemyAbility.CurrentAbilityState);
+            }
+            else if (type == AdQTEType.Crystals)
+            {
+                Assert.True(StartTests.RunUntil(() => Crystals.Hidden > crystals, 5f), "no crystals paid");
+            }
+            else
+            {
+                Assert.True(StartTests.RunUntil(() => CurrencyManager.Instance.Gold.Hidden > gold, 5f), "no payout, accepted: " + accept);
+            }
+            Assert.True(StartTests.RunUntil(() => QTEManager.Instance.ActiveQTES.Count == 0 && !window.gameObject.activeSelf, 2f), "the comet stayed: " + type);
         }
         StartTests.AssertNoErrors(log);
     }

@@ -94,9 +94,16 @@ public class UpgradeTests
         Assert.True(fleetShip.Perks[0].IsActivated);
         Assert.Equal(1, fleetShip.unlockedPerks);
 
-        // The dock shows the fleet's DPS.
-        StartTests.TapUntil(() => EnemyShipManager.Instance.EnemyShipObject.HasSpawned, "no enemy came");
+        // The fleet ship's shots hit the enemy with no tap: a tough one, so that no kill brings the
+        // kill tutorial's pause; the shots of the taps that called it have landed first.
+        EnemyShipManager enemies = EnemyShipManager.Instance;
+        StartTests.TapUntil(() => enemies.EnemyShipObject.HasSpawned, "no enemy came");
+        enemies.HealthData.MaximumHealth = enemies.HealthData.CurrentHealth = 1e9;
         EngineLoop.Run(1f, 1f / 30f);
+        double health = enemies.HealthData.CurrentHealth;
+        Assert.True(StartTests.RunUntil(() => enemies.HealthData.CurrentHealth < health, 5f), "the fleet ship did not hit");
+
+        // The dock shows the fleet's DPS.
         Assert.True(StartTests.RunUntil(() => FleetManager.Instance.EffectiveDPS > 0d, 10f), "no fleet DPS");
         Assert.True(StartTests.RunUntil(() => Program.ShownTexts().Exists(t => t.StartsWith("Canvas/BottomPanel/DPSText") && !t.EndsWith(" 0")), 5f),
             "the dock shows no fleet DPS");
@@ -174,17 +181,6 @@ public class UpgradeTests
         EngineLoop.Step(1f / 30f);
         Assert.Contains(Program.ShownTexts(), t => t.StartsWith("Canvas/BuffPanel/") && t.Contains(Language.Get(buff.AbilityName)));
 
-        // Golden enemy and auto-tapper (bought in the shop) do their work while they last.
-        AbilityManager.Instance.GoldenEnemyAbility.UseAbility();
-        Assert.True(EnemyShipManager.Instance.ForcedGoldenEnemySpawn);
-        int taps = 0;
-        InputHandler.Instance.OnScreenTappedEvent += position => taps++;
-        AbilityManager.Instance.AutoTapperAbility.UseAbility();
-        Input.SetPointer(new Vector3(540f, 960f, 0f), true);
-        EngineLoop.Run(1f, 1f / 30f);
-        Input.SetPointer(new Vector3(540f, 960f, 0f), false);
-        EngineLoop.Step(1f / 30f);
-        Assert.True(taps > 10, "the auto-tapper tapped " + taps + " times");
         StartTests.AssertNoErrors(log);
     }
 }
