@@ -230,10 +230,11 @@ public class ShopTests
         Assert.True(StartTests.RunUntil(() => QTEManager.Instance.ActiveQTES.Count == 0, 2f), "the comet stayed");
 
         // Ad comets: dismissing pays the consolation and the comet leaves; accepting pays after the ad:
-        // gold, the golden enemy (its ability), crystals.
+        // gold, the golden enemy (its ability), crystals, the golden nova (its ability).
         PopUpManager popups = PopUpManager.Instance;
         var offers = new[] { (AdQTEType.GoldenReward, popups.goldQTEWindow, false), (AdQTEType.GoldenReward, popups.goldQTEWindow, true),
-            (AdQTEType.GoldenEnemy, popups.goldCarrierWindow, true), (AdQTEType.Crystals, popups.crystalsQTEWindow, true) };
+            (AdQTEType.GoldenEnemy, popups.goldCarrierWindow, true), (AdQTEType.Crystals, popups.crystalsQTEWindow, true),
+            (AdQTEType.GoldenNova, popups.goldenNovaWindow, true) };
         foreach ((AdQTEType type, PopUpWindow window, bool accept) in offers)
         {
             QTEManager.Instance.AdTypeToSpawn = type;
@@ -259,6 +260,10 @@ public class ShopTests
                 Assert.True(StartTests.RunUntil(() => EnemyShipManager.Instance.CurrentEnemyType == EnemyType.GoldenEnemy && EnemyShipManager.Instance.EnemyShipObject.HasSpawned, 10f),
                     "no golden enemy came");
                 Assert.Equal(AbilityState.Effect, AbilityManager.Instance.GoldenEnemyAbility.CurrentAbilityState);
+            }
+            else if (type == AdQTEType.GoldenNova)
+            {
+                Assert.Equal(AbilityState.Effect, AbilityManager.Instance.SpiritBombAbility.CurrentAbilityState);
             }
             else if (type == AdQTEType.Crystals)
             {
