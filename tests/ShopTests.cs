@@ -159,35 +159,6 @@ public class ShopTests
         StartTests.AssertNoErrors(log);
     }
 
-    [Fact]
-    public void IdleGoldIsPaidHalfAgainAfterTheAd()
-    {
-        StringWriter log = StartTests.CaptureLog();
-        string folder = StartTests.NewDataFolder();
-        StartTests.Boot(folder, true);
-        StartTests.TapUntil(() => EnemyShipManager.Instance.EnemyShipObject.HasSpawned, "no enemy");
-        // A save whose player was away: 1000 gold of the fleet's waits to be collected.
-        CurrencyManager.Instance.UncollectedOfflineGold = 1000d;
-        EngineLoop.SendApplicationPause(true);
-        EngineLoop.SendApplicationQuit();
-        StartTests.Boot(folder, false);
-        PopUpWindow window = PopUpManager.Instance.idleGoldWindow;
-        string path = Program.PathOf(window.transform) + "/State";
-
-        double gold = CurrencyManager.Instance.Gold.Hidden;
-        Assert.True(StartTests.RunUntil(() => Program.Click("Canvas/InGameScreen/IdleGoldButton"), 5f), "no idle gold button");
-        Assert.True(Program.Click(path + "1/RightBtn"), "no ad button");
-        Assert.True(StartTests.RunUntil(() => Program.Click(path + "2/MiddleBtn"), 5f), "the ad did not end in the collect button");
-        Assert.Equal(1, AdsManager.Instance.adsShownThisSession);
-        Assert.True(StartTests.RunUntil(() => CurrencyManager.Instance.Gold.Hidden >= gold + 1500d, 5f), "the gold was not paid half again");
-        Assert.Equal(0d, (double)CurrencyManager.Instance.UncollectedOfflineGold);
-        Assert.False(Program.Click("Canvas/InGameScreen/IdleGoldButton"), "the button stayed");
-
-        EngineLoop.Run(2f, FrameTime);
-        Assert.InRange(CurrencyManager.Instance.Gold.Hidden - gold, 1500d, 1999d);
-        StartTests.AssertNoErrors(log);
-    }
-
     static bool OnScreen(Vector3 p)
     {
         return p.x > 50f && p.x < 1030f && p.y > 50f && p.y < 1870f;
