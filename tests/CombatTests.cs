@@ -32,7 +32,7 @@ public class CombatTests
     static StringWriter ResumeAtLevel(System.Func<int> level)
     {
         StringWriter log = BootToFirstEnemy();
-        TapUntil(() => Program.ShownTexts().Any(t => t.StartsWith(TutorialNext)), "the tutorial message did not come");
+        TapUntil(() => GameObject.Find(TutorialNext) != null, "the tutorial message did not come");
         string folder = System.Environment.GetEnvironmentVariable("GAME_DATA_DIR");
         Enemies.LevelData.CurrentLevel = level();
         EngineLoop.SendApplicationPause(true);
@@ -96,7 +96,7 @@ public class CombatTests
         Assert.True(RunUntil(() => CurrencyManager.Instance.Gold.Hidden > gold && Object.FindObjectsOfType<CoinCollectible>().All(c => !c.gameObject.activeInHierarchy), 5f),
             "the gold coins were not collected");
         // The tutorial holds the next enemy until its message is dismissed.
-        TapUntil(() => Program.ShownTexts().Any(t => t.StartsWith(TutorialNext)), "the tutorial message did not come");
+        TapUntil(() => GameObject.Find(TutorialNext) != null, "the tutorial message did not come");
         Assert.True(Program.Click(TutorialNext));
         Assert.True(RunUntil(() => Enemies.EnemyShipObject.HasSpawned, 10f), "the next enemy did not come");
         Assert.True(Enemies.HealthData.MaximumHealth > maxHealth, "the next enemy is no tougher");
@@ -124,8 +124,10 @@ public class CombatTests
         Settle(log);
     }
 
-    [Fact]
-    public void TheDailyBossIsFoughtItsRewardDoubledAfterTheAdAndTheStreakGrows()
+    [Theory]
+    [InlineData(false, 100.0)]
+    [InlineData(true, 200.0)]
+    public void TheDailyBossIsFoughtItsRewardCollectedPlainOrDoubledAfterTheAdAndTheStreakGrows(bool ad, double reward)
     {
         // A save past the daily boss's distance, its last kill long ago: the game resumes there.
         StringWriter log = ResumeAtLevel(() => GameManager.Instance.Config.GameConstants.DailyBeastMinimumDistanceRequirement + 1);
@@ -141,10 +143,18 @@ public class CombatTests
         PopUpWindow window = PopUpManager.Instance.dailyBossWindow;
         Assert.True(RunUntil(() => window.gameObject.activeInHierarchy, 5f), "no reward window");
         double gold = CurrencyManager.Instance.Gold.Hidden;
-        Assert.True(Program.Click(Program.PathOf(window.rightButton.transform)));
-        Assert.True(RunUntil(() => Program.Click(Program.PathOf(window.middleButton.transform)), 5f), "the ad did not end in the collect button");
-        // The first day's reward, 100 gold, doubled.
-        Assert.True(RunUntil(() => CurrencyManager.Instance.Gold.Hidden >= gold + 200d, 5f), "the doubled reward was not paid");
+        if (ad)
+        {
+            Assert.True(Program.Click(Program.PathOf(window.rightButton.transform)));
+            Assert.True(RunUntil(() => Program.Click(Program.PathOf(window.middleButton.transform)), 5f), "the ad did not end in the collect button");
+        }
+        else
+        {
+            Assert.True(Program.Click(Program.PathOf(window.leftButton.transform)));
+        }
+        // The first day's reward, 100 gold, doubled after the ad.
+        Assert.True(RunUntil(() => CurrencyManager.Instance.Gold.Hidden >= gold + reward, 5f), "the reward was not paid");
+        Assert.Equal(gold + reward, (double)CurrencyManager.Instance.Gold.Hidden);
         Assert.Equal(1, (int)Enemies.NumberOfDaysInARow);
         Settle(log);
     }
@@ -194,10 +204,21 @@ public class CombatTests
     public void TimeAwayGivesIdleGoldCollectedPlainOrAfterTheAd(bool ad, double factor)
     {
         StringWriter log = BootToFirstEnemy();
-        // Idle gold needs a fleet ship: the first one joins as its unlock does.
-        FleetManager.Instance.AddToFleet(FleetManager.Instance.Ships[0]);
-        FleetManager.Instance.Ships[0].UpgradeShip(1);
+        // Idle gold needs a fleet ship: at ship level 10, with the gold, the first one is unlocked on its strip.
+        GameManager.Instance.PlayerShipObject.Upgrade(9);
+        // The fleet list counts its rows on each change of gold, after the rows have looked at it.
+        for (int i = 0; i < 2; i++)
+        {
+            CurrencyManager.Instance.Gold.IncrementHidden(1e6);
+            CurrencyManager.Instance.Gold.IncrementVisual(1e6);
+            EngineLoop.Step(1f / 30f);
+        }
+        Assert.True(Program.Click("Canvas/BottomPanel/FleetTab"));
+        Assert.True(Program.Click("Canvas/BottomPanel/Lists/FleetList/Content/FleetStrip(Clone)/Buttons/UpgradeBtn"), "no unlock button");
         Assert.Equal(1, FleetManager.Instance.unlockedShipsCount);
+        // The dock closes again.
+        Assert.True(Program.Click("Canvas/BottomPanel/DockButton"));
+        EngineLoop.Run(1f, 1f / 30f);
         EngineLoop.SendApplicationPause(true);
         // An hour away passes as one frame, in which the sleeping game saves nothing.
         SaveHandler.Instance.StopSaving = true;
@@ -227,4 +248,108 @@ public class CombatTests
         Assert.Equal(0d, (double)CurrencyManager.Instance.UncollectedOfflineGold);
         Settle(log);
     }
+
+    [Fact]
+    public void TheMegaBossAssemblesAtTheThirdSectorsEndWithItsHealthAndGoldMultipliers()
+    {
+        // A save at the fifteenth area's end.
+        StringWriter log = ResumeAtLevel(() => 15 * GameManager.Instance.GameVariables.GetAreaSize());
+        Constants constants = GameManager.Instance.Config.GameConstants;
+
+        Assert.True(RunUntil(() => Enemies.EnemyShipObject.HasSpawned && Enemies.CurrentEnemyType == EnemyType.MegaBoss, 10f), "no mega boss");
+        Assert.Contains(Enemies.EnemyShipObject.GetComponentsInChildren<MegaBossParentPart>(), p => p.gameObject.activeInHierarchy);
+        // The game waits while it assembles, then its timer runs.
+        Assert.True(RunUntil(() => !GameManager.Instance.IsPaused, 5f), "the assembly did not end");
+        Assert.True(UIManager.Instance.topPanel.BossTimerHolder.gameObject.activeInHierarchy, "no boss timer");
+        // The area's health times (1 - 1 / boss HP reduction + the mega boss multiplier).
+        double area = HNExtensions.GetCompoundedValue(Enemies.HealthData.baseHealth, Enemies.config.healthCoefficient, Enemies.LevelData.AreaLevel);
+        float factor = 1f - 1f / GameManager.Instance.GameVariables.BossHPReduction + constants.MegaBossHPMultiplier;
+        Assert.Equal(area * factor, (double)Enemies.HealthData.MaximumHealth, 3);
+        double reward = Enemies.GetEnemyShipGoldValue() * GameManager.Instance.GameVariables.GetEnemyGoldMultiplier(EnemyType.Normal) * constants.BaseMegaBossGoldDropMultiplier;
+
+        // Past 1000 the balance is not rounded.
+        CurrencyManager.Instance.Gold.IncrementHidden(1000d);
+        double gold = CurrencyManager.Instance.Gold.Hidden;
+        Enemies.HealthData.CurrentHealth = 1d;
+        TapUntil(() => Enemies.HealthData.CurrentHealth <= 0, "the mega boss was not killed");
+        Assert.True(RunUntil(() => CurrencyManager.Instance.Gold.Hidden > gold, 5f), "no gold for the mega boss");
+        Assert.Equal(gold + reward, (double)CurrencyManager.Instance.Gold.Hidden, 3);
+        Assert.True(RunUntil(() => Enemies.EnemyShipObject.HasSpawned, 10f), "no enemy after the mega boss");
+        Assert.Equal(15 * GameManager.Instance.GameVariables.GetAreaSize() + 1, (int)Enemies.LevelData.CurrentLevel);
+        Settle(log);
+    }
+
+    [Fact]
+    public void ABossPastDistance300CloaksAtATimerMarkAndShotsMissUntilItEnds()
+    {
+        // A save at the first boss past the distance where bosses use abilities (not a mega boss).
+        StringWriter log = ResumeAtLevel(() => 31 * GameManager.Instance.GameVariables.GetAreaSize());
+        Assert.True(RunUntil(() => Enemies.EnemyShipObject.HasSpawned && Enemies.CurrentEnemyType == EnemyType.MiniBoss, 10f), "no boss");
+        Assert.True(Enemies.HasAbilities);
+        Assert.False(Enemies.currentAbility.IsActive);
+
+        // At two thirds of its time the boss turns its cloak on.
+        Assert.True(RunUntil(() => Enemies.currentAbility.IsActive, 12f), "the boss used no ability");
+        Assert.Equal(BossAbilityType.Regenerative, Enemies.currentAbility.AbilityType);
+        double health = Enemies.HealthData.CurrentHealth;
+        Program.Tap(new Vector3(540f, 960f, 0f));
+        Assert.True(RunUntil(() => Object.FindObjectsOfType<FloatingTextLabel>().Any(l => l.gameObject.activeInHierarchy && l.text.text == "MISS"), 2f), "the shot did not miss");
+        Assert.Equal(health, (double)Enemies.HealthData.CurrentHealth);
+
+        // It lasts three seconds; then shots hit again.
+        Assert.True(RunUntil(() => !Enemies.currentAbility.IsActive, 4f), "the cloak did not end");
+        TapUntil(() => Enemies.HealthData.CurrentHealth < health, "the shots did not hit after the cloak");
+        Settle(log);
+    }
+
+    [Fact]
+    public void AGoldenEnemyComesAtItsGuaranteedDistanceAndPaysItsGoldMultiplier()
+    {
+        // A save at distance 25, where a golden enemy always comes.
+        StringWriter log = ResumeAtLevel(() => GameManager.Instance.Config.GameConstants.GuarenteedGoldenEnemySpawns[0]);
+        Assert.True(RunUntil(() => Enemies.EnemyShipObject.HasSpawned, 10f), "no enemy");
+        Assert.Equal(EnemyType.GoldenEnemy, Enemies.CurrentEnemyType);
+        Assert.Contains(Enemies.EnemyShipObject.GetComponentsInChildren<ShipPart>(), p => p.name.StartsWith("GoldenEnemyHead"));
+        double reward = Enemies.GetEnemyShipGoldValue() * GameManager.Instance.GameVariables.GetEnemyGoldMultiplier(EnemyType.Normal)
+            * GameManager.Instance.GameVariables.GoldenEnemyGoldDropMultiplier;
+
+        // Past 1000 the balance is not rounded.
+        CurrencyManager.Instance.Gold.IncrementHidden(1000d);
+        double gold = CurrencyManager.Instance.Gold.Hidden;
+        Enemies.HealthData.CurrentHealth = 1d;
+        TapUntil(() => Enemies.HealthData.CurrentHealth <= 0, "the golden enemy was not killed");
+        Assert.True(RunUntil(() => CurrencyManager.Instance.Gold.Hidden > gold, 5f), "no gold for the golden enemy");
+        Assert.Equal(gold + reward, (double)CurrencyManager.Instance.Gold.Hidden, 3);
+        // Below distance 50 the next one is a normal enemy.
+        Assert.True(RunUntil(() => Enemies.EnemyShipObject.HasSpawned, 10f), "no enemy after the golden one");
+        Assert.Equal(EnemyType.Normal, Enemies.CurrentEnemyType);
+        Settle(log);
+    }
+
+    [Fact]
+    public void MissileSalvoRocketsDamageTheEnemyWithoutATap()
+    {
+        StringWriter log = BootToFirstEnemy();
+        // At ship level 30, with the gold, the salvo is unlocked on its strip and launched from its icon.
+        GameManager.Instance.PlayerShipObject.Upgrade(29);
+        CurrencyManager.Instance.Gold.IncrementHidden(1e6);
+        CurrencyManager.Instance.Gold.IncrementVisual(1e6);
+        EngineLoop.Step(1f / 30f);
+        Assert.True(Program.Click("Canvas/BottomPanel/Lists/ShipList/Content/SalvoStrip/UpgradeBtn"));
+        EngineLoop.Step(1f / 30f);
+        RunUntil(() => !Object.FindObjectsOfType<Projectile>().Any(p => p.gameObject.activeInHierarchy), 3f);
+        Enemies.HealthData.MaximumHealth = 1e9;
+        Enemies.HealthData.CurrentHealth = 1e9;
+        MissileSalvo salvo = AbilityManager.Instance.MissileSalvoAbility;
+        double rocket = GameManager.Instance.PlayerShipObject.GetCurrentLevelDamage() * (float)salvo.CurrentStatValue / 100f;
+
+        Assert.True(Program.Click("Canvas/AbilityPanel/MissileSalvo"));
+        Assert.Equal(AbilityState.Effect, salvo.CurrentAbilityState);
+        Assert.True(RunUntil(() => Enemies.HealthData.CurrentHealth < 1e9 - 3 * rocket, 3f), "the rockets did no damage");
+        // Each rocket that reaches the enemy takes off its share of the ship's damage.
+        double rockets = (1e9 - Enemies.HealthData.CurrentHealth) / rocket;
+        Assert.Equal(System.Math.Round(rockets), rockets, 3);
+        Settle(log);
+    }
+
 }

@@ -27,6 +27,12 @@ public static partial class BaseScene
         MissileSalvo.SalvoSystem.gameObject.AddComponent<ParticleSystem>();
         ParticleCollideListener rockets = SceneKit.Obj<ParticleCollideListener>("Rockets", MissileSalvo.SalvoSystem.transform);
         rockets.SelfParticleSystem = rockets.gameObject.AddComponent<ParticleSystem>();
+        ParticleSystem.MainModule flight = rockets.SelfParticleSystem.main;
+        flight.startSpeed = 8f;
+        flight.startLifetime = 2f;
+        ParticleSystem.CollisionModule collision = rockets.SelfParticleSystem.collision;
+        collision.enabled = true;
+        collision.collidesWith = 1 << LayerMask.NameToLayer("EnemyShip");
         MissileSalvo.SalvoSystem.Listener = rockets;
         MissileSalvo.SalvoSystem.transform.position = new Vector3(0f, -3f, 0f);
         MissileSalvo.SalvoSystem.gameObject.SetActive(false);

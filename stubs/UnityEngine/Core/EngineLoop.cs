@@ -1,7 +1,7 @@
 // Stand-in for the Unity player's frame loop (no Unity counterpart by this name): EngineLoop.Step runs one frame
 // in Unity's order — Start for new scripts, Update, coroutines (null / WaitForSeconds), Invoke timers,
-// LateUpdate, 2D trigger contacts, WaitForEndOfFrame coroutines, then the frame's Destroy calls and a scene load
-// asked for during the frame. Also sends OnApplicationPause/OnApplicationQuit to the scripts for the host.
+// LateUpdate, 2D trigger contacts, particle collisions, WaitForEndOfFrame coroutines, then the frame's Destroy
+// calls and a scene load asked for during the frame. Also sends OnApplicationPause/OnApplicationQuit to the scripts for the host.
 using System;
 using System.Collections.Generic;
 
@@ -88,6 +88,7 @@ namespace UnityEngine
                     }
                 }
                 TriggerContacts.Run();
+                ParticleSystem.RunCollisions();
                 Coroutines.RunEndOfFramePhase();
                 RunDestroys();
             }

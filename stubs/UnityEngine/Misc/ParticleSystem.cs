@@ -1,7 +1,9 @@
 // Stand-in for Unity's UnityEngine.ParticleSystem (with its main/emission/sizeOverLifetime modules, MinMaxCurve,
 // ParticleCollisionEvent and ParticlePhysicsExtensions.GetCollisionEvents): keeps the play state on game time
 // and draws nothing. Playing lasts main.duration (for ever when looping); particles live main.startLifetime
-// longer unless cleared. No physics runs here: SimulateCollision lets the scene code or a test report a hit.
+// longer unless cleared. With the collision module on, particles are emitted at rateOverTime and fly along the
+// object's up axis at main.startSpeed; one entering a 2D collider of the collidesWith layers dies and reports
+// the hit (SimulateCollision, which a test may also call).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -18,6 +20,9 @@ namespace UnityEngine
         [SerializeField] internal float m_RateOverTime = 10f;
         [SerializeField] internal bool m_SizeOverLifetimeEnabled;
         [SerializeField] internal float m_SizeOverLifetimeX = 1f;
+        [SerializeField] internal float m_StartSpeed = 5f;
+        [SerializeField] internal bool m_CollisionEnabled;
+        [SerializeField] internal int m_CollidesWith = -1;
 
         // Run state: a copy made by Instantiate starts fresh.
         [NonSerialized] private bool m_Playing;
@@ -25,10 +30,15 @@ namespace UnityEngine
         [NonSerialized] private bool m_HasParticles;
         [NonSerialized] private float m_ParticlesEndTime;
         [NonSerialized] private readonly List<KeyValuePair<GameObject, ParticleCollisionEvent>> m_Collisions = new List<KeyValuePair<GameObject, ParticleCollisionEvent>>();
+        // Flying particles of a colliding system: position, velocity, and time of death in x, y, z of a Vector3 each.
+        [NonSerialized] private List<Vector3[]> m_Flying;
+        [NonSerialized] private float m_EmitCarry;
+        private static readonly List<ParticleSystem> s_Colliding = new List<ParticleSystem>();
 
         public MainModule main { get { return new MainModule(this); } }
         public EmissionModule emission { get { return new EmissionModule(this); } }
         public SizeOverLifetimeModule sizeOverLifetime { get { return new SizeOverLifetimeModule(this); } }
+        public CollisionModule collision { get { return new CollisionModule(this); } }
 
         /// <summary>Emitting: started and, unless looping, still within main.duration.</summary>
         public bool isPlaying
@@ -80,7 +90,11 @@ namespace UnityEngine
 
         public void Clear(bool withChildren)
         {
-            ForSystems(withChildren, ps => ps.m_HasParticles = false);
+            ForSystems(withChildren, ps =>
+            {
+                ps.m_HasParticles = false;
+                ps.m_Flying = null;
+            });
         }
 
         /// <summary>True while emitting or while emitted particles still live (children too when asked).</summary>
@@ -146,6 +160,51 @@ namespace UnityEngine
             return collisionEvents.Count;
         }
 
+        /// <summary>
+        /// The physics step of the particles of every colliding system: emit, move, die of age, and report the first
+        /// collider each one enters.
+        /// </summary>
+        internal static void RunCollisions()
+        {
+            s_Colliding.RemoveAll(ps => ps.m_Destroyed);
+            foreach (ParticleSystem ps in s_Colliding.ToArray())
+            {
+                ps.StepParticles();
+            }
+        }
+
+        private void StepParticles()
+        {
+            if (!gameObject.activeInHierarchy)
+            {
+                m_Flying = null;
+                return;
+            }
+            m_Flying = m_Flying ?? new List<Vector3[]>();
+            if (isPlaying && m_EmissionEnabled)
+            {
+                for (m_EmitCarry += m_RateOverTime * Time.deltaTime; m_EmitCarry >= 1f; m_EmitCarry--)
+                {
+                    m_Flying.Add(new[] { transform.position, transform.up * m_StartSpeed, new Vector3(Time.time + m_StartLifetime, 0f, 0f) });
+                }
+            }
+            foreach (Vector3[] p in m_Flying.ToArray())
+            {
+                p[0] += p[1] * Time.deltaTime;
+                Collider2D hit = Collider2D.s_All.Find(c => c.Participates && c.m_GameObject != gameObject
+                    && (m_CollidesWith & (1 << c.m_GameObject.layer)) != 0
+                    && (c.WorldCenter - new Vector3(p[0].x, p[0].y, c.WorldCenter.z)).sqrMagnitude <= c.WorldRadius * c.WorldRadius);
+                if (hit != null || Time.time >= p[2].x)
+                {
+                    m_Flying.Remove(p);
+                }
+                if (hit != null)
+                {
+                    SimulateCollision(hit.m_GameObject, p[0]);
+                }
+            }
+        }
+
         private static MethodInfo FindMessage(Type type)
         {
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
@@ -171,6 +230,10 @@ namespace UnityEngine
             }
             m_Playing = true;
             m_PlayStartTime = Time.time;
+            if (m_CollisionEnabled && !s_Colliding.Contains(this))
+            {
+                s_Colliding.Add(this);
+            }
         }
 
         private void StopSelf()
@@ -257,10 +320,38 @@ namespace UnityEngine
                 set { m_System.m_PlayOnAwake = value; }
             }
 
+            public MinMaxCurve startSpeed
+            {
+                get { return new MinMaxCurve(m_System.m_StartSpeed); }
+                set { m_System.m_StartSpeed = value.constant; }
+            }
+
             public MinMaxCurve startLifetime
             {
                 get { return new MinMaxCurve(m_System.m_StartLifetime); }
                 set { m_System.m_StartLifetime = value.constant; }
+            }
+        }
+
+        public struct CollisionModule
+        {
+            private readonly ParticleSystem m_System;
+
+            internal CollisionModule(ParticleSystem system)
+            {
+                m_System = system;
+            }
+
+            public bool enabled
+            {
+                get { return m_System.m_CollisionEnabled; }
+                set { m_System.m_CollisionEnabled = value; }
+            }
+
+            public LayerMask collidesWith
+            {
+                get { return m_System.m_CollidesWith; }
+                set { m_System.m_CollidesWith = value; }
             }
         }
 
