@@ -73,7 +73,7 @@ public float slowDownSpeed { get{return boostSlowDownSpeed;}}
     {
         // Recomputes the name from the current quality; if quality changed since loading, the old
         // bundle is not found and objects are left in place.
-        var bundleName = Singleton<GameManager>.Instance.gameQuality == QualityMode.Low? bundleConfigData[currentLoadedSector].lowQuality_bundleName: bundleConfigData[currentLoadedSector].bundleName;
+        var bundleName = !Singleton<BundleManager>.Instance.IsLoaded(bundleConfigData[currentLoadedSector].bundleName)? bundleConfigData[currentLoadedSector].lowQuality_bundleName: bundleConfigData[currentLoadedSector].bundleName;
         if (Singleton<BundleManager>.Instance.IsLoaded(bundleName))
         {
 

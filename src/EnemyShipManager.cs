@@ -381,7 +381,7 @@ public class EnemyShipManager : Singleton<EnemyShipManager>, ISaveable
             .Find((x) => x.SectorID == currentLoadedSector);
 
         var quality = 
-            Singleton<GameManager>.Instance.gameQuality == QualityMode.Low ? 
+            !Singleton<BundleManager>.Instance.IsLoaded(currentSectorBundle.bundleName) ? 
             currentSectorBundle.lowQuality_bundleName : currentSectorBundle.bundleName;
 
         if (Singleton<BundleManager>.Instance.IsLoaded(quality))

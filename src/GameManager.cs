@@ -226,6 +226,8 @@ public class GameManager : Singleton<GameManager>
 
         Singleton<GoldBuffHandler>.Instance.Load();
         Singleton<IntroOfferHandler>.Instance.Load();
+        // The menu keeps the follow reward's flag under its own name.
+        Singleton<UIManager>.Instance.menuPanel.followDone = Singleton<SaveHandler>.Instance.WorkingGameData.GameSettingsSave.FollowDone;
 
         // Quest progress is checked against the loaded research level and distance.
         Singleton<QuestManager>.Instance.Load();
@@ -274,6 +276,7 @@ public class GameManager : Singleton<GameManager>
         Singleton<EnemyShipManager>.Instance.Save();
         Singleton<GoldBuffHandler>.Instance.Save();
         Singleton<IntroOfferHandler>.Instance.Save();
+        Singleton<SaveHandler>.Instance.WorkingGameData.GameSettingsSave.FollowDone = Singleton<UIManager>.Instance.menuPanel.followDone;
 
         Singleton<QuestManager>.Instance.Save();
         PlayerShipObject.Save();

@@ -78,7 +78,7 @@ public static partial class BaseScene
     /// <summary>A fixed label in the current language.</summary>
     static TextMeshProUGUI Label(string name, Transform parent, string key)
     {
-        return SceneKit.Text(name, parent, Language.Get(key));
+        return PopupsKit.Label(name, parent, key);
     }
 
     static QuestStrip QuestStripPrefab()

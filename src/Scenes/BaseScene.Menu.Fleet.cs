@@ -13,7 +13,7 @@ public static partial class BaseScene
     {
         FleetStripHolder = list;
         FleetLockOverlay = SceneKit.Image("LockOverlay", list.parent).gameObject;
-        SceneKit.Text("Message", FleetLockOverlay.transform, "Fleet unlocks at ship level 10");
+        PopupsKit.Label("Message", FleetLockOverlay.transform, "FLEET_LOCKED");
 
         RectTransform upgradeEffect = SceneKit.Image("FleetUpgradeEffect", menuPrefabs).rectTransform;
         FleetUpgradeStrip = MenuFleetStrip(upgradeEffect);

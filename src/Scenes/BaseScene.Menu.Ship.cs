@@ -62,7 +62,7 @@ public static partial class BaseScene
             "NormalUpgradeTexture", SceneKit.Sprite("NormalUpgrade"), "MilestoneEvolveTexture", SceneKit.Sprite("MilestoneEvolve"),
             "MilestoneTransformTexture", SceneKit.Sprite("MilestoneTransform"), "EvolveBtnSprite", SceneKit.Sprite("EvolveBtn"),
             "TransformBtnSprite", SceneKit.Sprite("TransformBtn"),
-            "ShipName", SceneKit.Text("ShipName", strip, "Player Ship"), "ShipLevel", SceneKit.Text("ShipLevel", strip),
+            "ShipName", PopupsKit.Label("ShipName", strip, "SHIP_PLAYER_NAME"), "ShipLevel", SceneKit.Text("ShipLevel", strip),
             "ShipDamage", SceneKit.Text("ShipDamage", strip), "upgradeCostTxt", SceneKit.Text("Cost", action.transform),
             "newDPSTxt", SceneKit.Text("Gain", action.transform), "fleetDPSToDmgTxt", SceneKit.Text("FleetDPSToDmg", strip),
             "MilestoneText", SceneKit.Text("Milestone", strip),
@@ -90,7 +90,7 @@ public static partial class BaseScene
             "researchBtn", SceneKit.Button("ResearchBtn", strip, ResearchStrip.ShowResearchWindow),
             "researchIconBtn", SceneKit.Button("ResearchIcon", strip, ResearchStrip.ShowResearchWindow),
             "requiredLvlTxt", SceneKit.Text("RequiredLevel", strip), "researchlvlTxt", SceneKit.Text("ResearchLevel", strip),
-            "researchTitileTxt", SceneKit.Text("Title", strip, "Research"), "notif", MenuBadge("Notif", strip));
+            "researchTitileTxt", PopupsKit.Label("Title", strip, "RESEARCH_TITLE"), "notif", MenuBadge("Notif", strip));
     }
 
     /// <summary>An ability's row; the strip wires its own action button.</summary>

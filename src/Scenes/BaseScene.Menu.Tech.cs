@@ -24,7 +24,7 @@ public static partial class BaseScene
         panel.infernalOverlay = SceneKit.Image("InfernalOverlay", header);
         panel.ResearchButton = SceneKit.Button("ResearchBtn", header, panel.Research);
         panel.ResearchCostText = SceneKit.Text("Cost", panel.ResearchButton.transform);
-        panel.researchBtnMsg = SceneKit.Text("Message", panel.ResearchButton.transform, "Research technology");
+        panel.researchBtnMsg = PopupsKit.Label("Message", panel.ResearchButton.transform, "TECH_RESEARCH");
         panel.notif = MenuBadge("Notif", panel.ResearchButton.transform);
         panel.scrollView = list;
 
@@ -74,7 +74,7 @@ public static partial class BaseScene
         set.TechnologyParent = SceneKit.Ui("Technologies", t);
         Image window = SceneKit.Image("Window", t);
         Image bar = SceneKit.Image("Progress", t);
-        MenuWire(set, "setNameTxt", SceneKit.Text("Name", t), "setPerkInfoTxt", SceneKit.Text("SetPerk", t, "Set bonus: more Data from research"),
+        MenuWire(set, "setNameTxt", SceneKit.Text("Name", t), "setPerkInfoTxt", PopupsKit.Label("SetPerk", t, "TECH_SET_PERK"),
             "setHolderWindow", window, "progressBar", bar,
             "progressDots", MenuImages("Dot", bar.transform, 3), "progressLines", MenuImages("Line", bar.transform, 3));
         return set;
@@ -86,8 +86,8 @@ public static partial class BaseScene
         CanvasGroup self = feedback.gameObject.AddComponent<CanvasGroup>();
         CanvasGroup first = SceneKit.Ui<CanvasGroup>("State1", feedback.transform);
         CanvasGroup second = SceneKit.Ui<CanvasGroup>("State2", feedback.transform);
-        SceneKit.Text("Label", first.transform, "SET COMPLETE");
-        SceneKit.Text("Label", second.transform, "SET COMPLETE");
+        PopupsKit.Label("Label", first.transform, "TECH_SET_COMPLETE");
+        PopupsKit.Label("Label", second.transform, "TECH_SET_COMPLETE");
         MenuWire(feedback, "selfCanvas", self, "State_1", first, "State_2", second);
         return feedback;
     }
@@ -108,7 +108,7 @@ public static partial class BaseScene
             "TechnologyPerk2Txt", SceneKit.Text("Perk2", t), "TechnologyDescriptionTxt", SceneKit.Text("Description", t),
             "newPerk1Txt", SceneKit.Text("NextPerk1", t), "newPerk2Txt", SceneKit.Text("NextPerk2", t),
             "lvlUpCostTxt", SceneKit.Text("Cost", levelUp.transform), "extractAmtTxt", SceneKit.Text("ExtractAmount", t),
-            "extractCostTxt", SceneKit.Text("Cost", extract.transform), "extractTitleTxt", SceneKit.Text("Label", extract.transform, "Extract"),
+            "extractCostTxt", SceneKit.Text("Cost", extract.transform), "extractTitleTxt", SceneKit.Text("Label", extract.transform, Language.Get("BTN_EXTRACT")),
             "lvlUpBtn", levelUp, "extractBtn", extract, "ExtractBtnImage", extract.GetComponent<Image>(),
             "defaultBtnSprite", SceneKit.Sprite("ExtractBtn"), "confirmBtnSprite", SceneKit.Sprite("ConfirmBtn"));
         TechnologyPanel.TechnologyInfoWindow = window;
@@ -133,9 +133,9 @@ public static partial class BaseScene
         {
             MenuWire(window, fields[i], SceneKit.Text(names[i], t));
         }
-        SceneKit.Text("Label", SceneKit.Button("ResearchBtn", t).transform, "Research");
+        PopupsKit.Label("Label", SceneKit.Button("ResearchBtn", t).transform, "RESEARCH_TITLE");
         Transform advanced = SceneKit.Button("AdvancedResearchBtn", t).transform;
-        SceneKit.Text("Label", advanced, "Advanced research");
+        PopupsKit.Label("Label", advanced, "RESEARCH_ADVANCED");
         MenuWire(window, "advancedResearchCostTxt", SceneKit.Text("Cost", advanced, "<sprite=0>500"));
         TechnologyPanel.researchWindow = window;
         window.gameObject.SetActive(false);

@@ -55,14 +55,14 @@ public static class LoaderScene
                 root.gameObject.SetActive(false);
             }
         };
-        SceneKit.Text("Title", root, "Language");
+        PopupsKit.Label("Title", root, "MENU_LANGUAGE");
         RectTransform buttons = SceneKit.Ui("Languages", root);
         Button confirm = SceneKit.Button("ConfirmBtn", root, panel.SwitchLanguage);
         if (onConfirmed != null)
         {
             confirm.onClick.AddPersistentListener(onConfirmed);
         }
-        SceneKit.Text("Label", confirm.transform, "OK");
+        PopupsKit.Label("Label", confirm.transform, "BTN_OK");
 
         RectTransform template = SceneKit.Ui("LanguageBtn", prefabs);
         LanguageBtn languageBtn = template.gameObject.AddComponent<LanguageBtn>();
