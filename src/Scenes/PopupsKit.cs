@@ -1,4 +1,3 @@
-using System;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;
@@ -18,17 +17,9 @@ public static class PopupsKit
     public static TextMeshProUGUI Label(string name, Transform parent, string key)
     {
         TextMeshProUGUI label = SceneKit.Text(name, parent, Language.Get(key));
-        Action refresh = null;
-        refresh = () =>
-        {
-            if (label == null)
-            {
-                Language.LanguageChangeEvent -= refresh;
-                return;
-            }
-            label.text = Language.Get(key);
-        };
-        Language.LanguageChangeEvent += refresh;
+        LocalizedLabel localized = label.gameObject.AddComponent<LocalizedLabel>();
+        localized.Key = key;
+        localized.Listen();
         return label;
     }
 
@@ -83,5 +74,39 @@ public static class PopupsKit
     public static void Modal(Component window, Button closeButton)
     {
         window.gameObject.AddComponent<ModalWindow>().CloseButton = closeButton;
+    }
+}
+
+/// <summary>
+/// The key of a PopupsKit.Label; the label listens from the start, even while hidden, and a copy made
+/// from a template (a prefab row) listens from its own Awake.
+/// </summary>
+public class LocalizedLabel : MonoBehaviour
+{
+    public string Key;
+    private bool listening;
+
+    public void Listen()
+    {
+        if (!listening)
+        {
+            listening = true;
+            Language.LanguageChangeEvent += Refresh;
+        }
+    }
+
+    private void Awake()
+    {
+        Listen();
+    }
+
+    private void OnDestroy()
+    {
+        Language.LanguageChangeEvent -= Refresh;
+    }
+
+    private void Refresh()
+    {
+        GetComponent<TMP_Text>().text = Language.Get(Key);
     }
 }
