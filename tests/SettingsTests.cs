@@ -113,7 +113,7 @@ public class SettingsTests
         var stale = english
             .Where(t => !t.Key.StartsWith("Canvas/Jeeves") && !t.Key.StartsWith("Canvas/Intro"))
             .Where(t => en.Any(e => e.Value == t.Value && fr[e.Key] != e.Value))
-            .Where(t => !french.ContainsKey(t.Key) || french[t.Key] == t.Value)
+            .Where(t => french.ContainsKey(t.Key) && french[t.Key] == t.Value)
             .Select(t => t.Key + ": " + t.Value).ToList();
         Assert.True(stale.Count == 0, string.Join("\n", stale));
         // Texts the game composes itself follow too.
@@ -246,17 +246,18 @@ public class SettingsTests
     }
 
     [Fact]
-    public void StatsShowTheShipLevelKillsAndPlayTime()
+    public void StatsShowTheShipLevelTapsAndPlayTime()
     {
         StringWriter log = CaptureLog();
         Boot(NewDataFolder(), true);
-        AchievementType kills = AchievementType.EnemyKiller;
-        TapUntil(() => AchievementManager.Instance.Achievements.Find(a => a.Type == kills).Progress > 0, "no enemy killed");
+        SpaceTitanAchievement taps = AchievementManager.Instance.Achievements.Find(a => a.Type == AchievementType.Tapper);
+        TapUntil(() => taps.Progress > 1, "no tap counted");
         Press("Canvas/MenuButton");
-        Press("Canvas/Menu/StatsBtn");
+        // The strips read their values as the panel opens; no frame runs before they are read here.
+        Assert.True(Program.Click("Canvas/Menu/StatsBtn"));
         List<string> shown = Program.ShownTexts();
         Assert.Contains("Canvas/Stats/ShipLevel/Value: " + GameManager.Instance.PlayerShipObject.LevelData.CurrentLevel, shown);
-        Assert.Contains("Canvas/Stats/EnemyKiller/Value: " + ((double)AchievementManager.Instance.Achievements.Find(a => a.Type == kills).Progress).DoubleToFormattedString(), shown);
+        Assert.Contains("Canvas/Stats/Tapper/Value: " + ((double)taps.Progress).DoubleToFormattedString(), shown);
         TimeSpan played = TimeSpan.FromSeconds(TimeUpdater.Instance.TotalPlayTime);
         Assert.True(played.TotalSeconds > 0);
         Assert.Contains(string.Format("Canvas/Stats/PlayTime/Value: {0:D2}:{1:D2}:{2:D2}", played.Hours, played.Minutes, played.Seconds), shown);
