@@ -53,7 +53,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void SoundAndNotificationTogglesAreKeptAfterRestartAndTheVersionShows()
+    public void SoundAndNotificationSettingsAreKeptAfterRestartAndTheVersionShows()
     {
         StringWriter log = CaptureLog();
         string folder = NewDataFolder();
@@ -72,15 +72,23 @@ public class SettingsTests
         Assert.Equal("notificationsOn", Sprite("NotifBtn"));
         Press("Canvas/Settings/CloseBtn");
 
+        // The daily boss question (asked after a doubled boss reward): "don't ask again", then no.
+        PopUpManager.Instance.ShowBossNotifPopup();
+        Press("Canvas/Popups/BossNotifPopup/DontAskAgain");
+        Press("Canvas/Popups/BossNotifPopup/NoBtn");
+        Assert.False(NotificationHandler.Instance.IsNotificationShowing(CustomNotificationTypes.DailyBoss));
+
         Restart(folder);
         Assert.False(AudioManager.Instance.isSFXOn);
         Assert.False(AudioManager.Instance.isMusicOn);
         Assert.Equal(0f, AudioController.GetCategory("BGM").Volume);
         Assert.True(NotificationHandler.Instance.IsNotificationShowing(CustomNotificationTypes.NextFleetShipUnlock));
-        Assert.True(NotificationHandler.Instance.IsNotificationShowing(CustomNotificationTypes.DailyBoss));
+        Assert.False(NotificationHandler.Instance.IsNotificationShowing(CustomNotificationTypes.DailyBoss));
+        PopUpManager.Instance.ShowBossNotifPopup();
+        Assert.False(PopUpManager.Instance.bossNotifPopup.gameObject.activeSelf);
         OpenSettings();
         Assert.Equal("musicOff", Sprite("MusicBtn"));
-        Assert.Equal("bossNotifOn", Sprite("BossNotifBtn"));
+        Assert.Equal("bossNotifOff", Sprite("BossNotifBtn"));
 
         // Sound back on comes back at the configured volume.
         Press("Canvas/Settings/SfxBtn");
