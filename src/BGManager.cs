@@ -71,8 +71,8 @@ public float slowDownSpeed { get{return boostSlowDownSpeed;}}
     
     public void UnloadPreviousSector()
     {
-        // Recomputes the name from the current quality; if quality changed since loading, the old
-        // bundle is not found and objects are left in place.
+        // Takes the name of the bundle that is loaded, so that a quality changed since loading
+        // still unloads the old one.
         var bundleName = !Singleton<BundleManager>.Instance.IsLoaded(bundleConfigData[currentLoadedSector].bundleName)? bundleConfigData[currentLoadedSector].lowQuality_bundleName: bundleConfigData[currentLoadedSector].bundleName;
         if (Singleton<BundleManager>.Instance.IsLoaded(bundleName))
         {

@@ -1,10 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using GameAnalyticsSDK;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 using static StartTests;
@@ -115,6 +113,7 @@ public class RecordsTests
         Assert.Contains(GameAnalytics.RecordedEvents, e => e.StartsWith("design:DailyLoginEvent:Day" + day + ":Data:"));
         Settle(log);
     }
+
     [Fact]
     public void ATipShowsWhileTheGameLoadsAndGoesOnceItPlays()
     {
@@ -126,20 +125,7 @@ public class RecordsTests
         EngineLoop.Run(3f, 1f / 30f);
 
         // The restart of Boot, watched frame by frame: a returning player goes straight to "Base".
-        for (int round = 0; round < 5; round++)
-        {
-            foreach (Transform root in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).ToArray())
-            {
-                Object.Destroy(root.gameObject);
-            }
-            EngineLoop.Step(1f / 30f);
-        }
-        foreach (string forget in new[] { "ForgetStaticListeners", "ForgetPendingWork" })
-        {
-            typeof(StartTests).GetMethod(forget, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-        }
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", folder);
-        SceneManager.LoadScene("Loader");
+        StartAfresh(folder);
         string tip = null;
         Func<string> shownTip = () => Program.ShownTexts().FirstOrDefault(t => t.StartsWith("Canvas/Intro/Info/Tip: "));
         Assert.True(RunUntil(() => (tip = shownTip()) != null, 5f), "no tip while loading");
@@ -150,6 +136,7 @@ public class RecordsTests
         Assert.Null(shownTip());
         Settle(log);
     }
+
     [Fact]
     public void AfterAClaimTheRepeatableAchievementAimsAtItsNextMilestoneAndTheAdViewerAtTheSameAgain()
     {

@@ -136,7 +136,7 @@ public class ServicesTests
         Assert.True(Program.Click("Canvas/Popups/FeedbackPopup/SendBtn"));
 
         Assert.Contains("Canvas/Popups/FeedbackPopup/Status: " + Language.Get("FEEDBACK_SENT"), Program.ShownTexts());
-        string mail = File.ReadAllText(Path.Combine(folder, "mail.txt"));
+        string mail = File.ReadAllText(Directory.GetFiles(Path.Combine(folder, "mail")).Single());
         Assert.Contains("More bosses, please!", mail);
         Assert.Contains("Subject: Feedback " + LoginHandler.Instance.PlayFabID, mail);
         StartTests.AssertNoErrors(log);

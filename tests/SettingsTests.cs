@@ -40,15 +40,12 @@ public class SettingsTests
     }
 
     /// <summary>
-    /// The player quits and starts the game again, as a new process: the audio toolkit starts with its
-    /// categories at their configured volume.
+    /// The player quits and starts the game again.
     /// </summary>
     static void Restart(string folder)
     {
         EngineLoop.SendApplicationPause(true);
         EngineLoop.SendApplicationQuit();
-        AudioController.RemoveCategory("BGM");
-        AudioController.RemoveCategory("SFX");
         Boot(folder, false);
     }
 
@@ -95,8 +92,6 @@ public class SettingsTests
         Assert.Equal(1f, AudioController.GetCategory("SFX").Volume);
         Assert.Equal("sfxOn", Sprite("SfxBtn"));
         AssertNoErrors(log);
-        AudioController.RemoveCategory("BGM");
-        AudioController.RemoveCategory("SFX");
     }
 
     [Fact]

@@ -96,6 +96,30 @@ public class StartTests
     /// </summary>
     internal static void Boot(string folder, bool newPlayer)
     {
+        StartAfresh(folder);
+        EngineLoop.Run(0.2f, FrameTime);
+        LanguagePanel panel = Object.FindObjectOfType<LanguagePanel>();
+        if (newPlayer)
+        {
+            Assert.NotNull(panel);
+            LanguageBtn english = Object.FindObjectsOfType<LanguageBtn>().FirstOrDefault(b => b.langCode == "en");
+            Assert.NotNull(english);
+            Assert.True(english.GetComponent<UnityEngine.UI.Button>().Click());
+            Assert.True(Program.Click("Canvas/LanguagePanel/ConfirmBtn"));
+        }
+        else
+        {
+            Assert.Null(panel);
+        }
+        Assert.True(RunUntil(() => Loaded(), 20f), "the game did not load:\n" + Debug.Output);
+    }
+
+    /// <summary>
+    /// Ends the game of the previous run and loads the first scene on the given data folder, as a new
+    /// process of the host would.
+    /// </summary>
+    internal static void StartAfresh(string folder)
+    {
         // Scripts that reach for a manager while being destroyed make a new one; those go in the next round.
         for (int round = 0; round < 5; round++)
         {
@@ -112,24 +136,12 @@ public class StartTests
         }
         ForgetStaticListeners();
         ForgetPendingWork();
+        // The audio toolkit of a new process has its categories at their configured volume.
+        AudioController.RemoveCategory("BGM");
+        AudioController.RemoveCategory("SFX");
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", folder);
 
         SceneManager.LoadScene("Loader");
-        EngineLoop.Run(0.2f, FrameTime);
-        LanguagePanel panel = Object.FindObjectOfType<LanguagePanel>();
-        if (newPlayer)
-        {
-            Assert.NotNull(panel);
-            LanguageBtn english = Object.FindObjectsOfType<LanguageBtn>().FirstOrDefault(b => b.langCode == "en");
-            Assert.NotNull(english);
-            Assert.True(english.GetComponent<UnityEngine.UI.Button>().Click());
-            Assert.True(Program.Click("Canvas/LanguagePanel/ConfirmBtn"));
-        }
-        else
-        {
-            Assert.Null(panel);
-        }
-        Assert.True(RunUntil(() => Loaded(), 20f), "the game did not load:\n" + Debug.Output);
     }
 
     /// <summary>

@@ -86,7 +86,7 @@ public static partial class BaseScene
         SceneKit.Set(feedback, "InputTxt", SceneKit.Ui<TMP_InputField>("Input", feedback.transform));
         SceneKit.Set(feedback, "msgTxt", SceneKit.Text("Status", feedback.transform));
         Mailer mailer = feedback.gameObject.AddComponent<Mailer>();
-        mailer.SmtpHost = "localhost";
+        mailer.PickupDirectory = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Application.persistentDataPath, "mail")).FullName;
         mailer.Address = "feedback@localhost";
         SceneKit.Set(feedback, "mailer", mailer);
         PopupsKit.Button("SendBtn", feedback.transform, "BTN_SEND", feedback.SendMail);
