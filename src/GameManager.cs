@@ -205,12 +205,13 @@ public class GameManager : Singleton<GameManager>
     {
         // The player id and the segments come first: the enemy sector depends on them.
         Singleton<AnalyticsHandler>.Instance.Load();
-        Singleton<CurrencyManager>.Instance.Load();
         Singleton<AudioManager>.Instance.Load();
         Singleton<TimeUpdater>.Instance.Load();
         Singleton<ResearchHandler>.Instance.Load();
         Singleton<TechnologyHandler>.Instance.Load();
         PlayerShipObject.Load();
+        // Setting the gold makes the upgrade strips check what can be bought, against the loaded ship level.
+        Singleton<CurrencyManager>.Instance.Load();
 
         Singleton<FleetManager>.Instance.Load();
         Singleton<FleetManager>.Instance.SpawnUnlockedShips();

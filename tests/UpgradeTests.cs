@@ -183,4 +183,23 @@ public class UpgradeTests
 
         StartTests.AssertNoErrors(log);
     }
+
+    [Fact]
+    public void AfterARestartAnAbilityTheShipLevelReachedIsUnlockedAtOnce()
+    {
+        StringWriter log = StartTests.CaptureLog();
+        string folder = StartTests.NewDataFolder();
+        StartTests.Boot(folder, true);
+        Ship.Upgrade(29);
+        GiveGold(1e6);
+        EngineLoop.SendApplicationPause(true);
+        EngineLoop.SendApplicationQuit();
+        StartTests.Boot(folder, false);
+
+        // The strips look at the loaded gold against the loaded ship level, before any gold changes.
+        Assert.True(Program.Click("Canvas/BottomPanel/ShipTab"));
+        Assert.True(Program.Click("Canvas/BottomPanel/Lists/ShipList/Content/SalvoStrip/UpgradeBtn"), "the unlock is not offered");
+        Assert.Equal(1, (int)Object.FindObjectOfType<MissileSalvo>().CurrentLevel);
+        StartTests.AssertNoErrors(log);
+    }
 }
