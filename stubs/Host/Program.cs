@@ -2,6 +2,7 @@
 //   tap X Y      touch the screen at pixel (X, Y) (1080x1920, origin bottom left) for one frame
 //   click PATH   press the active Button (or Toggle) whose object path is PATH, e.g. Canvas/MenuPanel/CloseBtn;
 //                PATH#N presses the N-th of several at the same path
+//   type PATH T  put the text T in the active input field whose object path is PATH, as the player types it
 //   wait S       let S seconds of game time pass
 //   show         print the texts on screen (active text components), with their object paths
 //   buttons      print the paths of the active buttons
@@ -41,6 +42,15 @@ public static class Program
                 case "click":
                     Console.WriteLine(Click(rest) ? "clicked " + rest : "no active button at " + rest);
                     EngineLoop.Run(FrameTime * 2, FrameTime);
+                    break;
+                case "type":
+                    string[] pathText = rest.Split(' ', 2);
+                    TMPro.TMP_InputField field = Array.Find(Object.FindObjectsOfType<TMPro.TMP_InputField>(), f => PathOf(f.transform) == pathText[0]);
+                    if (field != null)
+                    {
+                        field.text = pathText.Length > 1 ? pathText[1] : string.Empty;
+                    }
+                    Console.WriteLine(field != null ? "typed into " + pathText[0] : "no active input field at " + pathText[0]);
                     break;
                 case "wait":
                     EngineLoop.Run(Parse(rest), FrameTime);
