@@ -52,9 +52,9 @@ public static partial class BaseScene
 
         GameObject moduleButtons = SceneKit.Ui("ModuleButtons", strip).gameObject;
         Button left = SceneKit.Button("LeftModuleBtn", moduleButtons.transform);
-        left.onClick.AddListener(() => ship.ActivateModule(0));
+        left.onClick.AddPersistentListener(ship.ActivateModule, 0);
         Button right = SceneKit.Button("RightModuleBtn", moduleButtons.transform);
-        right.onClick.AddListener(() => ship.ActivateModule(1));
+        right.onClick.AddPersistentListener(ship.ActivateModule, 1);
         moduleButtons.SetActive(false);
 
         MenuWire(ship,

@@ -135,7 +135,7 @@ public static partial class BaseScene
         {
             int index = i;
             Button tab = SceneKit.Button(MenuTabNames[i], dock);
-            tab.onClick.AddListener(() => MenuTab.SelectButton(index));
+            tab.onClick.AddPersistentListener(MenuTab.SelectButton, index);
             MenuBtn menuBtn = tab.gameObject.AddComponent<MenuBtn>();
             GameObject badge = SceneKit.Image("Alert", tab.transform).gameObject;
             badge.SetActive(false);

@@ -20,6 +20,9 @@ namespace UnityEngine.Events
     {
         [SerializeField] private Object m_Target;
         [SerializeField] private string m_MethodName;
+        // The inspector's int argument for a method taking one int; used when m_HasIntArgument is set.
+        [SerializeField] private bool m_HasIntArgument;
+        [SerializeField] private int m_IntArgument;
 
         public PersistentCall()
         {
@@ -29,6 +32,12 @@ namespace UnityEngine.Events
         {
             m_Target = target;
             m_MethodName = methodName;
+        }
+
+        public PersistentCall(Object target, string methodName, int argument) : this(target, methodName)
+        {
+            m_HasIntArgument = true;
+            m_IntArgument = argument;
         }
 
         public Object target { get { return m_Target; } }
@@ -41,6 +50,10 @@ namespace UnityEngine.Events
             if (m_Target == null || string.IsNullOrEmpty(m_MethodName))
             {
                 return;
+            }
+            if (m_HasIntArgument)
+            {
+                args = new object[] { m_IntArgument };
             }
             MethodInfo method = Find(m_Target.GetType(), m_MethodName, args.Length);
             object[] callArgs = args;
@@ -125,7 +138,7 @@ namespace UnityEngine.Events
         }
 
         /// <summary>Stand-in for the inspector wiring a listener: the delegate must be a method of a Unity object.</summary>
-        protected void AddPersistentCall(Delegate call)
+        protected void AddPersistentCall(Delegate call, int? argument = null)
         {
             Object target = call == null ? null : call.Target as Object;
             if (target == null)
@@ -136,7 +149,7 @@ namespace UnityEngine.Events
             {
                 m_PersistentCalls = new List<PersistentCall>();
             }
-            m_PersistentCalls.Add(new PersistentCall(target, call.Method.Name));
+            m_PersistentCalls.Add(argument.HasValue ? new PersistentCall(target, call.Method.Name, argument.Value) : new PersistentCall(target, call.Method.Name));
         }
 
         /// <summary>Runs the persistent listeners, then a snapshot of the runtime ones (listeners added meanwhile wait for the next Invoke).</summary>
@@ -178,6 +191,12 @@ namespace UnityEngine.Events
         public void AddPersistentListener(UnityAction call)
         {
             AddPersistentCall(call);
+        }
+
+        /// <summary>An inspector listener with a fixed int argument, e.g. a tab button selecting tab 2.</summary>
+        public void AddPersistentListener(UnityAction<int> call, int argument)
+        {
+            AddPersistentCall(call, argument);
         }
 
         public void Invoke()
