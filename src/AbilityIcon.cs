@@ -15,7 +15,7 @@ public class AbilityIcon : MonoBehaviour
     public TextMeshProUGUI TimerText;
     public Button SelfButton;
 
-    private AbilityBase ability;
+    [SerializeField] private AbilityBase ability;
 
     /// <summary>
     /// Call once per ability: each call adds another listener to the button.
@@ -23,7 +23,7 @@ public class AbilityIcon : MonoBehaviour
     public void Init(AbilityBase ability)
     {
         this.ability = ability;
-        SelfButton.onClick.AddListener(OnButtonPressed);
+        SelfButton.onClick.AddPersistentListener(OnButtonPressed);
     }
 
     /// <summary>

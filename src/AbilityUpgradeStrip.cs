@@ -55,7 +55,7 @@ public class AbilityUpgradeStrip : MonoBehaviour
         if (listening)
             return;
 
-        ActionButton.onClick.AddListener(OnActionButtonPressed);
+        ActionButton.onClick.AddPersistentListener(OnActionButtonPressed);
         listening = true;
     }
 
