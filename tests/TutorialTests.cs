@@ -1,0 +1,245 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+using static StartTests;
+
+/// <summary>
+/// The tutorial chain (the scripted quests), played through the Base scene as the host plays it: Jeeves's
+/// message box, its Next/Dismiss and Claim buttons, and the highlighted copies of the real buttons on the
+/// tutorial overlay.
+/// </summary>
+public class TutorialTests
+{
+    const string Strip = "Canvas/Jeeves/Holder/QuestBox/Strips/QuestStrip(Clone)/";
+    const string Next = Strip + "Message/NextButton";
+    const string Claim = Strip + "Quest/ActionButton";
+    const string Overlay = "Canvas/TutorialOverlay/";
+
+    static string States()
+    {
+        object pauses = typeof(GameManager).GetField("pauseRequesters", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameManager.Instance);
+        return "paused by " + string.Join(",", ((System.Collections.IEnumerable)pauses).Cast<object>().Select(o => o.GetType().Name)) + " enemy " + EnemyShipManager.Instance.EnemyShipObject.HasSpawned + " " + EnemyShipManager.Instance.HealthData.CurrentHealth + " ship " + GameManager.Instance.PlayerShipObject.LevelData.CurrentLevel + " | "
+            + string.Join(", ", QuestManager.Instance.GetComponents<QuestBase>().Where(q => q.ID <= 17).Select(q => q.ID + ":" + q.CurrentState + ":" + q.Amount + (q.Completed ? "+" : "")))
+            + " | " + string.Join(" | ", Object.FindObjectsOfType<UnityEngine.UI.Selectable>().Select(b => Program.PathOf(b.transform) + b.interactable).Where(p => p.Contains("Jeeves") || p.Contains("Overlay")))
+            + " | " + string.Join(" | ", Program.ShownTexts().Where(t => t.Contains("Jeeves")));
+    }
+
+    static QuestBase Quest(int id)
+    {
+        return QuestManager.Instance.GetComponents<QuestBase>().First(q => q.ID == id);
+    }
+
+    /// <summary>Jeeves's box shows the text of the key in full (an objective up to its target number).</summary>
+    static bool Shows(string key)
+    {
+        string text = Language.Get(key);
+        string head = text.Split("<TARGET>")[0];
+        return Program.ShownTexts().Any(t => t.StartsWith(Strip) && (t.EndsWith(": " + text) || text != head && t.Contains(": " + head)));
+    }
+
+    /// <summary>Waits for the step's message (typed letter by letter) and presses its button.</summary>
+    static void Press(string key)
+    {
+        Assert.True(RunUntil(() => Shows(key), 5f), "no message " + key + ": " + States());
+        Assert.True(Program.Click(Next), "no button under " + key);
+    }
+
+    /// <summary>
+    /// Follows the highlighted copies on the tutorial overlay (the dock button, a tab, ...) as a player follows
+    /// the pointer, until the copy of the named button is there; presses that one.
+    /// </summary>
+    static void PressCopy(string name)
+    {
+        Assert.True(RunUntil(() =>
+        {
+            string[] copies = Object.FindObjectsOfType<UnityEngine.UI.Button>().Select(b => Program.PathOf(b.transform))
+                .Where(p => p.StartsWith(Overlay)).ToArray();
+            return Program.Click(Overlay + name + "(Clone)") || copies.Length > 0 && Program.Click(copies[0]) && false;
+        }, 8f), "no highlighted " + name + " " + States());
+    }
+
+    /// <summary>Taps four times a second for up to a minute (a few enemies' worth at the ship's first levels).</summary>
+    static void TapLongUntil(Func<bool> condition, string failure)
+    {
+        bool done = condition();
+        for (int i = 0; i < 240 && !done; i++)
+        {
+            Program.Tap(new Vector3(540f, 960f, 0f));
+            done = RunUntil(condition, 0.25f);
+        }
+        Assert.True(done, failure + " " + States());
+    }
+
+    /// <summary>
+    /// The log lines of this test must hold no error but the two the game's own code logs on the way: a
+    /// message typed while Jeeves's box is still closed (it is typed again once the box opens), and a
+    /// skipped step taken out of a slot it never had.
+    /// </summary>
+    static void AssertOnlyKnownErrors(StringWriter log)
+    {
+        StringWriter rest = new StringWriter();
+        foreach (string line in log.ToString().Split('\n').Where(l => !l.Contains("container is inactive") && !l.Contains("quest to slot when none")))
+        {
+            rest.WriteLine(line);
+        }
+        AssertNoErrors(rest);
+    }
+
+    /// <summary>
+    /// A player past the first enemy whose save has the scripted steps "done" finished and the others not
+    /// begun (the values of prepare set as well), started again.
+    /// </summary>
+    static StringWriter ResumeWith(Func<int, bool> done, Action prepare)
+    {
+        StringWriter log = CaptureLog();
+        string folder = NewDataFolder();
+        Boot(folder, true);
+        TapUntil(() => EnemyShipManager.Instance.EnemyShipObject.HasSpawned, "no enemy came");
+        prepare();
+        FieldInfo state = typeof(QuestBase).GetField("_currentState", BindingFlags.NonPublic | BindingFlags.Instance);
+        foreach (QuestBase quest in QuestManager.Instance.GetComponents<QuestBase>().Where(q => q.ID <= 17))
+        {
+            state.SetValue(quest, done(quest.ID) ? QuestState.Removed : QuestState.Locked);
+        }
+        EngineLoop.SendApplicationPause(true);
+        EngineLoop.SendApplicationQuit();
+        Boot(folder, false);
+        return log;
+    }
+
+    [Fact]
+    public void TheFirstStepsPlayByTapsAndClicksAndDoNotComeBackAfterARestart()
+    {
+        StringWriter log = CaptureLog();
+        string folder = NewDataFolder();
+        Boot(folder, true);
+
+        // Tap ten times; the tap ring shows meanwhile.
+        Assert.True(RunUntil(() => Shows("QUEST_TAP_OBJ"), 10f), "no tap step");
+        Assert.True(Object.FindObjectsOfType<Transform>().Any(t => t.name == "TapRing" && t.gameObject.activeInHierarchy), "no tap ring");
+        TapUntil(() => Shows("QUEST_TAP_DONE"), "the tap step did not end");
+        Press("QUEST_TAP_DONE");
+
+        // Destroy five enemies, then claim the gold.
+        Press("QUEST_KILLENEMIES_INTRO");
+        Assert.True(Shows("QUEST_KILLENEMIES_OBJ"));
+        double gold = CurrencyManager.Instance.Gold.Hidden;
+        TapLongUntil(() => Program.Click(Claim), "the claim button did not light up");
+        Assert.True(RunUntil(() => CurrencyManager.Instance.Gold.Hidden >= gold + Quest(2).reward + 5, 5f), "no reward");
+        Press("QUEST_KILLENEMIES_DONE");
+
+        // Level up the ship through the highlighted dock button and upgrade button.
+        Press("QUEST_LEVELUPSHIP_INTRO");
+        PressCopy("DockButton");
+        PressCopy("UpgradeBtn");
+        Assert.Equal(2, (int)GameManager.Instance.PlayerShipObject.LevelData.CurrentLevel);
+        Press("QUEST_LEVELUPSHIP_DONE");
+
+        // The boss: the game is paused for the message, the fight starts with its button.
+        Press("QUEST_KILLBOSS_INTRO");
+        Assert.False(GameManager.Instance.IsPaused);
+        TapLongUntil(() => Program.Click(Claim), "the boss was not beaten");
+        Press("QUEST_KILLBOSS_DONE");
+        Assert.True(RunUntil(() => Shows("QUEST_LEVELUPMAINSHIP_INTRO"), 5f), "the ship level step did not follow");
+        Assert.All(new[] { 1, 2, 3, 4 }, id => Assert.True(Quest(id).Completed));
+
+        // Restarted, the finished steps stay finished and none of their messages comes back.
+        EngineLoop.SendApplicationPause(true);
+        EngineLoop.SendApplicationQuit();
+        Boot(folder, false);
+        Assert.True(RunUntil(() => QuestManager.Instance.currentQuestID == 8, 5f), "the ship level step did not come back");
+        Program.Click("Canvas/Jeeves/Holder/Portrait");
+        Assert.True(RunUntil(() => Shows("QUEST_LEVELUPMAINSHIP_OBJ"), 5f));
+        Assert.All(new[] { 1, 2, 3, 4 }, id => Assert.True(Quest(id).Completed && Quest(id).UIComponent == null));
+        Assert.False(Shows("QUEST_TAP_OBJ") || Shows("QUEST_KILLBOSS_OBJ"));
+        AssertOnlyKnownErrors(log);
+    }
+
+    [Fact]
+    public void TheCinematicBossAtDistance20IsBuffedFleesAndHandsBackTheGame()
+    {
+        // A save with every other step done, at distance 19.
+        StringWriter log = ResumeWith(id => id != 6, () => EnemyShipManager.Instance.LevelData.CurrentLevel = 19);
+        EnemyShipManager enemies = EnemyShipManager.Instance;
+        Assert.True(RunUntil(() => enemies.EnemyShipObject.HasSpawned, 5f));
+        enemies.HealthData.CurrentHealth = 1d;
+        TapUntil(() => enemies.LevelData.CurrentLevel == 20, "distance 20 not reached");
+
+        // The in-game screen leaves, the boss comes with a hundredfold health, Jeeves warns.
+        Press("QUEST_CINEMATIC_INTRO");
+        Assert.True(enemies.HealthData.MaximumHealth > 1000d, "the boss was not buffed: " + enemies.HealthData.MaximumHealth);
+        Assert.False(GameManager.Instance.IsPaused);
+        // It escapes when its timer runs low, however hard it is hit.
+        Assert.True(RunUntil(() => Shows("QUEST_CINEMATIC_DONE"), 40f), "the boss did not flee " + States());
+        Press("QUEST_CINEMATIC_DONE");
+        Assert.True(RunUntil(() => Quest(6).Completed && !GameManager.Instance.IsPaused && UIManager.Instance.bottomPanel.isOnScreen, 5f), "the game did not come back " + States());
+        EngineLoop.Run(2f, 1f / 30f);
+        AssertOnlyKnownErrors(log);
+    }
+
+    [Fact]
+    public void TheLaserResearchAndGoldShipmentStepsPlayThroughTheHighlightedButtons()
+    {
+        // A save past the fleet steps, the ship at level 49 with its first module: the laser step comes at 50.
+        StringWriter log = ResumeWith(id => id <= 13, () =>
+        {
+            PlayerShip playerShip = GameManager.Instance.PlayerShipObject;
+            playerShip.Upgrade(24);
+            playerShip.ActivateModuleSet(0);
+            playerShip.Upgrade(24);
+            EnemyShipManager.Instance.LevelData.CurrentLevel = 120;
+            CurrencyManager.Instance.Gold.SetHidden(1e6);
+            CurrencyManager.Instance.Gold.Sync();
+        });
+        PlayerShip ship = GameManager.Instance.PlayerShipObject;
+        AbilityBase laser = AbilityManager.Instance.LaserAbility;
+        Assert.True(Program.Click("Canvas/BottomPanel/DockButton"));
+        Assert.True(RunUntil(() => Program.Click("Canvas/BottomPanel/Lists/ShipList/Content/ShipStrip/UpgradeButtons/UpgradeBtn"), 3f));
+        Assert.Equal(50, (int)ship.LevelData.CurrentLevel);
+
+        Press("QUEST_UNLOCKLASER_INTRO");
+        PressCopy("UpgradeBtn");
+        Assert.True(laser.IsUnlocked);
+        Press("QUEST_UNLOCKLASER_DONE");
+
+        Press("QUEST_USELASER_INTRO");
+        PressCopy("Laser");
+        Assert.True(RunUntil(() => laser.CurrentAbilityState != AbilityState.Available, 1f), "the laser did not fire");
+        Press("QUEST_USELASER_DONE");
+
+        // Research opens at ship level 100 (a while after the last step, Jeeves has left).
+        EngineLoop.Run(1f, 1f / 30f);
+        ship.Upgrade(50);
+        Press("QUEST_PERFORMRESEARCH_INTRO");
+        PressCopy("ResearchBtn");
+        double data = CurrencyManager.Instance.Data.Hidden;
+        Assert.True(RunUntil(() => Program.Click(Claim), 3f), "the research step gave no claim");
+        Assert.True(RunUntil(() => CurrencyManager.Instance.Data.Hidden > data, 5f), "no credits paid");
+        Press("QUEST_PERFORMRESEARCH_DONE");
+        Assert.True(Program.Click("Canvas/ResearchWindow/CloseBtn"));
+
+        // The free gold shipment comes at distance 500: the enemy of distance 499 is down to its last hit.
+        Assert.True(RunUntil(() => EnemyShipManager.Instance.EnemyShipObject.HasSpawned, 5f), "no enemy after the research window " + States());
+        EnemyShipManager.Instance.LevelData.CurrentLevel = 499;
+        EnemyShipManager.Instance.HealthData.CurrentHealth = 1d;
+        TapUntil(() => Quest(17).CurrentState == QuestState.Active, "no gold shipment step at distance 500 " + States());
+        double gold = CurrencyManager.Instance.Gold.Hidden;
+        // The sector's warp closed Jeeves's box: the player opens it.
+        EngineLoop.Run(3f, 1f / 30f);
+        if (!Shows("QUEST_GOLDSHIPMENT_INTRO"))
+        {
+            Assert.True(Program.Click("Canvas/Jeeves/Holder/Portrait"));
+        }
+        Press("QUEST_GOLDSHIPMENT_INTRO");
+        PressCopy("BuyBtn");
+        Assert.True(RunUntil(() => CurrencyManager.Instance.Gold.Hidden > gold, 5f), "the shipment paid no gold");
+        Press("QUEST_GOLDSHIPMENT_DONE");
+        Assert.True(RunUntil(() => Quest(17).Completed, 3f));
+        EngineLoop.Run(2f, 1f / 30f);
+        AssertOnlyKnownErrors(log);
+    }
+}
