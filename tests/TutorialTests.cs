@@ -48,6 +48,12 @@ public class TutorialTests
         Assert.True(Program.Click(Next), "no button under " + key);
     }
 
+    /// <summary>Presses the step's button once it has turned into the Claim button.</summary>
+    static bool ClaimLit()
+    {
+        return Program.ShownTexts().Contains(Claim + "/Text: <b>" + Language.Get("QUESTS_NEW_CLAIM") + "</b>") && Program.Click(Claim);
+    }
+
     /// <summary>
     /// Follows the highlighted copies on the tutorial overlay (the dock button, a tab, ...) as a player follows
     /// the pointer, until the copy of the named button is there; presses that one.
@@ -156,6 +162,71 @@ public class TutorialTests
         Assert.True(RunUntil(() => Shows("QUEST_LEVELUPMAINSHIP_OBJ"), 5f));
         Assert.All(new[] { 1, 2, 3, 4 }, id => Assert.True(Quest(id).Completed && Quest(id).UIComponent == null));
         Assert.False(Shows("QUEST_TAP_OBJ") || Shows("QUEST_KILLBOSS_OBJ"));
+        AssertOnlyKnownErrors(log);
+    }
+
+    [Fact]
+    public void TheModuleAndFleetStepsPlayThroughTheHighlightedButtons()
+    {
+        // A save past the boss, the ship at level 9, gold enough for the fleet.
+        StringWriter log = ResumeWith(id => id <= 4 || id == 6, () =>
+        {
+            GameManager.Instance.PlayerShipObject.Upgrade(8);
+            CurrencyManager.Instance.Gold.SetHidden(1e6);
+            CurrencyManager.Instance.Gold.Sync();
+        });
+        PlayerShip ship = GameManager.Instance.PlayerShipObject;
+        const string shipButton = "Canvas/BottomPanel/Lists/ShipList/Content/ShipStrip/UpgradeButtons/UpgradeBtn";
+        const string fleetButton = "Canvas/BottomPanel/Lists/FleetList/Content/FleetStrip(Clone)/Buttons/UpgradeBtn";
+
+        // Ship level 10: its Show-me button opens the dock, the ship's button does the rest.
+        Press("QUEST_LEVELUPMAINSHIP_INTRO");
+        Assert.True(Program.Click(Claim));
+        Assert.True(RunUntil(() => Program.Click(shipButton), 3f));
+        Assert.True(RunUntil(ClaimLit, 3f), "no claim at ship level 10");
+        Press("QUEST_LEVELUPMAINSHIP_DONE");
+
+        // The module: level up to 25, where the module buttons come highlighted.
+        Press("QUEST_MODULE_INTRO");
+        for (int i = 0; i < 15; i++)
+        {
+            Assert.True(RunUntil(() => Program.Click(shipButton), 2f), "no ship upgrade at level " + ship.LevelData.CurrentLevel);
+        }
+        PressCopy("LeftModuleBtn");
+        Assert.Equal(1, (int)ship.ModuleHandlerObject.ActivatedModules);
+        Press("QUEST_MODULE_DONE");
+
+        // Holding 1000 gold already, the harvest step is skipped; the Quadrupo is next. (Its highlighted copy,
+        // made within the module step's end, is cleared by that end: the Show-me button leads the way.)
+        Press("QUEST_UNLOCKQUADRUPO_INTRO");
+        Assert.True(RunUntil(() => Program.Click(Claim), 2f));
+        Assert.True(RunUntil(() => Program.Click(fleetButton + "#1"), 2f), "the fleet list did not open");
+        Assert.Equal(1, (int)FleetManager.Instance.Ships[0].LevelData.CurrentLevel);
+        Press("QUEST_UNLOCKQUADRUPO_DONE");
+
+        // The Mirage and the Quadrupo's levels come together, in two tabs; the first tab's message is cut
+        // short when the second step arrives, its Next button still leads on.
+        Assert.True(RunUntil(() => Quest(11).CurrentState == QuestState.Active, 2f));
+        EngineLoop.Run(0.5f, 1f / 30f);
+        Assert.True(Program.Click(Next));
+        Press("QUEST_LEVELQUADRUPO_INTRO");
+        Assert.True(RunUntil(() => Shows("QUEST_LEVELQUADRUPO_OBJ"), 2f), States());
+        Assert.True(Program.Click("Canvas/Jeeves/Holder/QuestBox/Tabs/QuestTab(Clone)/Button#1"));
+        Assert.True(RunUntil(() => Shows("QUEST_UNLOCKMIRAGE_OBJ"), 2f), States());
+        Assert.True(Program.Click("Canvas/Jeeves/Holder/QuestBox/Tabs/QuestTab(Clone)/Button#2"));
+        for (int i = 1; i < 10; i++)
+        {
+            Assert.True(RunUntil(() => Program.Click(fleetButton + "#1"), 2f), "no Quadrupo upgrade");
+        }
+        Assert.True(RunUntil(ClaimLit, 3f), "no claim at Quadrupo level 10");
+        Press("QUEST_LEVELQUADRUPO_DONE");
+        Press("QUEST_UPGRADEQUADRUPO_INTRO");
+        Assert.True(RunUntil(() => Program.Click(fleetButton + "#1"), 2f), "no perk upgrade");
+        Press("QUEST_UPGRADEQUADRUPO_DONE");
+        Assert.True(Program.Click(fleetButton + "#2"));
+        Press("QUEST_UNLOCKMIRAGE_DONE");
+        Assert.All(new[] { 5, 7, 8, 9, 10, 11, 12, 13 }, id => Assert.True(RunUntil(() => Quest(id).Completed, 1f), "step " + id + " " + States()));
+        EngineLoop.Run(2f, 1f / 30f);
         AssertOnlyKnownErrors(log);
     }
 
