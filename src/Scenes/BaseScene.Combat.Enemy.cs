@@ -15,7 +15,7 @@ public static partial class BaseScene
         EnemyShipManager.config = EnemyConfig;
         EnemyShipManager.HealthData = new HealthInfo();
         EnemyShipManager.LevelData = new EnemyLevelInfo();
-        SceneKit.Set(EnemyShipManager, "DelayBetweenTwoShipSpawns", 1f);
+        SceneKit.Set(EnemyShipManager, "DelayBetweenTwoShipSpawns", 1.5f);
         SceneKit.Set(EnemyShipManager, "EnemyExplosionVFX", CombatFx("EnemyExplosion", combatPrefabs, true).gameObject);
         SceneKit.Set(EnemyShipManager, "BossExplosionVFX", CombatFx("BossExplosion", combatPrefabs, true, 1.5f).gameObject);
         EnemyShipManager.joiningSpark_up = CombatFx("JoiningSparkUp", combatPrefabs, true, 0.5f).transform;
