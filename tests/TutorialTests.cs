@@ -19,13 +19,11 @@ public class TutorialTests
     const string Claim = Strip + "Quest/ActionButton";
     const string Overlay = "Canvas/TutorialOverlay/";
 
+    /// <summary>The steps' states and the texts in Jeeves's box, for a failure's message.</summary>
     static string States()
     {
-        object pauses = typeof(GameManager).GetField("pauseRequesters", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameManager.Instance);
-        return "paused by " + string.Join(",", ((System.Collections.IEnumerable)pauses).Cast<object>().Select(o => o.GetType().Name)) + " enemy " + EnemyShipManager.Instance.EnemyShipObject.HasSpawned + " " + EnemyShipManager.Instance.HealthData.CurrentHealth + " ship " + GameManager.Instance.PlayerShipObject.LevelData.CurrentLevel + " | "
-            + string.Join(", ", QuestManager.Instance.GetComponents<QuestBase>().Where(q => q.ID <= 17).Select(q => q.ID + ":" + q.CurrentState + ":" + q.Amount + (q.Completed ? "+" : "")))
-            + " | " + string.Join(" | ", Object.FindObjectsOfType<UnityEngine.UI.Selectable>().Select(b => Program.PathOf(b.transform) + b.interactable).Where(p => p.Contains("Jeeves") || p.Contains("Overlay")))
-            + " | " + string.Join(" | ", Program.ShownTexts().Where(t => t.Contains("Jeeves")));
+        return string.Join(", ", QuestManager.Instance.GetComponents<QuestBase>().Where(q => q.ID <= 17).Select(q => q.ID + ":" + q.CurrentState + (q.Completed ? "+" : "")))
+            + (GameManager.Instance.IsPaused ? " paused | " : " | ") + string.Join(" | ", Program.ShownTexts().Where(t => t.Contains("Jeeves")));
     }
 
     static QuestBase Quest(int id)

@@ -1,8 +1,9 @@
 // Stand-in for Unity's UnityEngine.Events (UnityAction, UnityEventBase, UnityEvent, UnityEvent<T0>):
 // events holding real listener lists. Runtime listeners (AddListener) live only on this instance and are
 // not serialized, so Instantiate does not carry them over; persistent listeners (what the Unity inspector
-// wires: a target object plus a method name) are serialized fields, so a clone keeps them, pointed at the
-// cloned target. Persistent listeners run first, then runtime ones, in the order they were added.
+// wires: a target object plus a method name, and an int argument if the method takes one) are serialized
+// fields, so a clone keeps them, pointed at the cloned target. Persistent listeners run first, then
+// runtime ones, in the order they were added.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
