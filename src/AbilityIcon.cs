@@ -18,12 +18,11 @@ public class AbilityIcon : MonoBehaviour
     [SerializeField] private AbilityBase ability;
 
     /// <summary>
-    /// Call once per ability: each call adds another listener to the button.
+    /// Attaches the ability that the button (wired in the scene to OnButtonPressed) uses.
     /// </summary>
     public void Init(AbilityBase ability)
     {
         this.ability = ability;
-        SelfButton.onClick.AddPersistentListener(OnButtonPressed);
     }
 
     /// <summary>
@@ -54,7 +53,7 @@ public class AbilityIcon : MonoBehaviour
         transform.DOScale(Vector3.one, 0.3f).SetEase(Ease.OutBack);
     }
 
-    private void OnButtonPressed()
+    public void OnButtonPressed()
     {
         if (ability.CurrentAbilityState != AbilityState.Available)
             return;

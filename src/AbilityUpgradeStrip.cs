@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The row of one ability in the Ship tab of the dock. AbilityBase sets its background, badge
-/// and which texts show; the action button buys the next level of the attached ability.
+/// and which texts show; the action button (wired in the scene) buys the next level of the attached ability.
 /// </summary>
 public class AbilityUpgradeStrip : MonoBehaviour
 {
@@ -24,23 +24,12 @@ public class AbilityUpgradeStrip : MonoBehaviour
     [SerializeField] private TextMeshProUGUI descriptionTxt;
     [SerializeField] private TextMeshProUGUI levelTxt;
 
-    private bool listening;
-
-    private void Awake()
-    {
-        ListenToActionButton();
-    }
-
     /// <summary>
     /// abilityName is a localisation key; description and cost come already formatted.
     /// nextLevelGain is what one more level adds, e.g. "+0.5x DMG".
     /// </summary>
     public void UpdatePanelText(string abilityName, string description, int level, string cost, int unlockLevel, string nextLevelGain)
     {
-        // The ability fills the strip at start-up, possibly while the strip is still inactive and
-        // has not had its Awake.
-        ListenToActionButton();
-
         nameTxt.text = Language.Get(abilityName);
         descriptionTxt.text = description;
         levelTxt.text = Language.Get("INFO_LVL") + " " + level;
@@ -50,16 +39,7 @@ public class AbilityUpgradeStrip : MonoBehaviour
         LevelUpInformationText.text = "<color=#D4D4D4FF>" + Language.Get(level > 0 ? "INFO_LVL_UP" : "INFO_UNLOCK") + "</color>\n" + nextLevelGain;
     }
 
-    private void ListenToActionButton()
-    {
-        if (listening)
-            return;
-
-        ActionButton.onClick.AddPersistentListener(OnActionButtonPressed);
-        listening = true;
-    }
-
-    private void OnActionButtonPressed()
+    public void OnActionButtonPressed()
     {
         AttachedAbility.OnActionButtonPressed();
     }

@@ -213,6 +213,7 @@ public static partial class BaseScene
             Button button = SceneKit.Button(AbilityIconNames[i], bar);
             button.GetComponent<RectTransform>().anchoredPosition = new Vector2(-437.5f + 125f * i, 0f);
             AbilityIcon icon = button.gameObject.AddComponent<AbilityIcon>();
+            button.onClick.AddPersistentListener(icon.OnButtonPressed);
             icon.SelfButton = button;
             icon.Icon = SceneKit.Image("Icon", button.transform);
             icon.abilityTimer = Bar("Timer", button.transform);

@@ -93,12 +93,12 @@ public static partial class BaseScene
             "researchTitileTxt", PopupsKit.Label("Title", strip, "RESEARCH_TITLE"), "notif", MenuBadge("Notif", strip));
     }
 
-    /// <summary>An ability's row; the strip wires its own action button.</summary>
+    /// <summary>An ability's row.</summary>
     static AbilityUpgradeStrip MenuAbilityStrip(string name, Transform list)
     {
         AbilityUpgradeStrip strip = SceneKit.Ui<AbilityUpgradeStrip>(name, list);
         Transform t = strip.transform;
-        Button action = SceneKit.Button("UpgradeBtn", t);
+        Button action = SceneKit.Button("UpgradeBtn", t, strip.OnActionButtonPressed);
         strip.ActionButton = action;
         strip.bg = SceneKit.Image("Background", t);
         strip.iconBG = SceneKit.Image("IconBackground", t);
