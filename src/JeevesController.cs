@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 public class JeevesController : MonoBehaviour
 {
-	public bool appeared{ get { return jeevesState != JeevesState.None; } }
+	public bool appeared{ get { return jeevesState != JeevesState.None && jeevesHolder.gameObject.activeSelf; } }
 	public bool isShowingQuests{ get { return panelState == JeevesPanelState.QuestsShown; } }
 	private enum JeevesPanelState
 	{

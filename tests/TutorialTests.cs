@@ -251,6 +251,43 @@ public class TutorialTests
     }
 
     [Fact]
+    public void AShipLevelStepFinishedWhileJeevesIsAwayStillBringsHimBackWithItsClaim()
+    {
+        // A new player on the ship level step, the ship at level 9, reaching the cinematic boss.
+        StringWriter log = ResumeWith(id => id <= 4, () =>
+        {
+            GameManager.Instance.PlayerShipObject.Upgrade(8);
+            CurrencyManager.Instance.Gold.SetHidden(1e6);
+            CurrencyManager.Instance.Gold.Sync();
+            EnemyShipManager.Instance.LevelData.CurrentLevel = 19;
+        });
+        EnemyShipManager enemies = EnemyShipManager.Instance;
+        Press("QUEST_LEVELUPMAINSHIP_INTRO");
+        Assert.True(RunUntil(() => enemies.EnemyShipObject.HasSpawned, 5f));
+        enemies.HealthData.CurrentHealth = 1d;
+        TapUntil(() => enemies.LevelData.CurrentLevel == 20, "distance 20 not reached");
+        Press("QUEST_CINEMATIC_INTRO");
+        Assert.True(RunUntil(() => Shows("QUEST_CINEMATIC_DONE"), 40f), "the boss did not flee " + States());
+        Press("QUEST_CINEMATIC_DONE");
+        Assert.True(RunUntil(() => UIManager.Instance.bottomPanel.isOnScreen && enemies.EnemyShipObject.HasSpawned, 5f));
+
+        // The sector's last enemy falls; as the warp takes the screen, the player presses Show me on
+        // Jeeves's way out (his box, open since the boss, goes with him): the dock comes back over the
+        // warp and the ship reaches level 10 there, Jeeves away.
+        enemies.LevelData.CurrentLevel = 50;
+        enemies.HealthData.CurrentHealth = 1d;
+        TapUntil(() => GameManager.Instance.IsPaused, "no warp");
+        Assert.True(RunUntil(() => Program.Click(Claim), 1f), "no Show me in the warp " + States());
+        Assert.True(RunUntil(() => Program.Click("Canvas/BottomPanel/Lists/ShipList/Content/ShipStrip/UpgradeButtons/UpgradeBtn"), 2f));
+        Assert.Equal(QuestState.Completed, Quest(8).CurrentState);
+
+        // Jeeves comes back with the claim.
+        Assert.True(RunUntil(ClaimLit, 10f), "no claim " + States());
+        Press("QUEST_LEVELUPMAINSHIP_DONE");
+        AssertOnlyKnownErrors(log);
+    }
+
+    [Fact]
     public void TheLaserResearchAndGoldShipmentStepsPlayThroughTheHighlightedButtons()
     {
         // A save past the fleet steps, the ship at level 49 with its first module: the laser step comes at 50.
