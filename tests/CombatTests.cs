@@ -252,14 +252,21 @@ public class CombatTests
     [Fact]
     public void TheMegaBossAssemblesAtTheThirdSectorsEndWithItsHealthAndGoldMultipliers()
     {
-        // A save at the fifteenth area's end.
-        StringWriter log = ResumeAtLevel(() => 15 * GameManager.Instance.GameVariables.GetAreaSize());
+        // A save at the fifteenth area's end, the ship transformed once by its first module.
+        StringWriter log = ResumeAtLevel(() =>
+        {
+            GameManager.Instance.PlayerShipObject.Upgrade(9);
+            GameManager.Instance.PlayerShipObject.ActivateModuleSet(0);
+            return 15 * GameManager.Instance.GameVariables.GetAreaSize();
+        });
         Constants constants = GameManager.Instance.Config.GameConstants;
 
         Assert.True(RunUntil(() => Enemies.EnemyShipObject.HasSpawned && Enemies.CurrentEnemyType == EnemyType.MegaBoss, 10f), "no mega boss");
         Assert.Contains(Enemies.EnemyShipObject.GetComponentsInChildren<MegaBossParentPart>(), p => p.gameObject.activeInHierarchy);
         // The game waits while it assembles, then its timer runs.
         Assert.True(RunUntil(() => !GameManager.Instance.IsPaused, 5f), "the assembly did not end");
+        // One segment joined for the transformation.
+        Assert.Single(Enemies.EnemyShipObject.GetComponentsInChildren<MegaBossPart>(), p => p.gameObject.activeInHierarchy);
         Assert.True(UIManager.Instance.topPanel.BossTimerHolder.gameObject.activeInHierarchy, "no boss timer");
         // The area's health times (1 - 1 / boss HP reduction + the mega boss multiplier).
         double area = HNExtensions.GetCompoundedValue(Enemies.HealthData.baseHealth, Enemies.config.healthCoefficient, Enemies.LevelData.AreaLevel);

@@ -184,12 +184,9 @@ public class TutorialTests
         Assert.True(RunUntil(ClaimLit, 3f), "no claim at ship level 10");
         Press("QUEST_LEVELUPMAINSHIP_DONE");
 
-        // The module: level up to 25, where the module buttons come highlighted.
+        // The module, at ship level 10 while the game is paused: the ship's highlighted button shows the
+        // module buttons, highlighted in turn.
         Press("QUEST_MODULE_INTRO");
-        for (int i = 0; i < 15; i++)
-        {
-            Assert.True(RunUntil(() => Program.Click(shipButton), 2f), "no ship upgrade at level " + ship.LevelData.CurrentLevel);
-        }
         PressCopy("LeftModuleBtn");
         Assert.Equal(1, (int)ship.ModuleHandlerObject.ActivatedModules);
         Press("QUEST_MODULE_DONE");
@@ -223,6 +220,13 @@ public class TutorialTests
         Press("QUEST_UPGRADEQUADRUPO_DONE");
         Assert.True(Program.Click(fleetButton + "#2"));
         Press("QUEST_UNLOCKMIRAGE_DONE");
+
+        // Ship level 25: its message is cut short as it comes with the Mirage's end, its Next button leads
+        // on; then its Show-me button, and the ship's button until the claim.
+        Assert.True(RunUntil(() => Quest(13).CurrentState == QuestState.Active && Program.Click(Next), 3f), States());
+        Assert.True(RunUntil(() => Program.Click(Claim), 2f));
+        Assert.True(RunUntil(() => ClaimLit() || Program.Click(shipButton) && false, 10f), "no claim at ship level 25 " + States());
+        Press("QUEST_LEVELUPMAINSHIP2_DONE");
         Assert.All(new[] { 5, 7, 8, 9, 10, 11, 12, 13 }, id => Assert.True(RunUntil(() => Quest(id).Completed, 1f), "step " + id + " " + States()));
         EngineLoop.Run(2f, 1f / 30f);
         AssertOnlyKnownErrors(log);

@@ -50,7 +50,7 @@ public class UpgradeTests
 
         // At the milestone the press offers two modules; the left one's bonus applies.
         GiveGold(1e9);
-        Ship.Upgrade(25 - Ship.LevelData.CurrentLevel);
+        Ship.Upgrade(Ship.config.ModuleSets[0].RequiredUnlockLevel - Ship.LevelData.CurrentLevel);
         EngineLoop.Step(1f / 30f);
         Assert.Equal(PlayerShipState.Milestone, Ship.CurrentState);
         damage = Ship.GetCurrentLevelDamage();
@@ -122,6 +122,7 @@ public class UpgradeTests
         StartTests.Boot(StartTests.NewDataFolder(), true);
         Assert.True(StartTests.RunUntil(() => Ship.HasSpawned, 5f));
         Ship.Upgrade(14);
+        Ship.ActivateModuleSet(0);
         AbilityBase laser = AbilityManager.Instance.Abilities[0];
         GiveGold(System.Math.Min(Ship.NextUpgradeCost, laser.UpgradeCost) - 1d - CurrencyManager.Instance.Gold.Hidden);
         double gold = CurrencyManager.Instance.Gold.Hidden;

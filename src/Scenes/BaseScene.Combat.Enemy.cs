@@ -146,8 +146,8 @@ public static partial class BaseScene
     }
 
     /// <summary>
-    /// The mega boss: one head part whose children are the segments that fly in and join, as many as the
-    /// player ship has parts.
+    /// The mega boss: one head part whose children are the segments that fly in and join, one for each
+    /// transformation the player ship has taken.
     /// </summary>
     static SkeletonData CombatMegaBoss()
     {
@@ -159,10 +159,9 @@ public static partial class BaseScene
 
         GameObject head = CombatShipPart("MegaBossHead");
         MegaBossParentPart parent = head.AddComponent<MegaBossParentPart>();
-        parent.baseExhaust = CombatFx("BaseExhaust", head.transform, true).gameObject;
-        SpriteRenderer flow = SceneKit.Obj("FlowMap", head.transform).AddComponent<SpriteRenderer>();
-        SceneKit.Set(parent, "flowMap", flow);
-        for (int i = 0; i < PlayerShip.parts.Length; i++)
+        // The segments are the first children, one for each transformation of the player ship; the
+        // children from parts.Length - 1 on are always shown.
+        for (int i = 0; i < PlayerShip.parts.Length - 1; i++)
         {
             MegaBossPart segment = SceneKit.Obj<MegaBossPart>("Segment" + i, head.transform);
             segment.transform.localPosition = new Vector3(i % 2 == 0 ? -3f : 3f, 2f + i, 0f);
@@ -171,6 +170,9 @@ public static partial class BaseScene
             SceneKit.Set(segment, "_bossScale", 1f);
             SceneKit.Set(segment, "_bossPosition", new Vector3(0f, -1f, 0f));
         }
+        parent.baseExhaust = CombatFx("BaseExhaust", head.transform, true).gameObject;
+        SpriteRenderer flow = SceneKit.Obj("FlowMap", head.transform).AddComponent<SpriteRenderer>();
+        SceneKit.Set(parent, "flowMap", flow);
         data.heads = new[] { head };
         data.wings = new GameObject[0];
         data.turrets = new GameObject[0];
