@@ -229,6 +229,11 @@ public class CombatTests
         double idle = CurrencyManager.Instance.UncollectedOfflineGold;
         Assert.True(idle >= 1d, "no idle gold after an hour away: " + TimeManager.Instance.GetOfflineTime() + " " + EnemyShipManager.Instance.GetEnemyShipGoldValue() + " " + GameManager.Instance.GameVariables.GetIdleGoldMultiplierWithDistanceModifier(1));
         Assert.Contains(UIManager.Instance.inGameScreen.GetComponentsInChildren<UnityEngine.UI.Button>(), b => b.name == "IdleGoldButton" && b.gameObject.activeInHierarchy);
+        // A tough enemy, so that no kill adds gold while the idle gold is collected.
+        Assert.True(RunUntil(() => Enemies.EnemyShipObject.HasSpawned, 5f), "no enemy");
+        Enemies.HealthData.MaximumHealth = 1e12;
+        Enemies.HealthData.CurrentHealth = 1e12;
+        EngineLoop.Run(1f, 1f / 30f);
         double gold = CurrencyManager.Instance.Gold.Hidden;
         Assert.True(Program.Click("Canvas/InGameScreen/IdleGoldButton"));
         PopUpWindow window = PopUpManager.Instance.idleGoldWindow;
