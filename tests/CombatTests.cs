@@ -363,5 +363,4 @@ public class CombatTests
         Assert.Equal(System.Math.Round(rockets), rockets, 3);
         Settle(log);
     }
-
 }
