@@ -35,9 +35,7 @@ public class CombatTests
         TapUntil(() => GameObject.Find(TutorialNext) != null, "the tutorial message did not come");
         string folder = System.Environment.GetEnvironmentVariable("GAME_DATA_DIR");
         Enemies.LevelData.CurrentLevel = level();
-        EngineLoop.SendApplicationPause(true);
-        EngineLoop.SendApplicationQuit();
-        Boot(folder, false);
+        Restart(folder);
         return log;
     }
 

@@ -39,9 +39,7 @@ public class ServicesTests
         FleetManager.Instance.Ships[0].UpgradeShip(1);
         EnemyShipManager.Instance.LevelData.CurrentLevel = GameManager.Instance.Config.GameConstants.DailyBeastMinimumDistanceRequirement + 1;
         SceneKit.Set(EnemyShipManager.Instance, "LastDailyBossTime", TimeManager.Instance.ServerTime.Date);
-        EngineLoop.SendApplicationPause(true);
-        EngineLoop.SendApplicationQuit();
-        StartTests.Boot(folder, false);
+        StartTests.Restart(folder);
         return log;
     }
 
@@ -109,9 +107,7 @@ public class ServicesTests
         Assert.Contains(Settings + "FbBtn/Label: " + Language.Get("SETTINGS_DISCONNECT"), Program.ShownTexts());
 
         // The next start signs in through Facebook into the same account.
-        EngineLoop.SendApplicationPause(true);
-        EngineLoop.SendApplicationQuit();
-        StartTests.Boot(folder, false);
+        StartTests.Restart(folder);
         Assert.Equal(playerId, (string)LoginHandler.Instance.PlayFabID);
         OpenSettings();
         Assert.Contains(Settings + "FbBtn/Label: " + Language.Get("SETTINGS_DISCONNECT"), Program.ShownTexts());

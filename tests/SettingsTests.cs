@@ -39,16 +39,6 @@ public class SettingsTests
         get { return CurrencyManager.Instance.Crystals.Hidden; }
     }
 
-    /// <summary>
-    /// The player quits and starts the game again.
-    /// </summary>
-    static void Restart(string folder)
-    {
-        EngineLoop.SendApplicationPause(true);
-        EngineLoop.SendApplicationQuit();
-        Boot(folder, false);
-    }
-
     [Fact]
     public void SoundAndNotificationSettingsAreKeptAfterRestartAndTheVersionShows()
     {

@@ -114,6 +114,14 @@ public class StartTests
         Assert.True(RunUntil(() => Loaded(), 20f), "the game did not load:\n" + Debug.Output);
     }
 
+    /// <summary>The player quits (the game saves) and starts the game again on the same data folder.</summary>
+    internal static void Restart(string folder)
+    {
+        EngineLoop.SendApplicationPause(true);
+        EngineLoop.SendApplicationQuit();
+        Boot(folder, false);
+    }
+
     /// <summary>
     /// Ends the game of the previous run and loads the first scene on the given data folder, as a new
     /// process of the host would.

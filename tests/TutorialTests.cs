@@ -109,9 +109,7 @@ public class TutorialTests
         {
             state.SetValue(quest, done(quest.ID) ? QuestState.Removed : QuestState.Locked);
         }
-        EngineLoop.SendApplicationPause(true);
-        EngineLoop.SendApplicationQuit();
-        Boot(folder, false);
+        Restart(folder);
         return log;
     }
 
@@ -152,9 +150,7 @@ public class TutorialTests
         Assert.All(new[] { 1, 2, 3, 4 }, id => Assert.True(Quest(id).Completed));
 
         // Restarted, the finished steps stay finished and none of their messages comes back.
-        EngineLoop.SendApplicationPause(true);
-        EngineLoop.SendApplicationQuit();
-        Boot(folder, false);
+        Restart(folder);
         Assert.True(RunUntil(() => QuestManager.Instance.currentQuestID == 8, 5f), "the ship level step did not come back");
         Program.Click("Canvas/Jeeves/Holder/Portrait");
         Assert.True(RunUntil(() => Shows("QUEST_LEVELUPMAINSHIP_OBJ"), 5f));

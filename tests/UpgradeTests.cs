@@ -193,9 +193,7 @@ public class UpgradeTests
         StartTests.Boot(folder, true);
         Ship.Upgrade(29);
         GiveGold(1e6);
-        EngineLoop.SendApplicationPause(true);
-        EngineLoop.SendApplicationQuit();
-        StartTests.Boot(folder, false);
+        StartTests.Restart(folder);
 
         // The strips look at the loaded gold against the loaded ship level, before any gold changes.
         Assert.True(Program.Click("Canvas/BottomPanel/ShipTab"));
