@@ -30,8 +30,7 @@ namespace UnityEngine
         [NonSerialized] private bool m_HasParticles;
         [NonSerialized] private float m_ParticlesEndTime;
         [NonSerialized] private readonly List<KeyValuePair<GameObject, ParticleCollisionEvent>> m_Collisions = new List<KeyValuePair<GameObject, ParticleCollisionEvent>>();
-        // Flying particles of a colliding system: position, velocity, and time of death in x, y, z of a Vector3 each.
-        [NonSerialized] private List<Vector3[]> m_Flying;
+        [NonSerialized] private List<Particle> m_Flying;
         [NonSerialized] private float m_EmitCarry;
         private static readonly List<ParticleSystem> s_Colliding = new List<ParticleSystem>();
 
@@ -180,27 +179,27 @@ namespace UnityEngine
                 m_Flying = null;
                 return;
             }
-            m_Flying = m_Flying ?? new List<Vector3[]>();
+            m_Flying = m_Flying ?? new List<Particle>();
             if (isPlaying && m_EmissionEnabled)
             {
                 for (m_EmitCarry += m_RateOverTime * Time.deltaTime; m_EmitCarry >= 1f; m_EmitCarry--)
                 {
-                    m_Flying.Add(new[] { transform.position, transform.up * m_StartSpeed, new Vector3(Time.time + m_StartLifetime, 0f, 0f) });
+                    m_Flying.Add(new Particle { Position = transform.position, Velocity = transform.up * m_StartSpeed, DeathTime = Time.time + m_StartLifetime });
                 }
             }
-            foreach (Vector3[] p in m_Flying.ToArray())
+            foreach (Particle p in m_Flying.ToArray())
             {
-                p[0] += p[1] * Time.deltaTime;
+                p.Position += p.Velocity * Time.deltaTime;
                 Collider2D hit = Collider2D.s_All.Find(c => c.Participates && c.m_GameObject != gameObject
                     && (m_CollidesWith & (1 << c.m_GameObject.layer)) != 0
-                    && (c.WorldCenter - new Vector3(p[0].x, p[0].y, c.WorldCenter.z)).sqrMagnitude <= c.WorldRadius * c.WorldRadius);
-                if (hit != null || Time.time >= p[2].x)
+                    && (c.WorldCenter - new Vector3(p.Position.x, p.Position.y, c.WorldCenter.z)).sqrMagnitude <= c.WorldRadius * c.WorldRadius);
+                if (hit != null || Time.time >= p.DeathTime)
                 {
                     m_Flying.Remove(p);
                 }
                 if (hit != null)
                 {
-                    SimulateCollision(hit.m_GameObject, p[0]);
+                    SimulateCollision(hit.m_GameObject, p.Position);
                 }
             }
         }
@@ -263,6 +262,14 @@ namespace UnityEngine
             {
                 action(ps);
             }
+        }
+
+        /// <summary>One flying particle of a system with collision on.</summary>
+        private sealed class Particle
+        {
+            public Vector3 Position;
+            public Vector3 Velocity;
+            public float DeathTime;
         }
 
         /// <summary>A curve given as one constant, the only form used here.</summary>
