@@ -177,6 +177,7 @@ public class LoginHandler : Singleton<LoginHandler>
 
         if (fromInGameFBLogin)
         {
+            Singleton<SaveHandler>.Instance.StopSaving = true;
             Singleton<SaveHandler>.Instance.DeleteLocal();
             Singleton<PopUpManager>.Instance.ShowForceQuitPopup();
         }

@@ -109,14 +109,37 @@ public class ServicesTests
         // The next start signs in through Facebook into the same account.
         StartTests.Restart(folder);
         Assert.Equal(playerId, (string)LoginHandler.Instance.PlayFabID);
+        // The account's progress reaches the server with the save of the player's leaving.
+        EnemyShipManager.Instance.LevelData.CurrentLevel = 7;
+        EngineLoop.SendApplicationPause(true);
+        EngineLoop.Run(3f, FrameTime);
+        EngineLoop.SendApplicationPause(false);
         OpenSettings();
         Assert.Contains(Settings + "FbBtn/Label: " + Language.Get("SETTINGS_DISCONNECT"), Program.ShownTexts());
 
         Assert.True(Program.Click(Settings + "FbBtn"));
         Assert.False(LoginHandler.Instance.isLoggedInToFacebook);
-        Assert.True(StartTests.RunUntil(() => Program.ShownTexts().Contains("Canvas/Popups/ForceQuitPopup/Message: " + Language.Get("POPUP_FORCEQUIT_MSG")), 2f),
-            "no restart popup");
+        string restartPopup = "Canvas/Popups/ForceQuitPopup/Message: " + Language.Get("POPUP_FORCEQUIT_MSG");
+        Assert.True(StartTests.RunUntil(() => Program.ShownTexts().Contains(restartPopup), 2f), "no restart popup");
         EngineLoop.Run(1f, FrameTime);
+
+        // A second device's new account connects to the Facebook id that account holds: the game signs in
+        // to it and asks for a restart, and the quit saves nothing of the second device over its progress.
+        string second = StartTests.NewDataFolder();
+        Directory.CreateDirectory(second);
+        File.Copy(Path.Combine(folder, "server.json"), Path.Combine(second, "server.json"));
+        StartTests.Boot(second, true);
+        Assert.NotEqual(playerId, (string)LoginHandler.Instance.PlayFabID);
+        OpenSettings();
+        Assert.True(Program.Click(Settings + "FbBtn"));
+        Assert.True(StartTests.RunUntil(() => Program.ShownTexts().Contains(restartPopup), 2f), "no restart popup on the second device");
+        EngineLoop.SendApplicationPause(true);
+        EngineLoop.SendApplicationQuit();
+        EngineLoop.Run(3f, FrameTime);
+        // The local save went with the account change: the language is asked again.
+        StartTests.Boot(second, true);
+        Assert.Equal(playerId, (string)LoginHandler.Instance.PlayFabID);
+        Assert.Equal(7, (int)EnemyShipManager.Instance.LevelData.CurrentLevel);
         // The game itself logs its successful Facebook login as an error (src/LoginHandler.cs:252).
         StartTests.AssertNoErrors(new StringWriter(new System.Text.StringBuilder(log.ToString().Replace("ERROR: FB Login successful", ""))));
     }
