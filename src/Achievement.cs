@@ -70,8 +70,7 @@ public class SpaceTitanAchievement
     public void Init()
     {
         // BossKiller, EnemyKiller, GoldCarrierSlayer and DailyBossSlayer share EnemyKilledEvent
-        // and are told apart in AchievementTrigger. GemCollector has no case, so it is not
-        // subscribed.
+        // and are told apart in AchievementTrigger.
         switch (Type)
         {
             case AchievementType.BossKiller:
@@ -79,6 +78,9 @@ public class SpaceTitanAchievement
                 break;
             case AchievementType.GoldCollector:
                 Singleton<CurrencyManager>.Instance.Gold.OnCurrencyEarnedEvent += DoubleAchievementTrigger;
+                break;
+            case AchievementType.GemCollector:
+                Singleton<CurrencyManager>.Instance.Crystals.OnCurrencyEarnedEvent += DoubleAchievementTrigger;
                 break;
             case AchievementType.LightYearTraveller:
                 Singleton<EnemyShipManager>.Instance.LevelData.OnLevelIncrementEvent += IntAchievementTrigger;
@@ -190,7 +192,7 @@ public class SpaceTitanAchievement
     void DoubleAchievementTrigger(double amount)
     {
         // DataCollector truncates each amount: 2.9 adds 2.
-        if (Type == AchievementType.GoldCollector)
+        if (Type == AchievementType.GoldCollector || Type == AchievementType.GemCollector)
             Progress += amount;
         else if (Type == AchievementType.DataCollector)
             Progress += (int)amount;

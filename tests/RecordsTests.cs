@@ -171,6 +171,12 @@ public class RecordsTests
             Assert.Equal(0d, (double)adViewer.Progress);
             Assert.False(Program.Click(ClaimButton));
         }
+
+        // The crystals of these claims count for the crystal collector once they reach the counter.
+        SpaceTitanAchievement gems = AchievementManager.Instance.Achievements.Find(a => a.Type == AchievementType.GemCollector);
+        Assert.True(RunUntil(() => gems.completed, 3f), "collected crystals did not count: " + gems.Progress);
+        Assert.True(Program.Click(ClaimButton));
+        Assert.Equal(crystals + 30d, (double)CurrencyManager.Instance.Crystals.Hidden);
         Settle(log);
     }
 }
