@@ -69,7 +69,7 @@ public class Laser : AbilityBase
 
         // The stat is a multiplier of ship damage, so the gain is shown as "x DMG" rather than a
         // percentage.
-        UpgradeStrip.UpdatePanelText(AbilityName, Language.Get(data.Description).Replace("X", CurrentStatValue.ToString()),
+        UpgradeStrip.UpdatePanelText(AbilityName, Language.Get(data.Description).Replace("X", currentStatValue.ToString()),
             CurrentLevel,
             HNExtensions.DoubleToFormattedString(UpgradeCost),
             UnlockLevel,

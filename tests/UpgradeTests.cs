@@ -145,6 +145,11 @@ public class UpgradeTests
         GiveGold(1e9);
         const string list = "Canvas/BottomPanel/Lists/ShipList/Content/";
 
+        // Before it is bought the Laser's strip tells the damage of its first level, which it then has.
+        string laserText = Program.ShownTexts().Find(t => t.StartsWith(list + "LaserStrip/Description: "));
+        Assert.True(Program.Click(list + "LaserStrip/UpgradeBtn"));
+        Assert.Contains(" " + (float)AbilityManager.Instance.LaserAbility.CurrentStatValue + " ", laserText);
+
         Buff buff = AbilityManager.Instance.BuffAbility;
         double gold = CurrencyManager.Instance.Gold.Hidden;
         Assert.True(Program.Click(list + "BuffStrip/UpgradeBtn"));
