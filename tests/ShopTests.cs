@@ -164,12 +164,21 @@ public class ShopTests
         return p.x > 50f && p.x < 1030f && p.y > 50f && p.y < 1870f;
     }
 
-    /// <summary>Taps the first comet on screen where the camera shows it.</summary>
+    /// <summary>The pixel of the 1080x1920 display where the camera shows a world point.</summary>
+    static Vector3 Shown(Vector3 world)
+    {
+        Vector3 p = Camera.main.WorldToViewportPoint(world);
+        return new Vector3(p.x * Screen.currentResolution.width, p.y * Screen.currentResolution.height, 0f);
+    }
+
+    /// <summary>Taps the first comet on screen where the display shows it, after a tap beside it that misses.</summary>
     static QTE TapComet()
     {
         QTE comet = QTEManager.Instance.ActiveQTES[0];
-        Assert.True(StartTests.RunUntil(() => OnScreen(Camera.main.WorldToScreenPoint(comet.transform.position)), 15f), "the comet stayed off screen");
-        Program.Tap(Camera.main.WorldToScreenPoint(comet.transform.position));
+        Assert.True(StartTests.RunUntil(() => OnScreen(Shown(comet.transform.position)), 15f), "the comet stayed off screen");
+        Program.Tap(Shown(comet.transform.position) + new Vector3(0f, -300f, 0f));
+        Assert.True(comet.TappedTimer < 0f, "a tap beside the comet collected it");
+        Program.Tap(Shown(comet.transform.position));
         return comet;
     }
 
@@ -246,6 +255,14 @@ public class ShopTests
             }
             Assert.True(StartTests.RunUntil(() => QTEManager.Instance.ActiveQTES.Count == 0 && !window.gameObject.activeSelf, 2f), "the comet stayed: " + type);
         }
+
+        // Without the technologies about one tick in three brings a comet: one in a few minutes.
+        GameManager.Instance.GameBonuses.BonusQTESpawnRate = 0f;
+        for (int i = 0; i < 100; i++)
+        {
+            QTEManager.Instance.SpawnQTE();
+        }
+        Assert.True(QTEManager.Instance.ActiveQTES.Count >= 15, "comets in 100 ticks: " + QTEManager.Instance.ActiveQTES.Count);
         StartTests.AssertNoErrors(log);
     }
 

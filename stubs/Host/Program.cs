@@ -85,8 +85,14 @@ public static class Program
         return float.Parse(number, CultureInfo.InvariantCulture);
     }
 
+    /// <summary>
+    /// Touches the display pixel (1080x1920); as a phone does, the game reads it in pixels of its rendering
+    /// size (Screen.width/height, which Screen.SetResolution may lower).
+    /// </summary>
     public static void Tap(Vector3 screenPoint)
     {
+        Resolution display = Screen.currentResolution;
+        screenPoint = new Vector3(screenPoint.x * Screen.width / display.width, screenPoint.y * Screen.height / display.height, 0f);
         Input.SetPointer(screenPoint, true);
         EngineLoop.Step(FrameTime);
         Input.SetPointer(screenPoint, false);
