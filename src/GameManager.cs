@@ -181,9 +181,11 @@ public class GameManager : Singleton<GameManager>
         // The player ship reads the save through its research strip; the UI needs the ship's
         // level data, and runs once only.
         PlayerShipObject.Init();
+        // The fleet rows are made before the dock hides all lists but the first, so each row and its
+        // floating icon wake at once.
+        Singleton<FleetManager>.Instance.Init();
         Singleton<UIManager>.Instance.Init();
 
-        Singleton<FleetManager>.Instance.Init();
         Singleton<EnemyShipManager>.Instance.Init();
         Singleton<ResearchHandler>.Instance.Init();
         Singleton<TechnologyHandler>.Instance.Init();
@@ -210,11 +212,10 @@ public class GameManager : Singleton<GameManager>
         Singleton<ResearchHandler>.Instance.Load();
         Singleton<TechnologyHandler>.Instance.Load();
         PlayerShipObject.Load();
-        // Setting the gold makes the upgrade strips check what can be bought, against the loaded ship level.
-        Singleton<CurrencyManager>.Instance.Load();
-
         Singleton<FleetManager>.Instance.Load();
         Singleton<FleetManager>.Instance.SpawnUnlockedShips();
+        // Setting the gold makes the upgrade strips check what can be bought, against the loaded ship and fleet levels.
+        Singleton<CurrencyManager>.Instance.Load();
 
         Singleton<EnemyShipManager>.Instance.Load();
         Singleton<QTEManager>.Instance.Load();

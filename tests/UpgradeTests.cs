@@ -65,7 +65,8 @@ public class UpgradeTests
     public void FleetShipUnlocksLevelsTakesItsPerkAndFires()
     {
         StringWriter log = StartTests.CaptureLog();
-        StartTests.Boot(StartTests.NewDataFolder(), true);
+        string folder = StartTests.NewDataFolder();
+        StartTests.Boot(folder, true);
         Assert.True(StartTests.RunUntil(() => Ship.HasSpawned, 5f));
         Ship.Upgrade(10);
         // The fleet list counts its rows on each change of gold, after the rows have looked at it.
@@ -112,6 +113,19 @@ public class UpgradeTests
         EngineLoop.Step(1f / 30f);
         Assert.True(BaseScene.FleetShipPanel.gameObject.activeInHierarchy);
         Assert.Contains("Canvas/FleetShipPanel/Name: " + Language.Get(fleetShip.Name), Program.ShownTexts());
+
+        // Started again, the Fleet tab shows the ship's row as it was, and its button levels the ship.
+        FleetUpgradeStrip strip = fleetShip.UIComponent;
+        string[] row = { FleetStrip + "Level: " + strip.ShipLevel.text, FleetStrip + "DPS: " + strip.ShipDamage.text,
+            FleetStrip + "Buttons/UpgradeBtn/Cost: " + strip.upgradeCostTxt.text };
+        level = fleetShip.LevelData.CurrentLevel;
+        StartTests.Restart(folder);
+        Assert.True(Program.Click("Canvas/BottomPanel/FleetTab"));
+        EngineLoop.Step(1f / 30f);
+        Assert.All(row, text => Assert.Contains(text, Program.ShownTexts()));
+        GiveGold(1e6);
+        Assert.True(Program.Click(FleetStrip + "Buttons/UpgradeBtn"));
+        Assert.Equal(level + 1, (int)FleetManager.Instance.Ships[0].LevelData.CurrentLevel);
         StartTests.AssertNoErrors(log);
     }
 
