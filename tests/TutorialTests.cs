@@ -181,7 +181,11 @@ public class TutorialTests
         Press("QUEST_LEVELUPMAINSHIP_DONE");
 
         // The module, at ship level 10 while the game is paused: the ship's highlighted button shows the
-        // module buttons, highlighted in turn.
+        // module buttons, highlighted in turn. Nothing is highlighted before its message's button, so the
+        // module cannot be installed while the step's intro is up.
+        Assert.True(RunUntil(() => Shows("QUEST_MODULE_INTRO"), 5f), States());
+        EngineLoop.Run(1f, 1f / 30f);
+        Assert.DoesNotContain(Object.FindObjectsOfType<UnityEngine.UI.Button>(), b => Program.PathOf(b.transform).StartsWith(Overlay));
         Press("QUEST_MODULE_INTRO");
         PressCopy("LeftModuleBtn");
         Assert.Equal(1, (int)ship.ModuleHandlerObject.ActivatedModules);
