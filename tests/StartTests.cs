@@ -144,6 +144,8 @@ public class StartTests
         }
         ForgetStaticListeners();
         ForgetPendingWork();
+        // The engine's realtimeSinceStartup of a new process starts at zero.
+        typeof(Time).GetField("s_Realtime", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0d);
         // The audio toolkit of a new process has its categories at their configured volume.
         AudioController.RemoveCategory("BGM");
         AudioController.RemoveCategory("SFX");

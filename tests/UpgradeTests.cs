@@ -139,7 +139,8 @@ public class UpgradeTests
     public void AbilitiesUnlockUpgradeAndRunTheirEffectAndCooldown()
     {
         StringWriter log = StartTests.CaptureLog();
-        StartTests.Boot(StartTests.NewDataFolder(), true);
+        string folder = StartTests.NewDataFolder();
+        StartTests.Boot(folder, true);
         Assert.True(StartTests.RunUntil(() => Ship.HasSpawned, 5f));
         Ship.Upgrade(49);
         GiveGold(1e9);
@@ -172,6 +173,16 @@ public class UpgradeTests
         Assert.False(Program.Click("Canvas/AbilityPanel/Buff"));
         EngineLoop.Run(1f, 1f / 30f);
         Assert.InRange((float)buff.CurrentCooldownTime, cooldown - 1.1f, cooldown - 0.9f);
+        // Five minutes on, the player quits (the cloud save goes out) and starts again: the cooldown goes on.
+        EngineLoop.Step(300f);
+        cooldown = buff.CurrentCooldownTime;
+        EngineLoop.SendApplicationPause(true);
+        EngineLoop.SendApplicationQuit();
+        EngineLoop.Run(3f, 1f / 30f);
+        StartTests.Boot(folder, false);
+        buff = AbilityManager.Instance.BuffAbility;
+        Assert.InRange((float)buff.CurrentCooldownTime, 1f, cooldown);
+        Assert.True(StartTests.RunUntil(() => Ship.HasSpawned, 5f));
         // The shop's refresh ends the cooldown.
         buff.RefreshCooldown();
         EngineLoop.Step(1f / 30f);

@@ -1,8 +1,10 @@
 // Stand-in for the PlayFab game server itself (the remote service behind PlayFabClientAPI): the players,
 // their saves, recorded events and CloudScript calls, kept as JSON in "server.json" under
-// UnityEngine.Application.persistentDataPath. Tests may read it through LocalServer.
+// UnityEngine.Application.persistentDataPath, and its clock, kept beside it in "clock.txt". Tests may read
+// it through LocalServer.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
@@ -89,6 +91,36 @@ namespace PlayFab
             string temp = path + ".tmp";
             File.WriteAllText(temp, JsonSerializer.Serialize(state, options));
             File.Move(temp, path, true);
+            // Each write also brings the clock up to the game's.
+            Now();
+        }
+
+        /// <summary>
+        /// The server's clock, one with the game's: it moves on with the machine clock and with the game's clock
+        /// (GetTime's answer plus the engine's realtimeSinceStartup, which the host's simulated frames run ahead of
+        /// the machine clock), and never goes back, across restarts too: "clock.txt" keeps the latest time
+        /// answered and the machine time then.
+        /// </summary>
+        internal static DateTime Now()
+        {
+            string path = Path.Combine(UnityEngine.Application.persistentDataPath, "clock.txt");
+            DateTime machine = DateTime.UtcNow;
+            DateTime now = machine;
+            if (File.Exists(path))
+            {
+                string[] kept = File.ReadAllLines(path);
+                DateTime then = DateTime.Parse(kept[1], CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+                now = DateTime.Parse(kept[0], CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind)
+                    .Add(machine > then ? machine - then : TimeSpan.Zero);
+            }
+            DateTime game = PlayFabClientAPI.gameClockStart.AddSeconds(UnityEngine.Time.realtimeSinceStartup);
+            if (game > now)
+            {
+                now = game;
+            }
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllLines(path, new[] { now.ToString("o"), machine.ToString("o") });
+            return now;
         }
 
         /// <summary>For tests: the stored player (defaults to the signed-in one), or null.</summary>

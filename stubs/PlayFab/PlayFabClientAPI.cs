@@ -14,6 +14,8 @@ namespace PlayFab
     {
         internal static string loggedInPlayFabId;
         private static string loggedInCustomId;
+        /// <summary>The time GetTime last answered this session: the game's clock adds realtimeSinceStartup to it.</summary>
+        internal static DateTime gameClockStart;
 
         public static bool IsClientLoggedIn()
         {
@@ -74,7 +76,9 @@ namespace PlayFab
         private static void CompleteLogin(LocalServerState state, LocalPlayer player, string customId,
             GetPlayerCombinedInfoRequestParams info, Action<LoginResult> resultCallback)
         {
-            player.LastLogin = DateTime.UtcNow;
+            // A new session: the game takes its clock from the GetTime that follows.
+            gameClockStart = DateTime.MinValue;
+            player.LastLogin = LocalServer.Now();
             LocalServer.Save(state);
 
             var result = new LoginResult
@@ -197,7 +201,8 @@ namespace PlayFab
                 Fail(errorCallback, PlayFabErrorCode.NotAuthenticated, "Not logged in.");
                 return;
             }
-            Succeed(resultCallback, new GetTimeResult { Time = DateTime.UtcNow });
+            gameClockStart = LocalServer.Now();
+            Succeed(resultCallback, new GetTimeResult { Time = gameClockStart });
         }
 
         /// <summary>
@@ -247,7 +252,7 @@ namespace PlayFab
                     {
                         FunctionName = request.FunctionName,
                         Parameter = parameter.GetRawText(),
-                        Time = DateTime.UtcNow
+                        Time = LocalServer.Now()
                     });
                     break;
             }
