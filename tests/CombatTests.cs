@@ -49,6 +49,22 @@ public class CombatTests
         AssertNoErrors(log);
     }
 
+    /// <summary>
+    /// Kills the enemy on the field by taps and checks that exactly its reward in gold is paid, then waits
+    /// for the next enemy.
+    /// </summary>
+    static void KillForGold(double reward, string enemy)
+    {
+        // Past 1000 the balance is not rounded.
+        CurrencyManager.Instance.Gold.IncrementHidden(1000d);
+        double gold = CurrencyManager.Instance.Gold.Hidden;
+        Enemies.HealthData.CurrentHealth = 1d;
+        TapUntil(() => Enemies.HealthData.CurrentHealth <= 0, enemy + " was not killed");
+        Assert.True(RunUntil(() => CurrencyManager.Instance.Gold.Hidden > gold, 5f), "no gold for " + enemy);
+        Assert.Equal(gold + reward, (double)CurrencyManager.Instance.Gold.Hidden, 3);
+        Assert.True(RunUntil(() => Enemies.EnemyShipObject.HasSpawned, 10f), "no enemy after " + enemy);
+    }
+
     [Fact]
     public void TapsShootProjectilesThatHitWithCritsAndShowDamageNumbers()
     {
@@ -277,14 +293,7 @@ public class CombatTests
         Assert.Equal(area * factor, (double)Enemies.HealthData.MaximumHealth, 3);
         double reward = Enemies.GetEnemyShipGoldValue() * GameManager.Instance.GameVariables.GetEnemyGoldMultiplier(EnemyType.Normal) * constants.BaseMegaBossGoldDropMultiplier;
 
-        // Past 1000 the balance is not rounded.
-        CurrencyManager.Instance.Gold.IncrementHidden(1000d);
-        double gold = CurrencyManager.Instance.Gold.Hidden;
-        Enemies.HealthData.CurrentHealth = 1d;
-        TapUntil(() => Enemies.HealthData.CurrentHealth <= 0, "the mega boss was not killed");
-        Assert.True(RunUntil(() => CurrencyManager.Instance.Gold.Hidden > gold, 5f), "no gold for the mega boss");
-        Assert.Equal(gold + reward, (double)CurrencyManager.Instance.Gold.Hidden, 3);
-        Assert.True(RunUntil(() => Enemies.EnemyShipObject.HasSpawned, 10f), "no enemy after the mega boss");
+        KillForGold(reward, "the mega boss");
         Assert.Equal(15 * GameManager.Instance.GameVariables.GetAreaSize() + 1, (int)Enemies.LevelData.CurrentLevel);
         Settle(log);
     }
@@ -323,15 +332,8 @@ public class CombatTests
         double reward = Enemies.GetEnemyShipGoldValue() * GameManager.Instance.GameVariables.GetEnemyGoldMultiplier(EnemyType.Normal)
             * GameManager.Instance.GameVariables.GoldenEnemyGoldDropMultiplier;
 
-        // Past 1000 the balance is not rounded.
-        CurrencyManager.Instance.Gold.IncrementHidden(1000d);
-        double gold = CurrencyManager.Instance.Gold.Hidden;
-        Enemies.HealthData.CurrentHealth = 1d;
-        TapUntil(() => Enemies.HealthData.CurrentHealth <= 0, "the golden enemy was not killed");
-        Assert.True(RunUntil(() => CurrencyManager.Instance.Gold.Hidden > gold, 5f), "no gold for the golden enemy");
-        Assert.Equal(gold + reward, (double)CurrencyManager.Instance.Gold.Hidden, 3);
+        KillForGold(reward, "the golden enemy");
         // Below distance 50 the next one is a normal enemy.
-        Assert.True(RunUntil(() => Enemies.EnemyShipObject.HasSpawned, 10f), "no enemy after the golden one");
         Assert.Equal(EnemyType.Normal, Enemies.CurrentEnemyType);
         Settle(log);
     }
