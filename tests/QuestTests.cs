@@ -30,9 +30,7 @@ public class QuestTests
     {
         string folder = StartTests.NewDataFolder();
         StartTests.Boot(folder, true);
-        EngineLoop.SendApplicationPause(true);
-        EngineLoop.SendApplicationQuit();
-        EngineLoop.Run(3f, FrameTime);
+        StartTests.Quit();
 
         GameData save = JsonUtility.FromJson<GameData>(ObscuredPrefs.GetString("Cookie"));
         save.ResearchSave.ResearchLevel = ObscuredInt.Encrypt(1);

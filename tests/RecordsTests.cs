@@ -31,9 +31,7 @@ public class RecordsTests
     static void Restart()
     {
         string folder = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
-        EngineLoop.SendApplicationPause(true);
-        EngineLoop.SendApplicationQuit();
-        EngineLoop.Run(3f, 1f / 30f);
+        Quit();
         Boot(folder, false);
     }
 
@@ -120,9 +118,7 @@ public class RecordsTests
         StringWriter log = CaptureLog();
         string folder = NewDataFolder();
         Boot(folder, true);
-        EngineLoop.SendApplicationPause(true);
-        EngineLoop.SendApplicationQuit();
-        EngineLoop.Run(3f, 1f / 30f);
+        Quit();
 
         // The restart of Boot, watched frame by frame: a returning player goes straight to "Base".
         StartAfresh(folder);

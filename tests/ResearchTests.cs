@@ -184,9 +184,7 @@ public class ResearchTests
         StartTests.Boot(folder, true);
         QuestBase tapQuest = Object.FindObjectOfType<SQ_FTUE_Tap>();
         StartTests.TapUntil(() => tapQuest.CurrentState >= QuestState.Removed, "the tap tutorial did not end");
-        EngineLoop.SendApplicationPause(true);
-        EngineLoop.SendApplicationQuit();
-        EngineLoop.Run(3f, FrameTime);
+        StartTests.Quit();
 
         int level = GameManager.Instance.Config.GameConstants.MinimumResearchDistance;
         GameData save = JsonUtility.FromJson<GameData>(ObscuredPrefs.GetString("Cookie"));

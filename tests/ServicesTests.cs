@@ -133,9 +133,7 @@ public class ServicesTests
         OpenSettings();
         Assert.True(Program.Click(Settings + "FbBtn"));
         Assert.True(StartTests.RunUntil(() => Program.ShownTexts().Contains(restartPopup), 2f), "no restart popup on the second device");
-        EngineLoop.SendApplicationPause(true);
-        EngineLoop.SendApplicationQuit();
-        EngineLoop.Run(3f, FrameTime);
+        StartTests.Quit();
         // The local save went with the account change: the language is asked again.
         StartTests.Boot(second, true);
         Assert.Equal(playerId, (string)LoginHandler.Instance.PlayFabID);

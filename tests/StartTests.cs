@@ -48,10 +48,7 @@ public class StartTests
         int distance = EnemyShipManager.Instance.LevelData.CurrentLevel;
         int shipLevel = GameManager.Instance.PlayerShipObject.LevelData.CurrentLevel;
         string quests = QuestStates();
-        EngineLoop.SendApplicationPause(true);
-        EngineLoop.SendApplicationQuit();
-        // The cloud save goes out two seconds after the quit's save.
-        EngineLoop.Run(3f, FrameTime);
+        Quit();
         Assert.Contains("\"Gold\"", PlayFab.LocalServer.GetPlayer().SaveData);
 
         Boot(folder, false);
@@ -112,6 +109,14 @@ public class StartTests
             Assert.Null(panel);
         }
         Assert.True(RunUntil(() => Loaded(), 20f), "the game did not load:\n" + Debug.Output);
+    }
+
+    /// <summary>The player quits as a phone closes the app: the game saves, and its cloud save goes out two seconds later.</summary>
+    internal static void Quit()
+    {
+        EngineLoop.SendApplicationPause(true);
+        EngineLoop.SendApplicationQuit();
+        EngineLoop.Run(3f, FrameTime);
     }
 
     /// <summary>The player quits (the game saves) and starts the game again on the same data folder.</summary>

@@ -195,9 +195,7 @@ public class UpgradeTests
         // Five minutes on, the player quits (the cloud save goes out) and starts again: the cooldown goes on.
         EngineLoop.Step(300f);
         cooldown = buff.CurrentCooldownTime;
-        EngineLoop.SendApplicationPause(true);
-        EngineLoop.SendApplicationQuit();
-        EngineLoop.Run(3f, 1f / 30f);
+        StartTests.Quit();
         StartTests.Boot(folder, false);
         buff = AbilityManager.Instance.BuffAbility;
         Assert.InRange((float)buff.CurrentCooldownTime, 1f, cooldown);
