@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.Camera: an orthographic camera over the Screen's rendering size (1080x1920,
-// 100 pixels per world unit, until the game lowers it), orthographicSize 9.6, looking at world (0,0) from its transform. Camera.main is the first enabled
-// camera tagged "MainCamera" on an active object; if the scene has none, one is made (kept through scene loads).
+// 100 pixels per world unit, until the game lowers it), orthographicSize 9.6, looking at world (0,0) from its
+// transform. Camera.main is the first enabled camera tagged "MainCamera" on an active object; if the scene has
+// none, one is made (kept through scene loads).
 using System.Collections.Generic;
 
 namespace UnityEngine
