@@ -83,9 +83,9 @@ public class BundleManager : Singleton<BundleManager>
         }
         else
         {
-            // A null result from LoadAsset or the cast is cached too, so later calls return that
-            // null without loading again.
-            GameObject newObject = loadedBundles[bundleName].LoadAsset(objName) as GameObject;
+            // A null result, from a bundle that failed to load or from LoadAsset or the cast, is
+            // cached too, so later calls return that null without loading again.
+            GameObject newObject = loadedBundles.ContainsKey(bundleName) ? loadedBundles[bundleName].LoadAsset(objName) as GameObject : null;
             loadedObjects[bundleName].Add(objName, newObject);
             return newObject;
         }
@@ -99,9 +99,9 @@ public class BundleManager : Singleton<BundleManager>
     /// <param name="callback">callback.</param>
     public IEnumerator LoadBundleAsync(string bundleName, LoadBundleCallback callback = null)
     {
-        // The duplicate check runs before the bundle name is added to objects_being_loaded, so a
-        // rejected call never shows as loading.
-        if (loadedBundles.ContainsKey(bundleName))
+        // The duplicate check, which also rejects a bundle still loading, runs before the bundle
+        // name is added to objects_being_loaded, so a rejected call never shows as loading.
+        if (loadedBundles.ContainsKey(bundleName) || objects_being_loaded.Contains(bundleName))
         {
             Debug.LogError("Bundle " + bundleName + " has already been loaded. Please unload it before loading another one of the same type.");
             yield break;
@@ -128,11 +128,11 @@ public class BundleManager : Singleton<BundleManager>
             yield break;
         }
 
-        // The shared event is invoked only when this call supplied a callback, and this call's
-        // callback is then removed so it runs once.
+        // Only this call's callback runs, as other loads in flight may not have finished; it is
+        // then removed from the shared event.
         if (callback != null)
         {
-            loadBundleEvent();
+            callback();
             loadBundleEvent -= callback;
         }
     }
@@ -169,15 +169,16 @@ public class BundleManager : Singleton<BundleManager>
         else
         {
             objects_being_loaded.Add(objName);
-            AssetBundleRequest loadedAsset = loadedBundles[bundleName].LoadAssetAsync(objName);
+            AssetBundleRequest loadedAsset = loadedBundles.ContainsKey(bundleName) ? loadedBundles[bundleName].LoadAssetAsync(objName) : null;
             yield return loadedAsset;
             objects_being_loaded.Remove(objName);
-            loadedObjects[bundleName].Add(objName, (GameObject)loadedAsset.asset);
+            loadedObjects[bundleName][objName] = loadedAsset == null ? null : (GameObject)loadedAsset.asset;
         }
 
+        // Only this call's callback runs, as another caller's object may not be cached yet.
         if (callback != null)
         {
-            loadObjectEvent();
+            callback();
             loadObjectEvent -= callback;
         }
     }
@@ -215,7 +216,7 @@ public class BundleManager : Singleton<BundleManager>
             return;
         }
 
-        if (!loadedObjects[bundleName].ContainsKey(objectName) || loadedObjects[bundleName][objectName] == null)
+        if (!loadedObjects.ContainsKey(bundleName) || !loadedObjects[bundleName].ContainsKey(objectName) || loadedObjects[bundleName][objectName] == null)
         {
             Debug.LogError(objectName + " has not been created from bundle " + bundleName + ". Can't unload it.");
             return;
@@ -246,7 +247,7 @@ public class BundleManager : Singleton<BundleManager>
             return null;
         }
 
-        if (!loadedObjects[bundleName].ContainsKey(assetName) || loadedObjects[bundleName][assetName] == null)
+        if (!loadedObjects.ContainsKey(bundleName) || !loadedObjects[bundleName].ContainsKey(assetName) || loadedObjects[bundleName][assetName] == null)
         {
             Debug.LogError(assetName + " has not been created from bundle " + bundleName + ". Can't unload it.");
             return null;
