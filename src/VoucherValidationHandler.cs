@@ -41,12 +41,13 @@ public class VoucherValidationHandler : Singleton<VoucherValidationHandler>
                 redeemCouponRequest,
                 result =>
                 {
-                    // GiveGems runs once per granted item, keyed by its instance id.
+                    // GiveGems runs once per granted item, keyed by its catalog item id; the
+                    // instance id is what gets consumed.
                     if (result.GrantedItems.Count > 0)
                     {
                         foreach(ItemInstance inst in result.GrantedItems)
                         {
-                            GiveGems(inst.ItemInstanceId);
+                            GiveGems(inst.ItemId, inst.ItemInstanceId);
                         }
                     }
                     Singleton<UIManager>.Instance.AdTintPanel.Hide(true);
@@ -75,7 +76,7 @@ public class VoucherValidationHandler : Singleton<VoucherValidationHandler>
         }
     }
 
-    void GiveGems(string itemID)
+    void GiveGems(string itemID, string instanceID)
     {
         var iapItem = Singleton<PurchaseManager>.Instance.IAPList.Find(item => item.ProductID == itemID);
 
@@ -91,7 +92,7 @@ public class VoucherValidationHandler : Singleton<VoucherValidationHandler>
         var cunsumeRequest = new ConsumeItemRequest
         {
             ConsumeCount = 1,
-            ItemInstanceId = itemID
+            ItemInstanceId = instanceID
         };
 
         PlayFabClientAPI.ConsumeItem(cunsumeRequest,

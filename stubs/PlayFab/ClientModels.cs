@@ -118,6 +118,7 @@ namespace PlayFab.ClientModels
 
     public class ItemInstance
     {
+        public string ItemId;
         public string ItemInstanceId;
     }
 
