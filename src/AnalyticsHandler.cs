@@ -177,9 +177,8 @@ public class AnalyticsHandler : Singleton<AnalyticsHandler>, ISaveable
 
         foreach (var key in keys)
         {
-            // Weighted pick. With weights 3 and 5, total is 8 and item is 0 to 7; item 0 to 3
-            // selects the first, 4 to 7 the second. Because the test is <= the first entry gets
-            // one extra value.
+            // Weighted pick. With weights 3 and 5, total is 8 and item is 0 to 7; item 0 to 2
+            // selects the first, 3 to 7 the second, so a zero weight is never picked.
             if (Segments[key] == string.Empty)
             {
                 int totalWeight = 0;
@@ -193,7 +192,7 @@ public class AnalyticsHandler : Singleton<AnalyticsHandler>, ISaveable
                 string dimension = string.Empty;
                 foreach (var info in key.Info)
                 {
-                    if (item <= info.DimensionWeight)
+                    if (item < info.DimensionWeight)
                     {
                         dimension = info.DimensionName;
                         break;

@@ -77,6 +77,11 @@ public class RecordsTests
         Assert.Equal("NoComic", GameAnalytics.CustomDimension01);
         Assert.Equal("Single", GameAnalytics.CustomDimension02);
         Assert.Equal("0", GameAnalytics.CustomDimension03);
+        // A new player rolled on title data whose comic segment weighs two dimensions gets none of weight zero.
+        AnalyticsHandler.Instance.SetupSegments("{\"Segments\": [{\"Type\": 1, \"Info\": [{\"DimensionName\": \"Comic\", \"DimensionWeight\": 0}, {\"DimensionName\": \"NoComic\", \"DimensionWeight\": 1}]}]}");
+        SaveHandler.Instance.WorkingGameData.SegmentSave.ForEach(s => s.DimensionSet = string.Empty);
+        AnalyticsHandler.Instance.Load();
+        Assert.Equal("NoComic", GameAnalytics.CustomDimension01);
         Settle(log);
     }
 
