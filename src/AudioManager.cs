@@ -111,19 +111,22 @@ public class AudioManager : Singleton<AudioManager>, ISaveable
     public void UnMuteBGM()
     {
         var range = AudioController.GetCategory("BGM").Volume;
-        // Fades back over 5 seconds from whatever the volume is now.
+        // Fades back over 5 seconds from whatever the volume is now; music turned off meanwhile
+        // stays silent.
         DOVirtual.Float(range, currentBGMVolume, 5, f =>
         {
-            AudioController.GetCategory("BGM").Volume = f;
+            AudioController.GetCategory("BGM").Volume = isMusicOn ? f : 0;
         });
     }
     public void SetToDockOpenVolume()
     {
         // Detaching UI from SFX keeps button sounds at full level while SFX ducks to 20%, e.g. 0.8
         // to 0.16 over 0.4 seconds.
-        currentSFXVolume = AudioController.GetCategory("SFX").Volume;
+        // The target is the level the sound setting gives, not the volume now, which a restore
+        // fade still running has only partly raised.
+        currentSFXVolume = isSFXOn ? defaultSFXVolume : 0;
         AudioController.GetCategory("UI").parentCategory = null;
-        var range = currentSFXVolume;
+        var range = AudioController.GetCategory("SFX").Volume;
         DOVirtual.Float(range, currentSFXVolume * 0.2f, 0.4f, f =>
         {
             AudioController.GetCategory("SFX").Volume = f;

@@ -48,6 +48,9 @@ public class SettingsTests
         OpenSettings();
         Assert.Contains("Canvas/Settings/BuildVersion: " + Application.version, Program.ShownTexts());
         Assert.False(NotificationHandler.Instance.IsNotificationShowing(CustomNotificationTypes.NextFleetShipUnlock));
+        // Music turned off below lands within the five-second fade back of a cinematic's muted music.
+        AudioManager.Instance.MuteBGM();
+        AudioManager.Instance.UnMuteBGM();
 
         foreach (string toggle in new[] { "SfxBtn", "MusicBtn", "NotifBtn", "BossNotifBtn" })
         {
