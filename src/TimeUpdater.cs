@@ -49,7 +49,8 @@ public class TimeUpdater : Singleton<TimeUpdater>
 			// Server time is used instead of the device clock for measuring the pause.
 			pauseStartTime = TimeManager.Instance.ServerTime;
 		}
-		else
+		// An unpause with no pause before it, as the first one at start-up, measures nothing.
+		else if (pauseStartTime != default(DateTime))
 		{
 			_pauseDuration = TimeManager.Instance.ServerTime.Subtract(pauseStartTime).TotalSeconds;
 			// Invoked with no null check, so a subscriber must exist before the app resumes.

@@ -197,6 +197,8 @@ public class UpgradeTests
         cooldown = buff.CurrentCooldownTime;
         StartTests.Quit();
         StartTests.Boot(folder, false);
+        // The player sends an unpause with no pause before it as the game starts.
+        EngineLoop.SendApplicationPause(false);
         buff = AbilityManager.Instance.BuffAbility;
         Assert.InRange((float)buff.CurrentCooldownTime, 1f, cooldown);
         Assert.True(StartTests.RunUntil(() => Ship.HasSpawned, 5f));
