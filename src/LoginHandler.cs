@@ -390,5 +390,6 @@ public class LoginHandler : Singleton<LoginHandler>
     private void OnReceivedServerTimeError(PlayFabError erro)
     {
         Debug.LogError("Server time failed");
+        TrustLocalTime();
     }
 }
