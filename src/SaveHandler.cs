@@ -352,7 +352,7 @@ public class SaveHandler : Singleton<SaveHandler>
         }
         catch (Exception)
         {
-            Debug.LogError("Exception while loading from cloudscript. Function result was " + result.FunctionResult.ToString());
+            Debug.LogError("Exception while loading from cloudscript. Function result was " + result.FunctionResult);
         }
         finally
         {
