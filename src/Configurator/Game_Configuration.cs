@@ -191,9 +191,9 @@ namespace Configurator
 
         public float GetShipCriticalDamageMultiplier(Ship ship)
         {
-            // Terms are added, not multiplied. With the ship default of 200 and no bonuses, the
-            // result is 200 and is used directly as the damage factor.
-            return ship.BaseCriticalDamageMultiplier + AllCriticalDamageMultiplier + GetClassCriticalDamageMultiplier(ship) + AbilityBonusCriticalDamageMultiplier;
+            // Terms are added, not multiplied, on the percent scale. With the ship default of 200
+            // and no bonuses, the damage factor is 200 / 100 = 2.
+            return (ship.BaseCriticalDamageMultiplier + AllCriticalDamageMultiplier + GetClassCriticalDamageMultiplier(ship) + AbilityBonusCriticalDamageMultiplier) / 100;
         }
 
         /// <summary>
