@@ -33,8 +33,11 @@ namespace ZalteDor
 
         public void UnlockTechnology()
         {
-            // Retries random picks until it finds a locked technology, so it never returns once
-            // everything is unlocked, and an empty set also throws on Sets[setIndex].Technologies.
+            // Retries random picks until it finds a locked technology, and returns at once when
+            // everything is unlocked. Picking an empty set still throws on its Technologies.
+            if (Sets.TrueForAll(set => set.AreAllUnlocked()))
+                return;
+
             while (true)
             {
                 int setIndex = UnityEngine.Random.Range(0, Sets.Count);
