@@ -347,12 +347,12 @@ namespace ZalteDor
         }
 
         /// <summary>
-        /// The level passed in is the area size, not the distance, so all enemies share one
-        /// compounded base. Boss factors are then applied on top.
+        /// The level passed in is the current area, so enemy HP compounds once per area as the
+        /// player progresses. Boss factors are then applied on top.
         /// </summary>
         public float GetEnemyHP()
         {
-            float res = GetCompoundedValue(BaseEnemyHP, EnemyHealthCoefficient, GetAreaSize());
+            float res = GetCompoundedValue(BaseEnemyHP, EnemyHealthCoefficient, GetCurrentArea());
 
             if (IsBoss())
             {
@@ -408,12 +408,12 @@ namespace ZalteDor
         }
 
         /// <summary>
-        /// Computes baseValue × (1 + AbilityUpgradeCostCoefficient)^level. With the default of 1.05
-        /// and level 2, this is 1 × 2.05² ≈ 4.20, so growth is steep.
+        /// Computes baseValue × coefficient^level. With a coefficient of 1.05 and level 2, this is
+        /// 1 × 1.05² ≈ 1.10.
         /// </summary>
         public float GetCompoundedValue(float baseValue, float coefficient, float level)
         {
-            return baseValue * Mathf.Pow(1 + AbilityUpgradeCostCoefficient, level);
+            return baseValue * Mathf.Pow(coefficient, level);
         }
 
 
@@ -444,12 +444,12 @@ namespace ZalteDor
         }
 
         /// <summary>
-        /// Scales the current enemy HP linearly by day number and by 10. It also applies the boss
-        /// reduction a second time when the current distance is itself a boss.
+        /// Scales the current enemy HP linearly by day number and by 10. The boss reduction is
+        /// applied here only when GetEnemyHP has not already applied it for a boss distance.
         /// </summary>
         public float GetDailyBossHP(int dayNumber)
         {
-            return GetEnemyHP() * dayNumber * DailyBeastHPMultiplier * (1 / BossHPReduction);
+            return GetEnemyHP() * dayNumber * DailyBeastHPMultiplier * (IsBoss() ? 1 : 1 / BossHPReduction);
         }
 
         /// <summary>
