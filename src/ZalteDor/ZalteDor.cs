@@ -612,9 +612,8 @@ namespace ZalteDor
         {
             get
             {
-                // The bonus is subtracted from 1 here as well, so a bonus of 0.2 turns a base of
-                // 10 into 8.
-                return BaseDuration * (1 - BonusDurationMultiplier);
+                // The bonus is added to 1, so a bonus of 0.2 turns a base of 10 into 12.
+                return BaseDuration * (1 + BonusDurationMultiplier);
             }
         }
 
