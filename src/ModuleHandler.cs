@@ -137,6 +137,10 @@ public class ModuleHandler
     {
         // Only the most recently activated set is undone, whatever setIndex is passed.
         ModuleSets[ActivatedModules - 1].Deactivate();
+        if (ModuleSets[ActivatedModules - 1].DoesTransformation)
+        {
+            ActivatedTransformations--;
+        }
         ActivatedModules--;
     }
     #endregion
