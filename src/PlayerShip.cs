@@ -261,7 +261,7 @@ public class PlayerShip : BaseShip
 
             //divide damage if auto tapper ability is in effect
             if (Singleton<AbilityManager>.Instance.AutoTapperAbility.CurrentAbilityState == AbilityState.Effect)
-                currentLevelShootDamage = (float)(30 * currentLevelShootDamage) / Singleton<TimeUpdater>.Instance.currentFrameRate;
+                currentLevelShootDamage = (30 * currentLevelShootDamage) / Singleton<TimeUpdater>.Instance.currentFrameRate;
 
             //shoot
             if (IsDoubleAttackActive)

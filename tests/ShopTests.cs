@@ -79,11 +79,15 @@ public class ShopTests
                 Assert.Equal(AbilityState.Effect, AbilityManager.Instance.AutoTapperAbility.CurrentAbilityState);
                 int taps = 0;
                 InputHandler.Instance.OnScreenTappedEvent += position => taps++;
+                // A late ship's damage, past the float range: each tap's share stays finite.
+                PlayerShip ship = GameManager.Instance.PlayerShipObject;
+                ship.LevelData.CurrentLevelDamage = 1e40;
                 Input.SetPointer(new Vector3(540f, 960f, 0f), true);
                 EngineLoop.Run(1f, FrameTime);
                 Input.SetPointer(new Vector3(540f, 960f, 0f), false);
                 EngineLoop.Step(FrameTime);
                 Assert.True(taps > 20, "the auto-tapper tapped " + taps + " times");
+                Assert.InRange((double)ship.DamageInLastTwoSeconds, 1e40, 1e300);
             }
             Assert.False(item.UIComponent.ActionButton.interactable, type + " has no reuse delay");
         }
