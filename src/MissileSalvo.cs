@@ -99,7 +99,7 @@ public class MissileSalvo : AbilityBase
 
     public double SalvoDPS()
     {
-        // Level damage times the stat as stored, with no division by 100.
-        return GameManager.Instance.PlayerShipObject.GetCurrentLevelDamage() * (float)CurrentStatValue;
+        // Level damage times the stat, a percentage, divided by 100 as each salvo's damage is.
+        return GameManager.Instance.PlayerShipObject.GetCurrentLevelDamage() * ((float)CurrentStatValue / 100.0f);
     }
 }
