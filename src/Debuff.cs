@@ -50,8 +50,7 @@ public class Debuff : AbilityBase
         string descriptionString = Language.Get(data.Description);
         float currentStatValue = (float)CurrentStatValue;
 
-        // At level 0 the local value is bumped by one step so it shows the first-level stat; the
-        // local is not used further below.
+        // At level 0 the local value is bumped by one step so it shows the first-level stat.
         if ((int)CurrentLevel < 1)
         {
             currentStatValue += (float)StatIncreasePerLevel;
@@ -60,7 +59,7 @@ public class Debuff : AbilityBase
         // The localized description carries placeholder letters X, Y and Z that are replaced with
         // live values.
         descriptionString = descriptionString.Replace("X", DamageAmplificationPercentage.ToString());
-        descriptionString = descriptionString.Replace("Y", CurrentStatValue.ToString());
+        descriptionString = descriptionString.Replace("Y", currentStatValue.ToString());
         descriptionString = descriptionString.Replace("Z", MaximumEffectTime.ToString());
 
         UpgradeStrip.UpdatePanelText(AbilityName, descriptionString,
