@@ -95,21 +95,21 @@ namespace Configurator
         {
             get
             {
-                // Each research multiplies the cost by (1 + TechnologyResearchCoefficient); the "/
-                // 1" leaves it unchanged. With the defaults (base 1, coefficient 1.25), 2
-                // researches cost 1 * 2.25^2 = 5.0625.
-                return BaseTechnologyResearchCost * Mathf.Pow(1 + (TechnologyResearchCoefficient) / 1, TotalTechnologiesResearched);
+                // Each research multiplies the cost by TechnologyResearchCoefficient; the "/ 1"
+                // leaves it unchanged. With the defaults (base 1, coefficient 1.25), 2 researches
+                // cost 1 * 1.25^2 = 1.5625.
+                return BaseTechnologyResearchCost * Mathf.Pow((TechnologyResearchCoefficient) / 1, TotalTechnologiesResearched);
             }
         }
 
         /// <summary>
-        /// Cost grows by a factor of (1 + TechnologyUpgradeCoefficient) per level. With the
-        /// defaults (base 1, coefficient 1.10), level 3 costs 2.1^3 ≈ 9.26. Gives the same result
+        /// Cost grows by a factor of TechnologyUpgradeCoefficient per level. With the defaults
+        /// (base 1, coefficient 1.10), level 3 costs 1.1^3 ≈ 1.33. Gives the same result
         /// as GetTechnologyUpgradeCost for the same level.
         /// </summary>
         public float NextTechnologyUpgradeCost(Technology Technology)
         {
-            return BaseTechnologyUpgradeCost * Mathf.Pow(1 + (TechnologyUpgradeCoefficient) / 1, Technology.CurrentTechnologyLevel);
+            return BaseTechnologyUpgradeCost * Mathf.Pow((TechnologyUpgradeCoefficient) / 1, Technology.CurrentTechnologyLevel);
         }
 
         /// <summary>
@@ -181,7 +181,7 @@ namespace Configurator
 
         public float GetTechnologyUpgradeCost(int CurrentTechnologyLevel)
         {
-            return BaseTechnologyUpgradeCost * Mathf.Pow(1 + (TechnologyUpgradeCoefficient) / 1, CurrentTechnologyLevel);
+            return BaseTechnologyUpgradeCost * Mathf.Pow((TechnologyUpgradeCoefficient) / 1, CurrentTechnologyLevel);
         }
 
         public float GetTechnologyBonusDamage()
@@ -219,13 +219,13 @@ namespace Configurator
         }
 
         /// <summary>
-        /// Damage = BaseDamage * (1 + coefficient)^Level * (sum of multipliers). With base 1,
-        /// coefficient 1.07, level 2 and a multiplier sum of 1, the result is 1 * 2.07^2 ≈ 4.28. If
+        /// Damage = BaseDamage * coefficient^Level * (sum of multipliers). With base 1, coefficient
+        /// 1.07, level 2 and a multiplier sum of 1, the result is 1 * 1.07^2 ≈ 1.14. If
         /// every multiplier is 0, the damage is 0.
         /// </summary>
         public float GetFleetShipDamage(FleetShip fleetShip)
         {
-            return fleetShip.BaseDamage * Mathf.Pow(1 + (FleetShipDamageIncrementCoefficient) / 1, fleetShip.Level) * (fleetShip.FleetSelfDamageMultiplier + AllDamageMultiplier + GetClassBonusDamage(fleetShip) + GetTechnologyBonusDamage());
+            return fleetShip.BaseDamage * Mathf.Pow((FleetShipDamageIncrementCoefficient) / 1, fleetShip.Level) * (fleetShip.FleetSelfDamageMultiplier + AllDamageMultiplier + GetClassBonusDamage(fleetShip) + GetTechnologyBonusDamage());
         }
 
         /// <summary>
@@ -253,7 +253,7 @@ namespace Configurator
             // A share of the total fleet damage (FleetDmgToPlayerShipDmg) is added to the base
             // before level scaling, so the fleet bonus grows with the player ship's level as well.
             // There is no class bonus term for the player ship.
-            return (playerShip.BaseDamage + GetTotalFleetShipsDamage() * FleetDmgToPlayerShipDmg) * Mathf.Pow(1 + (PlayerShipDamageIncrementCoefficient) / 1, playerShip.Level) * (playerShip.PlayerShipSelfDamageMultiplier + AllDamageMultiplier + GetTechnologyBonusDamage());
+            return (playerShip.BaseDamage + GetTotalFleetShipsDamage() * FleetDmgToPlayerShipDmg) * Mathf.Pow((PlayerShipDamageIncrementCoefficient) / 1, playerShip.Level) * (playerShip.PlayerShipSelfDamageMultiplier + AllDamageMultiplier + GetTechnologyBonusDamage());
         }
 
         public float GetPlayerShipProjectileDamage(PlayerShip playerShip)
