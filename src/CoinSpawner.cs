@@ -48,7 +48,7 @@ public class CoinSpawner : Singleton<CoinSpawner> {
     public List<CoinCollectible> ActiveCoins = new List<CoinCollectible> ();
 
     private ObscuredDouble GoldToDistribute;
-    private int goldPerCoin;
+    private double goldPerCoin;
     private ObscuredDouble goldForLastCoin;
 
     /// <summary>
@@ -74,17 +74,15 @@ public class CoinSpawner : Singleton<CoinSpawner> {
 
         this.GoldToDistribute = goldToDistribute;
 
-        // A negative coins argument means "use MaximumNumberOfCoins". Passing 0 leads to a divide
-        // by zero below.
+        // A negative coins argument means "use MaximumNumberOfCoins".
         int finalCoin = coins > -1 ? coins : MaximumNumberOfCoins;
         // The coin count is capped at the gold amount when there is less gold than coins. Gold of
-        // 3 gives 3 coins, and 0.5 gold gives 0 coins, which is a divide by zero below.
-        int realCoin = (this.GoldToDistribute > finalCoin) ? finalCoin : (int)this.GoldToDistribute;
+        // 3 gives 3 coins; there is always at least one coin, so 0.5 gold gives one coin of 0.5.
+        int realCoin = Math.Max (1, (this.GoldToDistribute > finalCoin) ? finalCoin : (int)this.GoldToDistribute);
 
-        // The integer cast drops the fraction, and the remainder goes to the last coin. With 23
-        // gold and 5 coins, four coins get 4 and the last gets 4 + 3 = 7. The int cast also
-        // overflows for gold above int.MaxValue.
-        goldPerCoin = (int)this.GoldToDistribute / realCoin;
+        // Each coin gets the whole part of an even share, and the remainder goes to the last coin.
+        // With 23 gold and 5 coins, four coins get 4 and the last gets 4 + 3 = 7.
+        goldPerCoin = Math.Floor (this.GoldToDistribute / realCoin);
         goldForLastCoin = goldPerCoin + ((double)this.GoldToDistribute % realCoin);
 
         for (int CoinCount = 0; CoinCount < realCoin; CoinCount++) {
@@ -201,6 +199,9 @@ public class CoinSpawner : Singleton<CoinSpawner> {
         // Indexing up to the starting count is safe because clicked coins are removed only later,
         // when they arrive.
         for (int i = ActiveCoins.Count, j = 0; j < i; j++) {
+            // A coin already tapped, or sent off by an earlier burst's timer, is on its way.
+            if (ActiveCoins[j].coinClicked)
+                continue;
             ActiveCoins[j].PlayVFX ();
             OnCoinClicked (ActiveCoins[j], 0.5f);
         }

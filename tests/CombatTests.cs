@@ -116,6 +116,14 @@ public class CombatTests
         Assert.True(Enemies.HealthData.MaximumHealth > maxHealth, "the next enemy is no tougher");
         string distance = "Distance: " + (int)Enemies.LevelData.CurrentLevel + " LY";
         Assert.True(RunUntil(() => Program.ShownTexts().Any(t => t.EndsWith(distance)), 3f), "the distance meter does not show " + distance);
+
+        // Half a gold comes as one coin, and coins of two bursts at once reach the counter once each.
+        SpaceTitanAchievement collector = AchievementManager.Instance.Achievements.Find(a => a.Type == AchievementType.GoldCollector);
+        double earned = collector.Progress;
+        CoinSpawner.Instance.ExplodeFromCenter(0.5d);
+        CoinSpawner.Instance.ExplodeFromCenter(100d);
+        Assert.True(RunUntil(() => CoinSpawner.Instance.ActiveCoins.Count == 0, 5f), "the coins were not collected");
+        Assert.Equal(earned + 100.5d, (double)collector.Progress);
         Settle(log);
     }
 
