@@ -493,6 +493,12 @@ public class EnemyShip : BaseShip {
 		int childCount = currentSectorSkeleton.miniBossSkeleton.skeleton.transform.childCount;
 		
 		currentSkeleton = currentSectorSkeleton.miniBossSkeleton;
+		// The previous ship's parts, skeleton and indices give way to the saved boss's, for
+		// ReLoadEnemy.
+		currentParts.Clear ();
+		savedSkeletonIndex = savedBossSkeletonIndex;
+		savedPartIndices.Clear ();
+		savedPartIndices.AddRange (savedBossPartIndices);
 		
 		for (int i = 0; i < childCount; i++) {
 			SkeletonPartHolder part = currentSectorSkeleton.miniBossSkeleton.skeleton.transform.GetChild (i).GetComponent<SkeletonPartHolder> ();
@@ -513,6 +519,10 @@ public class EnemyShip : BaseShip {
 		int childCount = currentSectorSkeleton.miniBossSkeleton.skeleton.transform.childCount;
 		
 		currentSkeleton = currentSectorSkeleton.miniBossSkeleton;
+		// The previous ship's parts and indices give way to the fixed layout, for ReLoadEnemy.
+		currentParts.Clear ();
+		savedPartIndices.Clear ();
+		savedPartIndices.AddRange (childCount == 5 ? cinematicBossIndices_2Heads : cinematicBossIndices);
 
 		for (int i = 0; i < childCount; i++) {
 			SkeletonPartHolder part = currentSectorSkeleton.miniBossSkeleton.skeleton.transform.GetChild (i).GetComponent<SkeletonPartHolder> ();

@@ -139,10 +139,19 @@ public class CombatTests
         // Not a shot for 30 s: the boss flees and the area's enemies come again.
         Assert.True(RunUntil(() => Enemies.AvoidingBoss, 32f), "the boss did not flee on time-out");
         Assert.True(RunUntil(() => Enemies.EnemyShipObject.HasSpawned && Enemies.CurrentEnemyType == EnemyType.Normal, 10f));
+        // The saved boss is given the other part of each kind than this enemy has.
+        System.Func<string[]> parts = () => Enemies.EnemyShipObject.GetComponentsInChildren<ShipPart>().Select(p => p.name).OrderBy(n => n).ToArray();
+        string[] normal = parts();
+        Enemies.EnemyShipObject.savedBossPartIndices = new[] { "Head", "Wing", "Turret" }
+            .Select(kind => normal.Any(n => n.Contains("Normal" + kind + "0")) ? 1 : 0).ToList();
 
         Assert.True(Program.Click("Canvas/TopPanel/BossButton"));
         Assert.False(Enemies.AvoidingBoss);
         Assert.True(RunUntil(() => Enemies.EnemyShipObject.HasSpawned && Enemies.CurrentEnemyType == EnemyType.MiniBoss, 10f), "the fight button did not bring the boss back");
+        // Rebuilt, the returned boss keeps its own parts.
+        string[] boss = parts();
+        Enemies.EnemyShipObject.ReLoadEnemy();
+        Assert.Equal(boss, parts());
         Settle(log);
     }
 
