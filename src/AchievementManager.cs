@@ -98,10 +98,9 @@ public class AchievementManager : Singleton<AchievementManager>, ISaveable
 			data.Completed = CodeStage.AntiCheat.ObscuredTypes.ObscuredBool.Encrypt(achievement.completed);
 		}
 
-        // Only Level and Progress are written back for the repeatable achievement. Completed is
-        // left as it was.
         SaveHandler.Instance.WorkingGameData.RepeatedAchievementSave.Level = CodeStage.AntiCheat.ObscuredTypes.ObscuredInt.Encrypt(RepeatableAchievement.Level);
         SaveHandler.Instance.WorkingGameData.RepeatedAchievementSave.Progress = CodeStage.AntiCheat.ObscuredTypes.ObscuredDouble.Encrypt(RepeatableAchievement.Progress);
+        SaveHandler.Instance.WorkingGameData.RepeatedAchievementSave.Completed = CodeStage.AntiCheat.ObscuredTypes.ObscuredBool.Encrypt(RepeatableAchievement.completed);
     }
 
 	public void ShowAchievementUI()

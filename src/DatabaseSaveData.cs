@@ -245,6 +245,7 @@ public class DAchievementSaveData
     public AchievementType Type;
     public int Level;
     public double Progress;
+    public bool Completed;
 
     /// <summary>
     /// The int is cast to AchievementType without a range check.
@@ -262,6 +263,7 @@ public class DAchievementSaveData
         Type = data.Type;
         Level = ObscuredInt.Decrypt(data.Level);
         Progress = ObscuredDouble.Decrypt(data.Progress);
+        Completed = ObscuredBool.Decrypt(data.Completed);
     }
 
     /// <summary>
@@ -274,6 +276,7 @@ public class DAchievementSaveData
         {
             Level = ObscuredInt.Encrypt(Level),
             Progress = ObscuredDouble.Encrypt(Progress),
+            Completed = ObscuredBool.Encrypt(Completed),
         };
     }
 }

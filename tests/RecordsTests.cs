@@ -47,7 +47,7 @@ public class RecordsTests
         }
         Assert.True(tapper.completed, "100 taps did not unlock the tapper achievement: " + tapper.Progress);
 
-        // The cloud save, which keeps no completed flag, is the one taken on the restart.
+        // The cloud save is the one taken on the restart.
         Restart();
         tapper = AchievementManager.Instance.Achievements.Find(a => a.Type == AchievementType.Tapper);
         Assert.True(Program.Click("Canvas/MenuButton"));
@@ -173,6 +173,13 @@ public class RecordsTests
         Assert.True(RunUntil(() => gems.completed, 3f), "collected crystals did not count: " + gems.Progress);
         Assert.True(Program.Click(ClaimButton));
         Assert.Equal(crystals + 30d, (double)CurrencyManager.Instance.Crystals.Hidden);
+
+        // A milestone reached and not yet claimed is kept as such across a restart, not reached anew.
+        TechnologyHandler.Instance.OnTechnologyUnlockEvent(10);
+        GameAnalytics.RecordedEvents.Clear();
+        Restart();
+        Assert.True(AchievementManager.Instance.RepeatableAchievement.completed);
+        Assert.False(Recorded("design:AchievementEvent:Completed:" + (int)AchievementType.TechnologyOwner), string.Join("\n", GameAnalytics.RecordedEvents));
         Settle(log);
     }
 }
