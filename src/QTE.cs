@@ -140,9 +140,10 @@ public class QTE : MonoBehaviour
             switch (PremiumType)
             {
                 // This is reached when the chances sum to less than the roll, or when every
-                // matching entry is locked. No popup opens in that case.
+                // matching entry is locked. No popup opens in that case, so the comet leaves.
                 case PremiumQTEType.None:
                     Debug.LogError("Roll was incorrect. Check Algorithm");
+                    DestroyQTE();
                     break;
                 case PremiumQTEType.GoldBurst:
                     Singleton<PopUpManager>.Instance.goldPayloadWindow.Show(PopupState.State_1, (Singleton<EnemyShipManager>.Instance.GetEnemyShipGoldValue() * Singleton<GameManager>.Instance.Config.GameConstants.GoldBurstMultiplier).DoubleToFormattedString(), string.Empty);
