@@ -63,7 +63,7 @@ public class Bonuses
     /// <summary>
     /// Zeroes the values rather than replacing the objects or clearing the dictionary. Code holding
     /// a ShipSpecificBonuses reference keeps seeing the same object, and fleet ships stay
-    /// registered.
+    /// registered. The gold buff is left to GoldBuffHandler, which sets it for the buff's time.
     /// </summary>
     public void ResetAllBonuses()
     {
@@ -118,5 +118,10 @@ public class Bonuses
         BonusDoubleQTESpawnRate = 0;
         BonusCrystalDropRate = 0;
         BonusBossTimerMultiplier = 0;
+        BonusAreaSizeReduction = 0;
+        BonusCreditPayoutMultiplier = 0;
+        BonusBossHPReduction = 0;
+        BonusUpgradeDiscount = 0;
+        BonusStartingDistanceReduction = 0;
     }
 }
