@@ -866,7 +866,7 @@ public class EnemyShipManager : Singleton<EnemyShipManager>, ISaveable
 
             Singleton<AnalyticsHandler>.Instance.RaiseAnalyticsEvent(
                 "DailyBossEvent:BossKilled",
-                Singleton<SaveHandler>.Instance.WorkingGameData.GameSave.DailyBossDaysInARow);
+                (int)NumberOfDaysInARow);
 
             DOVirtual.DelayedCall(1.5f, ShowDailyBossPopup);
         }
@@ -1148,7 +1148,7 @@ public class EnemyShipManager : Singleton<EnemyShipManager>, ISaveable
     {
         Singleton<AnalyticsHandler>.Instance.RaiseAnalyticsEvent(
             "DailyBossEvent:BossRewardCollected",
-            Singleton<SaveHandler>.Instance.WorkingGameData.GameSave.DailyBossDaysInARow);
+            (int)NumberOfDaysInARow);
 
         GetDailyBossReward(false);
         Singleton<PopUpManager>.Instance.dailyBossWindow.Hide();
@@ -1159,7 +1159,7 @@ public class EnemyShipManager : Singleton<EnemyShipManager>, ISaveable
     {
         Singleton<AnalyticsHandler>.Instance.RaiseAnalyticsEvent(
             "DailyBossEvent:BossRewardDoubled",
-            Singleton<SaveHandler>.Instance.WorkingGameData.GameSave.DailyBossDaysInARow);
+            (int)NumberOfDaysInARow);
 
         GetDailyBossReward(true);
         Singleton<PopUpManager>.Instance.dailyBossWindow.Hide();
@@ -1177,7 +1177,7 @@ public class EnemyShipManager : Singleton<EnemyShipManager>, ISaveable
         {
             Singleton<AnalyticsHandler>.Instance.RaiseAnalyticsEvent(
             "DailyBossEvent:BossFightPressed",
-            Singleton<SaveHandler>.Instance.WorkingGameData.GameSave.DailyBossDaysInARow);
+            (int)NumberOfDaysInARow);
         }
 
         StartCoroutine(SwitchDailyBossCoroutine(state));

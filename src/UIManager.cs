@@ -310,7 +310,7 @@ public class UIManager : Singleton<UIManager>
     public void ShowDailyBossPanel()
     {
         // Sent on both open and close, because it comes before the toggle check.
-        Singleton<AnalyticsHandler>.Instance.RaiseAnalyticsEvent("DailyBossEvent:WindowOpened", Singleton<SaveHandler>.Instance.WorkingGameData.GameSave.DailyBossDaysInARow);
+        Singleton<AnalyticsHandler>.Instance.RaiseAnalyticsEvent("DailyBossEvent:WindowOpened", (int)Singleton<EnemyShipManager>.Instance.NumberOfDaysInARow);
 
         if (dailyBossPanel.gameObject.activeInHierarchy)
             HideDailyBossPanel();
