@@ -117,7 +117,7 @@ public class SpiritBombCoinSpawner : MonoBehaviour {
         }
 
         // Every call starts its own timer, so overlapping bursts each collect all the coins active
-        // when they fire.
+        // and not yet on their way when they fire.
         StartCoroutine (Timer ());
     }
 
@@ -168,6 +168,9 @@ public class SpiritBombCoinSpawner : MonoBehaviour {
         // foreach over ActiveCoins is safe here because coins leave the list later, in
         // OnCoinReached, after their tweens finish.
         foreach (CoinCollectible c in ActiveCoins) {
+            // A coin already tapped, or sent off by an earlier burst's timer, is on its way.
+            if (c.coinClicked)
+                continue;
             c.PlayVFX ();
             OnCoinClicked (c, 0.5f);
         }
