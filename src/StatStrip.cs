@@ -37,27 +37,27 @@ public class StatStrip : MonoBehaviour {
                     result.text = Singleton<FleetManager>.Instance.CumulativeLevels.ToString();
                     break;
                 case CurrentStatType.DmgMultiplier:
-                    // Rounding happens before the multiply by 100, so a multiplier of 1.35 shows
-                    // 0%, not 35%.
-                    result.text = (Mathf.Round(Singleton<GameManager>.Instance.GameVariables.AllDamageMultiplier - 1) * 100).ToString() + "%";
+                    // The multiply by 100 comes before the rounding, so a multiplier of 1.35 shows
+                    // 35%.
+                    result.text = Mathf.Round((Singleton<GameManager>.Instance.GameVariables.AllDamageMultiplier - 1) * 100).ToString() + "%";
                     break;
                 case CurrentStatType.VoidDmgMulitpier:
-                    result.text = (Mathf.Round(Singleton<GameManager>.Instance.GameVariables.ClassDamageMultiplierVoid) * 100).ToString() + "%";
+                    result.text = Mathf.Round(Singleton<GameManager>.Instance.GameVariables.ClassDamageMultiplierVoid * 100).ToString() + "%";
                     break;
                 case CurrentStatType.ArcaneDmgMulitpier:
-                    result.text = (Mathf.Round(Singleton<GameManager>.Instance.GameVariables.ClassDamageMultiplierArcane) * 100).ToString() + "%";
+                    result.text = Mathf.Round(Singleton<GameManager>.Instance.GameVariables.ClassDamageMultiplierArcane * 100).ToString() + "%";
                     break;
                 case CurrentStatType.InfernalDmgMulitpier:
-                    result.text = (Mathf.Round(Singleton<GameManager>.Instance.GameVariables.ClassDamageMultiplierInfernal) * 100).ToString() + "%";
+                    result.text = Mathf.Round(Singleton<GameManager>.Instance.GameVariables.ClassDamageMultiplierInfernal * 100).ToString() + "%";
                     break;
                 case CurrentStatType.GoldDropMulitpier:
-                    result.text = (Mathf.Round(Singleton<GameManager>.Instance.GameVariables.GoldDropMultiplier) * 100).ToString() + "%";
+                    result.text = Mathf.Round(Singleton<GameManager>.Instance.GameVariables.GoldDropMultiplier * 100).ToString() + "%";
                     break;
                 case CurrentStatType.TimeSinceResearch:
                     var diff = Singleton<TimeManager>.Instance.ServerTime.Subtract(Singleton<ResearchHandler>.Instance.TimeSinceLastResearch);
-                    // Only hours, minutes and seconds are printed, so spans of a day or more wrap
-                    // around and lose the days.
-                    result.text = string.Format("{0:D2}:{1:D2}:{2:D2}", diff.Hours, diff.Minutes, diff.Seconds);
+                    // The whole hours are printed, so a span of a day or more keeps its days, as
+                    // in 50:03:00.
+                    result.text = string.Format("{0:D2}:{1:D2}:{2:D2}", (int)diff.TotalHours, diff.Minutes, diff.Seconds);
                     break;
             }
         }
@@ -79,7 +79,7 @@ public class StatStrip : MonoBehaviour {
             else
             {
                 var timeStamp = TimeSpan.FromSeconds(Singleton<TimeUpdater>.Instance.TotalPlayTime);
-                result.text = string.Format("{0:D2}:{1:D2}:{2:D2}", timeStamp.Hours, timeStamp.Minutes, timeStamp.Seconds);
+                result.text = string.Format("{0:D2}:{1:D2}:{2:D2}", (int)timeStamp.TotalHours, timeStamp.Minutes, timeStamp.Seconds);
             }		
 		}
 	}

@@ -246,14 +246,24 @@ public class SettingsTests
         SpaceTitanAchievement taps = AchievementManager.Instance.Achievements.Find(a => a.Type == AchievementType.Tapper);
         TapUntil(() => taps.Progress > 1, "no tap counted");
         Press("Canvas/MenuButton");
+        // Bonuses with a fraction; a save of more than a day played, the last research two days ago.
+        Bonuses bonuses = GameManager.Instance.GameBonuses;
+        bonuses.BonusAllDamageMultiplier = bonuses.BonusClassDamageMultiplierVoid = bonuses.BonusGoldDropMultiplier = 0.35f;
+        SaveHandler.Instance.WorkingGameData.GameSave.TotalPlayTime = CodeStage.AntiCheat.ObscuredTypes.ObscuredDouble.Encrypt(100000d);
+        TimeUpdater.Instance.Load();
+        ResearchHandler.Instance.TimeSinceLastResearch = TimeManager.Instance.ServerTime.AddHours(-50);
         // The strips read their values as the panel opens; no frame runs before they are read here.
         Assert.True(Program.Click("Canvas/Menu/StatsBtn"));
         List<string> shown = Program.ShownTexts();
+        Assert.Contains("Canvas/Stats/DmgMultiplier/Value: 35%", shown);
+        Assert.Contains("Canvas/Stats/VoidDmgMulitpier/Value: 35%", shown);
+        Assert.Contains("Canvas/Stats/GoldDropMulitpier/Value: 35%", shown);
+        Assert.Contains("Canvas/Stats/TimeSinceResearch/Value: 50:00:00", shown);
         Assert.Contains("Canvas/Stats/ShipLevel/Value: " + GameManager.Instance.PlayerShipObject.LevelData.CurrentLevel, shown);
         Assert.Contains("Canvas/Stats/Tapper/Value: " + ((double)taps.Progress).DoubleToFormattedString(), shown);
         TimeSpan played = TimeSpan.FromSeconds(TimeUpdater.Instance.TotalPlayTime);
-        Assert.True(played.TotalSeconds > 0);
-        Assert.Contains(string.Format("Canvas/Stats/PlayTime/Value: {0:D2}:{1:D2}:{2:D2}", played.Hours, played.Minutes, played.Seconds), shown);
+        Assert.True(played.TotalHours > 27);
+        Assert.Contains(string.Format("Canvas/Stats/PlayTime/Value: {0:D2}:{1:D2}:{2:D2}", (int)played.TotalHours, played.Minutes, played.Seconds), shown);
         Assert.Contains("Canvas/Stats/ShipLevel/Name: " + Language.Get("STATS_SHIPLEVEL"), shown);
         Press("Canvas/Stats/CloseBtn");
         Assert.False(BaseScene.MenuPanel.statsPanel.gameObject.activeInHierarchy);
