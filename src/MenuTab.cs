@@ -166,7 +166,7 @@ public class MenuTab : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the lowest ship index is kept, and -1 means there is no target.
+    /// Only the lowest ship index is kept (ShipIndex, 1 for the first ship), and -1 means there is no target.
     /// </summary>
     public void SetFleetScrollTarget(int shipIndex)
     {
@@ -178,13 +178,14 @@ public class MenuTab : MonoBehaviour
 
     void ScrollToNewFleet()
     {
-        // This covers no target (-1) and indexes 0 and 1, for which no scroll happens.
+        // This covers no target (-1) and the first ship (ShipIndex 1, the list's top row), used up here with no scroll.
         if (fleetScrollTarget <= 1)
         {
+            fleetScrollTarget = -1;
             return;
         }
 
-        ScrollToElement(FleetManager.Instance.Ships[fleetScrollTarget].UIComponent.GetComponent<RectTransform>());
+        ScrollToElement(FleetManager.Instance.Ships[fleetScrollTarget - 1].UIComponent.GetComponent<RectTransform>());
 
         fleetScrollTarget = -1;
     }
@@ -255,8 +256,8 @@ public class MenuTab : MonoBehaviour
             offset = new Vector2(offset.x, -scrollOffset);
         }
 
-        // In case the element is above the current visible distance, move the window down.
-        else if (offset.y > scrollWindow.height)
+        // In case the element is too near the end to come to the top, move the window to the end.
+        else if (offset.y > ScrollPanels[castIndex].content.rect.height - scrollWindow.height - scrollOffset)
         {
             offset = new Vector2(offset.x, ScrollPanels[castIndex].content.rect.height - scrollWindow.height - scrollOffset);
         }

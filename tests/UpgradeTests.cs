@@ -114,6 +114,16 @@ public class UpgradeTests
         Assert.True(BaseScene.FleetShipPanel.gameObject.activeInHierarchy);
         Assert.Contains("Canvas/FleetShipPanel/Name: " + Language.Get(fleetShip.Name), Program.ShownTexts());
 
+        // A ship further down a long list is newly affordable: the Fleet tab, opened again, brings its row to
+        // the top. The stand-in lays out no list, so the list's length and the row's place are set here.
+        RectTransform content = (RectTransform)FleetManager.Instance.Ships[5].UIComponent.transform.parent;
+        content.sizeDelta = new Vector2(100f, 1000f);
+        ((RectTransform)FleetManager.Instance.Ships[5].UIComponent.transform).anchoredPosition = new Vector2(0f, -150f);
+        GiveGold(1e12);
+        Assert.True(Program.Click("Canvas/BottomPanel/ShipTab") && Program.Click("Canvas/BottomPanel/FleetTab"));
+        EngineLoop.Run(0.5f, 1f / 30f);
+        Assert.Equal(150f, content.anchoredPosition.y, 1f);
+
         // Started again, the Fleet tab shows the ship's row as it was, and its button levels the ship.
         FleetUpgradeStrip strip = fleetShip.UIComponent;
         string[] row = { FleetStrip + "Level: " + strip.ShipLevel.text, FleetStrip + "DPS: " + strip.ShipDamage.text,
