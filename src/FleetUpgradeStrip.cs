@@ -510,9 +510,9 @@ public class FleetUpgradeStrip : MonoBehaviour
 			}
 		}
 
-		// When at most one perk is left, the markers stay on permanently and the next-upgrade text
-		// is hidden.
-		if (attachedShip.unlockedPerks >= attachedShip.Perks.Count - 1)
+		// When no perk is left, the markers stay on permanently and the next-upgrade text is
+		// hidden.
+		if (attachedShip.unlockedPerks >= attachedShip.Perks.Count)
 		{
 			NextUpgrade.alpha     = 0;
 			perkMarkerHolder.alpha = 1;

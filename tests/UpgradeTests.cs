@@ -94,6 +94,16 @@ public class UpgradeTests
         Assert.True(Program.Click(FleetStrip + "Buttons/UpgradeBtn"));
         Assert.True(fleetShip.Perks[0].IsActivated);
         Assert.Equal(1, fleetShip.unlockedPerks);
+        // With one perk of four still to come, the row shows its milestone in turn with the perk markers.
+        for (int i = 0; i < 2; i++)
+        {
+            fleetShip.UpgradeUntilNextMilestone();
+            fleetShip.CheckState();
+            EngineLoop.Step(1f / 30f);
+            Assert.True(Program.Click(FleetStrip + "Buttons/UpgradeBtn"));
+        }
+        Assert.Equal(3, fleetShip.unlockedPerks);
+        Assert.True(StartTests.RunUntil(() => fleetShip.UIComponent.NextUpgrade.alpha == 1f, 12f), "the last milestone is not shown");
 
         // The fleet ship's shots hit the enemy with no tap: a tough one, so that no kill brings the
         // kill tutorial's pause; the shots of the taps that called it have landed first.
