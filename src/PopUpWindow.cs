@@ -51,6 +51,11 @@ public class PopUpWindow : Popup
         Language.LanguageChangeEvent += ResetDefaults;
     }
 
+    void OnDestroy()
+    {
+        Language.LanguageChangeEvent -= ResetDefaults;
+    }
+
     public void Show( PopupState state, string msg="", string doubleMsg="")
     {
         base.Show();
@@ -165,9 +170,9 @@ public class PopUpWindow : Popup
 
         if (confirmButton != null)
         {
-            // RemoveListener affects only listeners added in code; SwitchState on the confirm
-            // button is not removed here.
-            confirmButton.onClick.RemoveListener(ToggleConfirm);
+            // SwitchState was added to the confirm button in code on the State_1 show; it goes
+            // here so the next show adds it once again.
+            confirmButton.onClick.RemoveListener(SwitchState);
         }
         base.Hide();
     }
