@@ -30,6 +30,11 @@ public class ProcessingScreen : MonoBehaviour
 
     }
 
+    void OnDestroy()
+    {
+        Language.LanguageChangeEvent -= UpdateTexts;
+    }
+
     public void UpdateTexts()
     {
         processingStr = Language.Get("AD_PROCESSING");
@@ -68,9 +73,9 @@ public class ProcessingScreen : MonoBehaviour
 
     public void Hide(bool isSuccessful)
     {
-        // StopCoroutine is passed a new iterator instance, so the AutoHide started in Show keeps
-        // running and can call Hide(false) later.
-        StopCoroutine(AutoHide());
+        // Stops the AutoHide started in Show (the screen's only coroutine), so it cannot call
+        // Hide(false) on a later show.
+        StopAllCoroutines();
 
         Singleton<GameManager>.Instance.StopPausing(this);
 
