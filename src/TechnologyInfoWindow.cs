@@ -60,6 +60,7 @@ public class TechnologyInfoWindow : MonoBehaviour {
 		currentTechnology = Technology;
 		// Opening or refreshing the window always drops any pending retire confirmation.
 		confirmed = false;
+		extractTitleTxt.text = Language.Get("BTN_EXTRACT");
 		ExtractBtnImage.sprite = defaultBtnSprite;
 	}
 

@@ -27,7 +27,12 @@ public class TechnologySetHolder : MonoBehaviour {
 		setNameTxt.text = Language.Get(setData.Name)+" Set";
 		setHolderWindow.color = setData.SetColor;
 		UpdateProgress(0);
+        Language.LanguageChangeEvent -= RefreshValues;
         Language.LanguageChangeEvent += RefreshValues;
+	}
+
+	void OnDestroy() {
+		Language.LanguageChangeEvent -= RefreshValues;
 	}
 
     public void RefreshValues() {
