@@ -106,8 +106,9 @@ public class InGameScreen : MonoBehaviour
     public void ShowOfferButton()
     {
         OfferButton.gameObject.SetActive(true);
-        // Each call adds another endless relative spin on the ring with a random period of 0.5 to
-        // 2.5 seconds; hiding the button does not stop it.
+        // Each call replaces the endless relative spin on the ring with one of a random period of
+        // 0.5 to 2.5 seconds; hiding the button does not stop it.
+        offerRing.DOKill();
         offerRing.DORotate(new Vector3(0, 0, 360), Random.Range(0.5f, 2.5f), RotateMode.Fast).SetRelative(true).SetLoops(-1, LoopType.Restart);
     }
 

@@ -229,6 +229,7 @@ public class UIManager : Singleton<UIManager>
     void DisableBanner()
     {
         bossBanner.DOKill();
+        bossBanner.GetComponent<CanvasGroup>().DOKill();
         bossBanner.anchoredPosition = new Vector2(bossBanner.anchoredPosition.x, 450);
         bossBanner.GetComponent<CanvasGroup>().alpha = 1;
         bossBanner.gameObject.SetActive(false);
