@@ -73,6 +73,12 @@ public class ShopItemBar : MonoBehaviour
     public void SetParams(ShopItem data)
     {
         itemData = data;
+        // A row bound again gives its previous effect back to the pool first.
+        if (uiEffect != null)
+        {
+            PoolManager.Pools["UIPool"].Despawn(uiEffect.transform);
+            uiEffect = null;
+        }
         if (itemData.uiEffect != null)
         {
             // The effect comes from the "UIPool" pool, and its rotation and scale are copied from
@@ -87,9 +93,11 @@ public class ShopItemBar : MonoBehaviour
             uiEffect.Play(true);
         }
 
-        // These subscriptions are added on every call and never removed here, so binding the same
-        // row twice makes each handler run twice.
+        // Each subscription is taken off before it is added, so binding the same row twice still
+        // runs each handler once.
+        Singleton<CurrencyManager>.Instance.Crystals.OnCurrencyChangedEvent -= this.EvaluateButton;
         Singleton<CurrencyManager>.Instance.Crystals.OnCurrencyChangedEvent += this.EvaluateButton;
+        Language.LanguageChangeEvent -= UpdatePanelText;
         Language.LanguageChangeEvent += UpdatePanelText;
         EvaluateButton();
     }
