@@ -51,8 +51,8 @@ public class SpaceFloat : MonoBehaviour {
 			speedX = Random.Range (default_speedX - 0.25f, default_speedX + 0.25f);
 			speedY = Random.Range (default_speedY - 0.25f, default_speedY + 0.25f);
 		} else {
-			target_amplitudeX = amplitudeX;
-			target_amplitudeY = amplitudeY;
+			target_amplitudeX = default_amplitudeX;
+			target_amplitudeY = default_amplitudeY;
 		}
 
 		// Starting from zero lets Update grow the amplitude at 0.25 units per second instead of

@@ -50,8 +50,8 @@ public class UIFloat : MonoBehaviour
         }
         else
         {
-            target_amplitudeX = amplitudeX;
-            target_amplitudeY = amplitudeY;
+            target_amplitudeX = default_amplitudeX;
+            target_amplitudeY = default_amplitudeY;
         }
         // Amplitude begins at zero and grows by 0.25 per second toward the target, so the motion
         // fades in.
