@@ -94,6 +94,16 @@ public class UpgradeTests
         Assert.True(Program.Click(FleetStrip + "Buttons/UpgradeBtn"));
         Assert.True(fleetShip.Perks[0].IsActivated);
         Assert.Equal(1, fleetShip.unlockedPerks);
+        // With one perk of four still to come, the row shows its milestone in turn with the perk markers.
+        for (int i = 0; i < 2; i++)
+        {
+            fleetShip.UpgradeUntilNextMilestone();
+            fleetShip.CheckState();
+            EngineLoop.Step(1f / 30f);
+            Assert.True(Program.Click(FleetStrip + "Buttons/UpgradeBtn"));
+        }
+        Assert.Equal(3, fleetShip.unlockedPerks);
+        Assert.True(StartTests.RunUntil(() => fleetShip.UIComponent.NextUpgrade.alpha == 1f, 12f), "the last milestone is not shown");
 
         // The fleet ship's shots hit the enemy with no tap: a tough one, so that no kill brings the
         // kill tutorial's pause; the shots of the taps that called it have landed first.
@@ -113,6 +123,16 @@ public class UpgradeTests
         EngineLoop.Step(1f / 30f);
         Assert.True(BaseScene.FleetShipPanel.gameObject.activeInHierarchy);
         Assert.Contains("Canvas/FleetShipPanel/Name: " + Language.Get(fleetShip.Name), Program.ShownTexts());
+
+        // A ship further down a long list is newly affordable: the Fleet tab, opened again, brings its row to
+        // the top. The stand-in lays out no list, so the list's length and the row's place are set here.
+        RectTransform content = (RectTransform)FleetManager.Instance.Ships[5].UIComponent.transform.parent;
+        content.sizeDelta = new Vector2(100f, 1000f);
+        ((RectTransform)FleetManager.Instance.Ships[5].UIComponent.transform).anchoredPosition = new Vector2(0f, -150f);
+        GiveGold(1e12);
+        Assert.True(Program.Click("Canvas/BottomPanel/ShipTab") && Program.Click("Canvas/BottomPanel/FleetTab"));
+        EngineLoop.Run(0.5f, 1f / 30f);
+        Assert.Equal(150f, content.anchoredPosition.y, 1f);
 
         // Started again, the Fleet tab shows the ship's row as it was, and its button levels the ship.
         FleetUpgradeStrip strip = fleetShip.UIComponent;
