@@ -69,9 +69,11 @@ public class SQ_FTUE_UnlockLaser : Q_UnlockAbility
         if (quest.ID != 13)
             return;
 
-        // The quest-13 path readies the quest without checking the level-50 requirement used on
-        // the other path.
-        ReadyQuest();
+        // The quest-13 path keeps the level-50 requirement used on the other path.
+        if (Singleton<GameManager>.Instance.PlayerShipObject.LevelData.CurrentLevel < 50)
+            Singleton<GameManager>.Instance.PlayerShipObject.LevelData.LevelChangedEvent += AdditionalTrigger;
+        else
+            ReadyQuest();
 
         QuestBase.OnQuestDismissed -= this.QuestDone;
     }

@@ -229,6 +229,11 @@ public class TutorialTests
         Press("QUEST_LEVELUPMAINSHIP2_DONE");
         Assert.All(new[] { 5, 7, 8, 9, 10, 11, 12, 13 }, id => Assert.True(RunUntil(() => Quest(id).Completed, 1f), "step " + id + " " + States()));
         EngineLoop.Run(2f, 1f / 30f);
+
+        // The laser step waits for ship level 50, the game running on meanwhile.
+        Assert.True(Quest(14).CurrentState == QuestState.Listening && !GameManager.Instance.IsPaused, States());
+        ship.Upgrade(25);
+        Press("QUEST_UNLOCKLASER_INTRO");
         AssertOnlyKnownErrors(log);
     }
 
