@@ -414,6 +414,6 @@ public class JeevesController : MonoBehaviour
 	public void HideFlash()
     {
 		flash.Stop(true);
-		flash.gameObject.SetActive(true);
+		flash.gameObject.SetActive(false);
     }
 }
