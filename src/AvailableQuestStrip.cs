@@ -140,19 +140,19 @@ public class AvailableQuestStrip : MonoBehaviour
             .DOPath(
             new[] { mid2 + Vector3.right * 0.7f, mid1, mid4 + Vector3.left * 0.3f, Singleton<QuestManager>.Instance.jeeves.transform.position },
             0.4f, PathType.CatmullRom, PathMode.Full3D)
-            .SetEase(Singleton<QuestManager>.Instance.questWindow.animationCurve)
-            .OnComplete(EndAnimation));
+            .SetEase(Singleton<QuestManager>.Instance.questWindow.animationCurve));
 
         // Inserted times are relative to the sequence start. The 0.4s path ends before the
-        // scale-to-zero (0.35 to 0.6s) and the flash at 0.5s.
+        // scale-to-zero (0.35 to 0.6s) and the flash at 0.5s; the sequence ends at 0.6s.
         mySequence.Insert(0.1f, icon.rectTransform.DOScale(Vector3.one * 0.8f, 0.15f));
         mySequence.Insert(0.35f, icon.rectTransform.DOScale(Vector3.zero, 0.25f));
         mySequence.InsertCallback(0.5f, Singleton<QuestManager>.Instance.jeeves.FlashJeeves);
+        mySequence.OnComplete(EndAnimation);
     }
 
     /// <summary>
-    /// Runs when the path tween completes, at 0.4s: undoes the fade and panel order, then accepts
-    /// the quest by ID.
+    /// Runs when the sequence completes, at 0.6s after the flash: undoes the fade and panel order,
+    /// then accepts the quest by ID.
     /// </summary>
     void EndAnimation()
     {

@@ -120,6 +120,9 @@ public class QuestTests
         Assert.Equal(28, quest.ID);
         Assert.Equal(QuestState.Active, quest.CurrentState);
         Assert.Equal(2, Offers().Length);
+        // The flash on the assistant as the quest reaches him goes out again.
+        EngineLoop.Run(1f, FrameTime);
+        Assert.False(Quests.jeeves.GetComponentsInChildren<ParticleSystem>(true).Single(f => f.name == "Flash").gameObject.activeSelf);
         Assert.True(Program.Click(Window + "CloseButton"));
 
         // Some taps, then the game is closed and started again: the quest and its progress stay.
