@@ -47,10 +47,15 @@ public class AvailableQuestStrip : MonoBehaviour
         SetStars(stars);
 
         
-        // Subscribes again on every SetParams call and never unsubscribes, so reused strips add
-        // duplicate handlers.
+        // Unsubscribes first, so a reused strip keeps a single handler; OnDestroy removes it.
+        Language.LanguageChangeEvent -= GetLanguageStrings;
         Language.LanguageChangeEvent += GetLanguageStrings;
         GetLanguageStrings();
+    }
+
+    void OnDestroy()
+    {
+        Language.LanguageChangeEvent -= GetLanguageStrings;
     }
 
     void GetLanguageStrings()
