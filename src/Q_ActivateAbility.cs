@@ -9,7 +9,8 @@ public class Q_ActivateAbility : QuestBase {
 	public AbilityBase AbilityToCheck;
 
 	public override void SetParams (QuestData questData, params System.Object[] customData) {
-		// Without custom data no ability is set and no GoTo handler is registered.
+		// Without custom data no ability is set, no GoTo handler is registered and no use is
+		// counted.
 		if (customData.Length > 0) {
 			AbilityToCheck = customData[0] as AbilityBase;
 			OnGoToPressed += GoToPressed;
@@ -28,7 +29,8 @@ public class Q_ActivateAbility : QuestBase {
 
 	protected override void StartQuest () {
 		// Each use raises Amount by one, so the target is a count of uses since the start.
-		AbilityToCheck.OnAbilityUsedEvent += AbilityUsed;
+		if (AbilityToCheck != null)
+			AbilityToCheck.OnAbilityUsedEvent += AbilityUsed;
 		base.StartQuest ();
 	}
 
@@ -38,17 +40,20 @@ public class Q_ActivateAbility : QuestBase {
 	}
 
 	protected override void CloseQuest () {
-		AbilityToCheck.OnAbilityUsedEvent -= AbilityUsed;
+		if (AbilityToCheck != null)
+			AbilityToCheck.OnAbilityUsedEvent -= AbilityUsed;
 		base.CloseQuest ();
 	}
 
 	protected override void FinishQuest () {
-		AbilityToCheck.OnAbilityUsedEvent -= AbilityUsed;
+		if (AbilityToCheck != null)
+			AbilityToCheck.OnAbilityUsedEvent -= AbilityUsed;
 		base.FinishQuest ();
 	}
 
 	protected override void DiscardQuest () {
-		AbilityToCheck.OnAbilityUsedEvent -= AbilityUsed;
+		if (AbilityToCheck != null)
+			AbilityToCheck.OnAbilityUsedEvent -= AbilityUsed;
 		base.DiscardQuest ();
 	}
 }

@@ -354,6 +354,13 @@ public class TutorialTests
         Assert.True(RunUntil(() => CurrencyManager.Instance.Gold.Hidden > gold, 5f), "the shipment paid no gold");
         Press("QUEST_GOLDSHIPMENT_DONE");
         Assert.True(RunUntil(() => Quest(17).Completed, 3f));
+
+        // An ability-use quest set up without an ability (its custom data left out) starts and ends.
+        Q_ActivateAbility bare = QuestManager.Instance.gameObject.AddComponent<Q_ActivateAbility>();
+        bare.SetParams(QuestManager.Instance.config.commonQuests[0]);
+        bare.CurrentState = QuestState.Active;
+        bare.CurrentState = QuestState.Removed;
+        Object.Destroy(bare);
         EngineLoop.Run(2f, 1f / 30f);
         AssertOnlyKnownErrors(log);
     }
