@@ -10,8 +10,8 @@ public class Q_UpgradeFleetShip : QuestBase
 
     public override void SetParams(QuestData questData, params object[] customData)
     {
-        // With no custom data ShipToCheck stays null and no GoTo handler is attached, and
-        // StartQuest would then throw on the null ship.
+        // With no custom data ShipToCheck stays null, no GoTo handler is attached and no perk
+        // is counted (an Absolute target then needs a ship).
         if (customData.Length > 0)
         {
             ShipToCheck = customData[0] as FleetShip;
@@ -63,7 +63,8 @@ public class Q_UpgradeFleetShip : QuestBase
 
     protected override void StartQuest()
     {
-        ShipToCheck.OnPerkUnlockedEvent += PerkUnlocked;
+        if (ShipToCheck != null)
+            ShipToCheck.OnPerkUnlockedEvent += PerkUnlocked;
         // Relative counts perks unlocked from now on; Absolute starts from the perks already
         // unlocked, so a target of 3 with 2 owned needs one more.
         switch (TargetType)
@@ -100,13 +101,15 @@ public class Q_UpgradeFleetShip : QuestBase
     /// </summary>
     protected override void CloseQuest()
     {
-        ShipToCheck.OnPerkUnlockedEvent -= PerkUnlocked;
+        if (ShipToCheck != null)
+            ShipToCheck.OnPerkUnlockedEvent -= PerkUnlocked;
         base.CloseQuest();
     }
 
     protected override void FinishQuest()
     {
-        ShipToCheck.OnPerkUnlockedEvent -= PerkUnlocked;
+        if (ShipToCheck != null)
+            ShipToCheck.OnPerkUnlockedEvent -= PerkUnlocked;
         base.FinishQuest();
     }
 }

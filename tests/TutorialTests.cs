@@ -355,12 +355,14 @@ public class TutorialTests
         Press("QUEST_GOLDSHIPMENT_DONE");
         Assert.True(RunUntil(() => Quest(17).Completed, 3f));
 
-        // An ability-use quest set up without an ability (its custom data left out) starts and ends.
-        Q_ActivateAbility bare = QuestManager.Instance.gameObject.AddComponent<Q_ActivateAbility>();
-        bare.SetParams(QuestManager.Instance.config.commonQuests[0]);
-        bare.CurrentState = QuestState.Active;
-        bare.CurrentState = QuestState.Removed;
-        Object.Destroy(bare);
+        // Ability-use and perk quests set up without their ability or ship (no custom data) start and end.
+        foreach (QuestBase bare in new QuestBase[] { QuestManager.Instance.gameObject.AddComponent<Q_ActivateAbility>(), QuestManager.Instance.gameObject.AddComponent<Q_UpgradeFleetShip>() })
+        {
+            bare.SetParams(QuestManager.Instance.config.commonQuests[0]);
+            bare.CurrentState = QuestState.Active;
+            bare.CurrentState = QuestState.Removed;
+            Object.Destroy(bare);
+        }
         EngineLoop.Run(2f, 1f / 30f);
         AssertOnlyKnownErrors(log);
     }
