@@ -577,9 +577,10 @@ public class QuestManager : Singleton<QuestManager>
                 else if (activeQuests[i].CurrentState == QuestState.Exit)
                 {
                     // Setting Removed fires QuestStateChange, which takes the quest out of
-                    // activeQuests while this loop is still going over it; the loop then skips the
-                    // next entry.
+                    // activeQuests while this loop is still going over it; the index steps back so
+                    // the next entry is not skipped.
                     activeQuests[i].CurrentState = QuestState.Removed;
+                    i--;
                 }
             }
         }
@@ -719,8 +720,8 @@ public class QuestManager : Singleton<QuestManager>
         while (CommonQuestAssignmentList.Count < 3)
         {
             // Random.Range with int arguments excludes the upper bound, so with 19 common quests
-            // this picks an index from 0 to 17 and the last entry in commonQuests is never drawn.
-            QuestBase temp = commonQuests[UnityEngine.Random.Range(0, commonQuests.Count - 1)];
+            // this picks an index from 0 to 18, the last entry in commonQuests included.
+            QuestBase temp = commonQuests[UnityEngine.Random.Range(0, commonQuests.Count)];
 
             if (!CommonQuestAssignmentList.Contains(temp) && !activeQuests.Contains(temp))
             {
@@ -1139,12 +1140,11 @@ public class QuestManager : Singleton<QuestManager>
     void HideOnClick()
     {
         pointerShown = false;
-        // The tap handler stays subscribed until a tap comes while the arrow is visible, so a tap
-        // during the delay leaves it in place.
+        // The first tap unsubscribes the handler, also during the delay, where it cancels the show.
+        Singleton<InputHandler>.Instance.OnAnyTapEvent -= HideOnClick;
         if (arrowPointer.gameObject.activeInHierarchy)
         {
             HidePointer();
-            Singleton<InputHandler>.Instance.OnAnyTapEvent -= HideOnClick;
         }
     }
     public void ClearActiveQuests()

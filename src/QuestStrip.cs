@@ -113,10 +113,15 @@ public class QuestStrip : MonoBehaviour
 	}
 
 	public void UpdateProgress(float newValue, double progressedAmt) {
-		// A drop in progress snaps both bars at once; only increases animate.
+		// A drop in progress stops the running tweens and snaps both bars and their colours at
+		// once; only increases animate.
 		if(progressBar.fillAmount > newValue) {
+			DOTween.Kill(progressBar);
+			DOTween.Kill(tab.progressBar);
 			progressBar.fillAmount = newValue;
 			tab.progressBar.fillAmount = newValue;
+			progressBar.color = ((newValue >= 1) ? Singleton<QuestManager>.Instance.completeProgressColor : Singleton<QuestManager>.Instance.defaultProgressColor);
+			tab.progressBar.color = ((newValue >= 1) ? Singleton<QuestManager>.Instance.completeProgressColor : Singleton<QuestManager>.Instance.defaultProgressColor2);
 		}
 		else {
 			// Kills any running fill tween first so a rapid series of updates cannot leave an

@@ -60,6 +60,8 @@ public class SQ_FTUE_UnlockQuadrupo : Q_UnlockFleetShip
             Singleton<UIManager>.Instance.bottomPanel.GetIn();
 
         yield return new WaitUntil(() => Singleton<UIManager>.Instance.bottomPanel.isOnScreen);
+        // isOnScreen can be true while the panel is still moving, so the tween is waited out too.
+        yield return new WaitUntil(() => !Singleton<UIManager>.Instance.bottomPanel.isTweening);
 
         Add_FTUE_Instruction();
     }

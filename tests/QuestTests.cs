@@ -108,7 +108,7 @@ public class QuestTests
         ResumePastTutorial(save => { });
         Assert.False(Program.Click("Canvas/InGameScreen/NewQuestsButton"));
         // The draw of the offers.
-        UnityEngine.Random.InitState(5);
+        UnityEngine.Random.InitState(10);
 
         // The first distance gained after the research brings the offers.
         StartTests.TapUntil(() => Program.Click("Canvas/InGameScreen/NewQuestsButton"), "no new quests button");
