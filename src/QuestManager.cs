@@ -424,9 +424,8 @@ public class QuestManager : Singleton<QuestManager>
             // same order as PopulateScriptedQuests, which AddScriptedToSave keeps by writing
             // entries by index.
             QuestBase _q = scriptedQuests.Find(item => item.ID == scriptedQuests[i].ID);
-            // The first saved entry always restarts with an Amount of 0; every other entry gets
-            // back its saved Amount.
-            _q.Amount = i == 0 ? 0 : Singleton<SaveHandler>.Instance.WorkingGameData.QuestSave.ScriptedQuests[i].Amount;
+            // Every entry, the first one included, gets back its saved Amount.
+            _q.Amount = Singleton<SaveHandler>.Instance.WorkingGameData.QuestSave.ScriptedQuests[i].Amount;
             _q.Target = Singleton<SaveHandler>.Instance.WorkingGameData.QuestSave.ScriptedQuests[i].Target;
             _q.savedState = Singleton<SaveHandler>.Instance.WorkingGameData.QuestSave.ScriptedQuests[i].State;
             _q.Completed = Singleton<SaveHandler>.Instance.WorkingGameData.QuestSave.ScriptedQuests[i].Completed;
@@ -467,7 +466,7 @@ public class QuestManager : Singleton<QuestManager>
             // Common quests follow the same rule as scripted ones: they are matched by index and
             // must keep the order from PopulateCommonQuests.
             QuestBase _q = commonQuests.Find(item => item.ID == commonQuests[i].ID);
-            _q.Amount = i == 0 ? 0 : Singleton<SaveHandler>.Instance.WorkingGameData.QuestSave.CommonQuests[i].Amount;
+            _q.Amount = Singleton<SaveHandler>.Instance.WorkingGameData.QuestSave.CommonQuests[i].Amount;
             _q.Target = Singleton<SaveHandler>.Instance.WorkingGameData.QuestSave.CommonQuests[i].Target;
             _q.savedState = Singleton<SaveHandler>.Instance.WorkingGameData.QuestSave.CommonQuests[i].State;
 

@@ -186,6 +186,7 @@ public class QuestTests
             save.QuestSave.ScriptedQuests[7].State = QuestState.Locked;
             save.QuestSave.ScriptedQuests[7].Completed = false;
             CommonQuestsSaved(save, 27, DateTime.Now.AddHours(1d), 38, 43);
+            save.QuestSave.CommonQuests[0].Amount = 20d;
         });
         QuestBase levelUp = Object.FindObjectOfType<SQ_LevelUpMainShip>();
         Assert.True(StartTests.RunUntil(() => Shows(Strip + "Message/Text", "Keep upgrading your ship."), 5f), "no message");
@@ -198,6 +199,7 @@ public class QuestTests
         Assert.Equal(2, tabs.Length);
         Assert.True(tabs.First(t => t.questIndex == 27).GetComponentInChildren<Button>().Click());
         Assert.True(StartTests.RunUntil(() => Shows(Strip + "Quest/Objective", "Tap the screen 50 times"), 1f), "the tab did not switch");
+        Assert.Equal(20d, Quests.currentSelectedQuest.Amount);
         Assert.Equal(27, Quests.currentQuestID);
         Assert.True(tabs.First(t => t.questIndex == 8).GetComponentInChildren<Button>().Click());
         Assert.True(StartTests.RunUntil(() => Shows(Strip + "Quest/ActionButton/Text", "Show me"), 1f), "the tab did not switch back");
