@@ -424,9 +424,8 @@ public class QuestManager : Singleton<QuestManager>
             // same order as PopulateScriptedQuests, which AddScriptedToSave keeps by writing
             // entries by index.
             QuestBase _q = scriptedQuests.Find(item => item.ID == scriptedQuests[i].ID);
-            // The first saved entry always restarts with an Amount of 0; every other entry gets
-            // back its saved Amount.
-            _q.Amount = i == 0 ? 0 : Singleton<SaveHandler>.Instance.WorkingGameData.QuestSave.ScriptedQuests[i].Amount;
+            // Every entry, the first one included, gets back its saved Amount.
+            _q.Amount = Singleton<SaveHandler>.Instance.WorkingGameData.QuestSave.ScriptedQuests[i].Amount;
             _q.Target = Singleton<SaveHandler>.Instance.WorkingGameData.QuestSave.ScriptedQuests[i].Target;
             _q.savedState = Singleton<SaveHandler>.Instance.WorkingGameData.QuestSave.ScriptedQuests[i].State;
             _q.Completed = Singleton<SaveHandler>.Instance.WorkingGameData.QuestSave.ScriptedQuests[i].Completed;
@@ -467,7 +466,7 @@ public class QuestManager : Singleton<QuestManager>
             // Common quests follow the same rule as scripted ones: they are matched by index and
             // must keep the order from PopulateCommonQuests.
             QuestBase _q = commonQuests.Find(item => item.ID == commonQuests[i].ID);
-            _q.Amount = i == 0 ? 0 : Singleton<SaveHandler>.Instance.WorkingGameData.QuestSave.CommonQuests[i].Amount;
+            _q.Amount = Singleton<SaveHandler>.Instance.WorkingGameData.QuestSave.CommonQuests[i].Amount;
             _q.Target = Singleton<SaveHandler>.Instance.WorkingGameData.QuestSave.CommonQuests[i].Target;
             _q.savedState = Singleton<SaveHandler>.Instance.WorkingGameData.QuestSave.CommonQuests[i].State;
 
@@ -577,9 +576,10 @@ public class QuestManager : Singleton<QuestManager>
                 else if (activeQuests[i].CurrentState == QuestState.Exit)
                 {
                     // Setting Removed fires QuestStateChange, which takes the quest out of
-                    // activeQuests while this loop is still going over it; the loop then skips the
-                    // next entry.
+                    // activeQuests while this loop is still going over it; the index steps back so
+                    // the next entry is not skipped.
                     activeQuests[i].CurrentState = QuestState.Removed;
+                    i--;
                 }
             }
         }
@@ -719,8 +719,8 @@ public class QuestManager : Singleton<QuestManager>
         while (CommonQuestAssignmentList.Count < 3)
         {
             // Random.Range with int arguments excludes the upper bound, so with 19 common quests
-            // this picks an index from 0 to 17 and the last entry in commonQuests is never drawn.
-            QuestBase temp = commonQuests[UnityEngine.Random.Range(0, commonQuests.Count - 1)];
+            // this picks an index from 0 to 18, the last entry in commonQuests included.
+            QuestBase temp = commonQuests[UnityEngine.Random.Range(0, commonQuests.Count)];
 
             if (!CommonQuestAssignmentList.Contains(temp) && !activeQuests.Contains(temp))
             {
@@ -1139,12 +1139,11 @@ public class QuestManager : Singleton<QuestManager>
     void HideOnClick()
     {
         pointerShown = false;
-        // The tap handler stays subscribed until a tap comes while the arrow is visible, so a tap
-        // during the delay leaves it in place.
+        // The first tap unsubscribes the handler, also during the delay, where it cancels the show.
+        Singleton<InputHandler>.Instance.OnAnyTapEvent -= HideOnClick;
         if (arrowPointer.gameObject.activeInHierarchy)
         {
             HidePointer();
-            Singleton<InputHandler>.Instance.OnAnyTapEvent -= HideOnClick;
         }
     }
     public void ClearActiveQuests()

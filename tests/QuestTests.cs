@@ -108,7 +108,7 @@ public class QuestTests
         ResumePastTutorial(save => { });
         Assert.False(Program.Click("Canvas/InGameScreen/NewQuestsButton"));
         // The draw of the offers.
-        UnityEngine.Random.InitState(5);
+        UnityEngine.Random.InitState(10);
 
         // The first distance gained after the research brings the offers.
         StartTests.TapUntil(() => Program.Click("Canvas/InGameScreen/NewQuestsButton"), "no new quests button");
@@ -120,6 +120,9 @@ public class QuestTests
         Assert.Equal(28, quest.ID);
         Assert.Equal(QuestState.Active, quest.CurrentState);
         Assert.Equal(2, Offers().Length);
+        // The flash on the assistant as the quest reaches him goes out again.
+        EngineLoop.Run(1f, FrameTime);
+        Assert.False(Quests.jeeves.GetComponentsInChildren<ParticleSystem>(true).Single(f => f.name == "Flash").gameObject.activeSelf);
         Assert.True(Program.Click(Window + "CloseButton"));
 
         // Some taps, then the game is closed and started again: the quest and its progress stay.
@@ -183,6 +186,7 @@ public class QuestTests
             save.QuestSave.ScriptedQuests[7].State = QuestState.Locked;
             save.QuestSave.ScriptedQuests[7].Completed = false;
             CommonQuestsSaved(save, 27, DateTime.Now.AddHours(1d), 38, 43);
+            save.QuestSave.CommonQuests[0].Amount = 20d;
         });
         QuestBase levelUp = Object.FindObjectOfType<SQ_LevelUpMainShip>();
         Assert.True(StartTests.RunUntil(() => Shows(Strip + "Message/Text", "Keep upgrading your ship."), 5f), "no message");
@@ -195,6 +199,7 @@ public class QuestTests
         Assert.Equal(2, tabs.Length);
         Assert.True(tabs.First(t => t.questIndex == 27).GetComponentInChildren<Button>().Click());
         Assert.True(StartTests.RunUntil(() => Shows(Strip + "Quest/Objective", "Tap the screen 50 times"), 1f), "the tab did not switch");
+        Assert.Equal(20d, Quests.currentSelectedQuest.Amount);
         Assert.Equal(27, Quests.currentQuestID);
         Assert.True(tabs.First(t => t.questIndex == 8).GetComponentInChildren<Button>().Click());
         Assert.True(StartTests.RunUntil(() => Shows(Strip + "Quest/ActionButton/Text", "Show me"), 1f), "the tab did not switch back");

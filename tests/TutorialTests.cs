@@ -229,6 +229,11 @@ public class TutorialTests
         Press("QUEST_LEVELUPMAINSHIP2_DONE");
         Assert.All(new[] { 5, 7, 8, 9, 10, 11, 12, 13 }, id => Assert.True(RunUntil(() => Quest(id).Completed, 1f), "step " + id + " " + States()));
         EngineLoop.Run(2f, 1f / 30f);
+
+        // The laser step waits for ship level 50, the game running on meanwhile.
+        Assert.True(Quest(14).CurrentState == QuestState.Listening && !GameManager.Instance.IsPaused, States());
+        ship.Upgrade(25);
+        Press("QUEST_UNLOCKLASER_INTRO");
         AssertOnlyKnownErrors(log);
     }
 
@@ -349,6 +354,15 @@ public class TutorialTests
         Assert.True(RunUntil(() => CurrencyManager.Instance.Gold.Hidden > gold, 5f), "the shipment paid no gold");
         Press("QUEST_GOLDSHIPMENT_DONE");
         Assert.True(RunUntil(() => Quest(17).Completed, 3f));
+
+        // Ability-use and perk quests set up without their ability or ship (no custom data) start and end.
+        foreach (QuestBase bare in new QuestBase[] { QuestManager.Instance.gameObject.AddComponent<Q_ActivateAbility>(), QuestManager.Instance.gameObject.AddComponent<Q_UpgradeFleetShip>() })
+        {
+            bare.SetParams(QuestManager.Instance.config.commonQuests[0]);
+            bare.CurrentState = QuestState.Active;
+            bare.CurrentState = QuestState.Removed;
+            Object.Destroy(bare);
+        }
         EngineLoop.Run(2f, 1f / 30f);
         AssertOnlyKnownErrors(log);
     }
