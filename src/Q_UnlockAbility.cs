@@ -10,7 +10,8 @@ public class Q_UnlockAbility : QuestBase {
 	public AbilityBase AbilityToCheck;
 
 	public override void SetParams (QuestData questData, params System.Object[] customData) {
-		// Without custom data AbilityToCheck stays null and StartQuest will throw.
+		// Without custom data AbilityToCheck stays null, no GoTo handler is registered and no
+		// upgrade is counted.
 		if (customData.Length > 0) {
 			AbilityToCheck = customData[0] as AbilityBase;
 			//Register for goto click
@@ -42,7 +43,8 @@ public class Q_UnlockAbility : QuestBase {
 
 	protected override void StartQuest () {
 		//Register for ability upgrade changed
-		AbilityToCheck.OnAbilityUpgradeEvent += AbilityLeveled;
+		if (AbilityToCheck != null)
+			AbilityToCheck.OnAbilityUpgradeEvent += AbilityLeveled;
 		base.StartQuest ();
 	}
 
@@ -55,19 +57,22 @@ public class Q_UnlockAbility : QuestBase {
 
 	protected override void CloseQuest () {
 		//Deregister
-		AbilityToCheck.OnAbilityUpgradeEvent -= AbilityLeveled;
+		if (AbilityToCheck != null)
+			AbilityToCheck.OnAbilityUpgradeEvent -= AbilityLeveled;
 		base.CloseQuest ();
 	}
 
 	protected override void FinishQuest () {
 		//Deregister
-		AbilityToCheck.OnAbilityUpgradeEvent -= AbilityLeveled;
+		if (AbilityToCheck != null)
+			AbilityToCheck.OnAbilityUpgradeEvent -= AbilityLeveled;
 		base.FinishQuest ();
 	}
 
 	protected override void DiscardQuest () {
 		//Deregister
-		AbilityToCheck.OnAbilityUpgradeEvent -= AbilityLeveled;
+		if (AbilityToCheck != null)
+			AbilityToCheck.OnAbilityUpgradeEvent -= AbilityLeveled;
 		base.DiscardQuest ();
 	}
 }

@@ -355,8 +355,9 @@ public class TutorialTests
         Press("QUEST_GOLDSHIPMENT_DONE");
         Assert.True(RunUntil(() => Quest(17).Completed, 3f));
 
-        // Ability-use and perk quests set up without their ability or ship (no custom data) start and end.
-        foreach (QuestBase bare in new QuestBase[] { QuestManager.Instance.gameObject.AddComponent<Q_ActivateAbility>(), QuestManager.Instance.gameObject.AddComponent<Q_UpgradeFleetShip>() })
+        // Ability-use, ability-unlock and perk quests set up without their ability or ship (no custom data) start and end.
+        foreach (QuestBase bare in new QuestBase[] { QuestManager.Instance.gameObject.AddComponent<Q_ActivateAbility>(),
+            QuestManager.Instance.gameObject.AddComponent<Q_UnlockAbility>(), QuestManager.Instance.gameObject.AddComponent<Q_UpgradeFleetShip>() })
         {
             bare.SetParams(QuestManager.Instance.config.commonQuests[0]);
             bare.CurrentState = QuestState.Active;
