@@ -69,11 +69,10 @@ public class SQ_FTUE_UnlockLaser : Q_UnlockAbility
         if (quest.ID != 13)
             return;
 
-        // The quest-13 path keeps the level-50 requirement used on the other path.
-        if (Singleton<GameManager>.Instance.PlayerShipObject.LevelData.CurrentLevel < 50)
-            Singleton<GameManager>.Instance.PlayerShipObject.LevelData.LevelChangedEvent += AdditionalTrigger;
-        else
-            ReadyQuest();
+        // The quest-13 path keeps the level-50 requirement used on the other path: AdditionalTrigger
+        // readies the quest now at level 50 or above, else on the level change that reaches it.
+        Singleton<GameManager>.Instance.PlayerShipObject.LevelData.LevelChangedEvent += AdditionalTrigger;
+        AdditionalTrigger();
 
         QuestBase.OnQuestDismissed -= this.QuestDone;
     }
