@@ -291,7 +291,7 @@ public abstract class QuestBase : MonoBehaviour
                         _currentDialogueIndex--;
                         CurrentState = QuestState.Active;
                         UIComponent.HideQuest();
-                        QuestManager.Instance.HIdeQuestMessage();
+                        QuestManager.Instance.HideQuestMessage();
                         QuestManager.Instance.jeeves.SetAnimation(JeevesState.Idle);
                         return;
                     }
@@ -360,7 +360,7 @@ public abstract class QuestBase : MonoBehaviour
             if (_currentDialogueIndex != -1)
             {
                 UIComponent.HideQuest();
-                QuestManager.Instance.HIdeQuestMessage();
+                QuestManager.Instance.HideQuestMessage();
                 QuestManager.Instance.jeeves.SetAnimation(JeevesState.Idle);
             }
         }

@@ -1082,7 +1082,7 @@ public class QuestManager : Singleton<QuestManager>
         jeeves.ShowQuests(false);
     }
 
-    public void HIdeQuestMessage()
+    public void HideQuestMessage()
     {
         jeeves.HideQuests();
     }
