@@ -106,7 +106,7 @@ public class QuestTab : MonoBehaviour
 	public void ShowQuest() {
 		Singleton<QuestManager>.Instance.ShowQuest(questIndex);
 		Singleton<QuestManager>.Instance.HandleCurrentQuestState();
-		HIdePointer();
+		HidePointer();
 	}
 
 	public void DisableTab() {
@@ -125,11 +125,11 @@ public class QuestTab : MonoBehaviour
 		pointer.SetActive(true);
 	}
 
-	public void HIdePointer() {
+	public void HidePointer() {
 		pointer.SetActive(false);
 	}
 
 	public void Reset() {
-		HIdePointer();
+		HidePointer();
 	}
 }
