@@ -36,8 +36,8 @@ public class SQ_LevelQuadrupo : Q_LevelFleetShip
 		base.CheckForActivation ();
 
 		// Unsubscribed only once quest 10 activates; until then every activation event reaches
-		// QuestAtive.
-		QuestBase.OnQuestActive += QuestAtive;
+		// QuestActive.
+		QuestBase.OnQuestActive += QuestActive;
 	}
 
 	protected override void StartQuest ()
@@ -66,12 +66,12 @@ public class SQ_LevelQuadrupo : Q_LevelFleetShip
 	#endregion
 
 	#region COROUTINES & IEnumerators
-	private void QuestAtive(QuestBase quest){
+	private void QuestActive(QuestBase quest){
 		// Only quest 10 matters; other activations leave the handler subscribed.
 		if (quest.ID != 10)
 			return;
 
-		QuestBase.OnQuestActive -= QuestAtive;
+		QuestBase.OnQuestActive -= QuestActive;
 
 		// Already completed quest 10 leaves this quest in its current state.
 		if (quest.Completed)
