@@ -20,7 +20,7 @@ public class Q_LevelAbility : QuestBase {
 	private void GoToPressed () {
 		// Opens the dock if it is closed; tab 0 holds the ability upgrade strips.
 		Singleton<UIManager>.Instance.bottomPanel.Show ();
-		Singleton<UIManager>.Instance.bottomPanel.menuBtns.SelectButton (0);
+		Singleton<UIManager>.Instance.bottomPanel.menuBtns.SelectButton (Tab.Ship);
 		Singleton<UIManager>.Instance.bottomPanel.menuBtns.ScrollToElement (AbilityToCheck.UpgradeStrip.GetComponent<RectTransform>());
 		Singleton<QuestManager>.Instance.ShowPointer (AbilityToCheck.UpgradeStrip.ActionButton.GetComponent<RectTransform>());
 	}

@@ -15,7 +15,7 @@ public class Q_LevelMainShip : QuestBase {
 
 	private void GoToPressed () {
 		if (BottomPanel.IsOpen) {
-			Singleton<UIManager>.Instance.bottomPanel.menuBtns.SelectButton (0);
+			Singleton<UIManager>.Instance.bottomPanel.menuBtns.SelectButton (Tab.Ship);
 			Singleton<UIManager>.Instance.bottomPanel.menuBtns.ScrollToElement (Singleton<GameManager>.Instance.PlayerShipObject.uiComponent.GetComponent<RectTransform>());
 			Singleton<QuestManager>.Instance.ShowPointer (Singleton<GameManager>.Instance.PlayerShipObject.uiComponent.ActionButton.GetComponent<RectTransform>());
 		} else {

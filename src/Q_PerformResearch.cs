@@ -14,7 +14,7 @@ public class Q_PerformResearch : QuestBase {
 	private void GoToPressed () {
 		if (BottomPanel.IsOpen) {
 			// The research strip is in tab 0 with the upgrades.
-			Singleton<UIManager>.Instance.bottomPanel.menuBtns.SelectButton (0);
+			Singleton<UIManager>.Instance.bottomPanel.menuBtns.SelectButton (Tab.Ship);
 			Singleton<UIManager>.Instance.bottomPanel.menuBtns.ScrollToElement (Singleton<ResearchHandler>.Instance.researchStrip.GetComponent<RectTransform>());
 			Singleton<QuestManager>.Instance.ShowPointer (Singleton<ResearchHandler>.Instance.researchStrip.researchBtn.GetComponent<RectTransform>());
 		} else {

@@ -24,7 +24,7 @@ public class Q_UnlockAbility : QuestBase {
 	protected virtual void GoToPressed () {
 		//If bottom panel is already open
 		if (BottomPanel.IsOpen) {
-			Singleton<UIManager>.Instance.bottomPanel.menuBtns.SelectButton (0);
+			Singleton<UIManager>.Instance.bottomPanel.menuBtns.SelectButton (Tab.Ship);
 			Singleton<UIManager>.Instance.bottomPanel.menuBtns.ScrollToElement (AbilityToCheck.UpgradeStrip.GetComponent<RectTransform>());
 			Singleton<QuestManager>.Instance.ShowPointer (AbilityToCheck.UpgradeStrip.ActionButton.GetComponent<RectTransform>());
 		} else {

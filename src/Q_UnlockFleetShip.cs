@@ -27,7 +27,7 @@ public class Q_UnlockFleetShip : QuestBase {
 				//Close info panel
 				Singleton<QuestManager>.Instance.bgOverlay.RemoveAll ();
 				//Select upgrade button
-				Singleton<UIManager>.Instance.bottomPanel.menuBtns.SelectButton (1);
+				Singleton<UIManager>.Instance.bottomPanel.menuBtns.SelectButton (Tab.Fleet);
 			//if not scroll to ship
 			} else {
 				Singleton<UIManager>.Instance.bottomPanel.menuBtns.ScrollToElement (ShipToCheck.UIComponent.GetComponent<RectTransform>());
