@@ -121,7 +121,7 @@ public class QuestManager : Singleton<QuestManager>
         get
         {
             // Scripted ID 2 is the kill enemies quest; Find returns null if it is missing.
-            return scriptedQuests.Find(x => x.ID == 2).Completed;
+            return scriptedQuests.Find(x => x.ID == (int)ScriptedQuestType.FTUE_KillEnemy).Completed;
         }
     }
     public bool GoldShipmentFTUE_isActive
@@ -148,7 +148,7 @@ public class QuestManager : Singleton<QuestManager>
     {
         get
         {
-            QuestBase _bottomPanelFTUE = scriptedQuests.Find(item => item.ID == 2);
+            QuestBase _bottomPanelFTUE = scriptedQuests.Find(item => item.ID == (int)ScriptedQuestType.FTUE_KillEnemy);
 
             if (_bottomPanelFTUE != null)
             {
@@ -166,7 +166,7 @@ public class QuestManager : Singleton<QuestManager>
     {
         get
         {
-            QuestBase _tapFTUE = scriptedQuests.Find(item => item.ID == 1);
+            QuestBase _tapFTUE = scriptedQuests.Find(item => item.ID == (int)ScriptedQuestType.FTUE_Tap);
 
             if (_tapFTUE != null)
             {

@@ -22,7 +22,7 @@ public class SQ_FTUE_LevelUpShip : Q_LevelMainShip
     void QuestDone(QuestBase quest)
     {
         // Only quest ID 2 unlocks this one; other dismissals keep the handler attached.
-        if (quest.ID != 2)
+        if (quest.ID != (int)ScriptedQuestType.KillEnemies)
             return;
 
         ReadyQuest();

@@ -22,7 +22,7 @@ public class SQ_FTUE_Module : Q_UpgradeMainShip
     {
         // Every dismissed quest raises this event, so any other ID is ignored and the subscription
         // stays in place.
-        if (quest.ID != 8)
+        if (quest.ID != (int)ScriptedQuestType.LevelUpMainShip)
             return;
 
         //Check if player already activated a module - skip to performing research if he did

@@ -66,7 +66,7 @@ public class SQ_FTUE_UnlockLaser : Q_UnlockAbility
 
     private void QuestDone(QuestBase quest)
     {
-        if (quest.ID != 13)
+        if (quest.ID != (int)ScriptedQuestType.LevelMainShip3)
             return;
 
         // The quest-13 path keeps the level-50 requirement used on the other path: AdditionalTrigger

@@ -24,7 +24,7 @@ public class SQ_FTUE_UnlockQuadrupo : Q_UnlockFleetShip
 
     private void QuestDone(QuestBase quest)
     {
-        if (quest.ID != 5)
+        if (quest.ID != (int)ScriptedQuestType.HarvestGold)
             return;
 
         ReadyQuest();

@@ -37,7 +37,7 @@ public class SQ_FTUE_UseLaser : Q_ActivateAbility
 
     private void QuestDone(QuestBase quest)
     {
-        if (quest.ID != 14)
+        if (quest.ID != (int)ScriptedQuestType.UnlockLaser)
             return;
 
         ReadyQuest();

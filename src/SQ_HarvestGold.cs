@@ -20,7 +20,7 @@ public class SQ_HarvestGold : Q_EarnGold
 
     private void QuestDone(QuestBase quest)
     {
-        if (quest.ID != 9)
+        if (quest.ID != (int)ScriptedQuestType.ModuleUnlock)
             return;
 
         ReadyQuest();

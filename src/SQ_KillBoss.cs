@@ -24,7 +24,7 @@ public class SQ_KillBoss : Q_KillEnemy
 
     private void QuestDone(QuestBase quest)
     {
-        if (quest.ID != 3)
+        if (quest.ID != (int)ScriptedQuestType.FTUE_LevelUpShip)
             return;
 
         this.CurrentState = QuestState.Ready;

@@ -68,7 +68,7 @@ public class SQ_LevelQuadrupo : Q_LevelFleetShip
 	#region COROUTINES & IEnumerators
 	private void QuestActive(QuestBase quest){
 		// Only quest 10 matters; other activations leave the handler subscribed.
-		if (quest.ID != 10)
+		if (quest.ID != (int)ScriptedQuestType.UnlockMirage)
 			return;
 
 		QuestBase.OnQuestActive -= QuestActive;

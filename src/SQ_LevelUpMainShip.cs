@@ -40,7 +40,7 @@ public class SQ_LevelUpMainShip : Q_LevelMainShip
 
 	private void QuestDone(QuestBase quest){
 		// Waits for quest 4's dismissal; the handler unsubscribes only after that one.
-		if (quest.ID != 4)
+		if (quest.ID != (int)ScriptedQuestType.KillBoss)
 			return;
 
 		ReadyQuest();

@@ -46,7 +46,7 @@ public class SQ_LevelUpMainShip2 : Q_LevelMainShip
 
 	private void QuestDone(QuestBase quest){
 		// Accepts either quest 12 or 10, and unsubscribes after the first of them.
-		if (quest.ID != 12 && quest.ID != 10)
+		if (quest.ID != (int)ScriptedQuestType.UpgradeQuadrupo && quest.ID != (int)ScriptedQuestType.UnlockMirage)
 			return;
 
 		ReadyQuest();

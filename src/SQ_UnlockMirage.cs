@@ -51,7 +51,7 @@ public class SQ_UnlockMirage : Q_UnlockFleetShip
 	}
 	
 	private void QuestDone(QuestBase quest){
-		if (quest.ID != 7)
+		if (quest.ID != (int)ScriptedQuestType.UnlockQuadrupo)
 			return;
 		
 		ReadyQuest();

@@ -45,7 +45,7 @@ public class SQ_UpgradeQuadrupo : Q_UpgradeFleetShip
 
 	private void QuestDone(QuestBase quest){
 		// Only quest 11's dismissal readies this quest.
-		if (quest.ID != 11)
+		if (quest.ID != (int)ScriptedQuestType.LevelQuadrupo)
 			return;
 		
 		ReadyQuest();
