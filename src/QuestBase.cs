@@ -219,8 +219,7 @@ public abstract class QuestBase : MonoBehaviour
         // next dialogue.
         if (currentDialogue.layout == QuestLayoutStyle.QuestWithProgress || currentDialogue.layout == QuestLayoutStyle.QuestWithoutGoTo)
         {
-            WaitForSeconds wait = new WaitForSeconds(0.6f);
-            yield return wait;
+            yield return new WaitForSeconds(0.6f);
         }
         ProceedToNextDialogue();
         Singleton<SaveHandler>.Instance.SaveData();

@@ -1117,8 +1117,7 @@ public class QuestManager : Singleton<QuestManager>
         arrowPointer.anchorMax = goRect.anchorMax;
         arrowPointer.pivot = goRect.pivot;
         pointerShown = true;
-        WaitForSeconds wait = new WaitForSeconds(.5f);
-        yield return wait;
+        yield return new WaitForSeconds(.5f);
         // The pointer position is read only after the bottom panel stops tweening, so the arrow
         // does not sit on a target that is still moving.
         yield return new WaitUntil(() => !Singleton<UIManager>.Instance.bottomPanel.isTweening);

@@ -117,8 +117,7 @@ public class SQ_FTUE_PerformResearch : Q_PerformResearch
         Singleton<UIManager>.Instance.bottomPanel.menuBtns.ScrollToElement(Singleton<ResearchHandler>.Instance.researchStrip.GetComponent<RectTransform>());
         // The 0.75 s wait lets the scroll settle before the button copy is placed; a shorter wait
         // can leave the highlight at a stale position.
-        WaitForSeconds wait = new WaitForSeconds(.75f);
-        yield return wait;
+        yield return new WaitForSeconds(.75f);
         Singleton<QuestManager>.Instance.bgOverlay.Duplicate(Singleton<ResearchHandler>.Instance.researchStrip.researchBtn.gameObject, true);
     }
 }

@@ -86,8 +86,7 @@ public class SQ_LevelQuadrupo : Q_LevelFleetShip
 	/// </summary>
 	IEnumerator DelayedReady(){
 		// Since shipToCheck's detection is not working, using delayed pass
-		WaitForSeconds wait = new WaitForSeconds (0.1f);
-		yield return wait;
+		yield return new WaitForSeconds (0.1f);
 
 		if (ShipToCheck.LevelData.CurrentLevel >= this.Target)
 			CurrentState = QuestState.Discarded;

@@ -21,8 +21,7 @@ public class TipsHandler : Singleton<TipsHandler>
 
     IEnumerator ShowNextTip()
     {
-        var wait = new WaitForSeconds(TipShuffleTimer);
-        yield return wait;
+        yield return new WaitForSeconds(TipShuffleTimer);
         ShowRandomTip();
     }
 }
