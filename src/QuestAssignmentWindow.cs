@@ -51,12 +51,12 @@ public class QuestAssignmentWindow : MonoBehaviour
             return;
         }
 
-        Transform newquestStrip = PoolManager.Pools["UIPool"].Spawn(newQuestStripPrefab.transform, Vector3.zero, Quaternion.identity);
-        newquestStrip.SetParent(newQuestHolder.transform);
-        newquestStrip.SetAsFirstSibling();
-        newquestStrip.localScale = Vector3.one;
-        newquestStrip.localRotation = Quaternion.identity;
-        AvailableQuestStrip newQuestStrip = newquestStrip.GetComponent<AvailableQuestStrip>();
+        Transform stripTransform = PoolManager.Pools["UIPool"].Spawn(newQuestStripPrefab.transform, Vector3.zero, Quaternion.identity);
+        stripTransform.SetParent(newQuestHolder.transform);
+        stripTransform.SetAsFirstSibling();
+        stripTransform.localScale = Vector3.one;
+        stripTransform.localRotation = Quaternion.identity;
+        AvailableQuestStrip newQuestStrip = stripTransform.GetComponent<AvailableQuestStrip>();
         newQuestStrip.SetParams(quest.ID, quest.questIcon, quest.missionTxt, quest.missionSubTxt, quest.stars);
 
         assignedQuests.Add(quest.ID, newQuestStrip);
