@@ -85,9 +85,9 @@ public class QuestAssignmentWindow : MonoBehaviour
     {
         // Despawns every strip during the loop and clears the dictionary afterwards, so the
         // collection is never changed while it is being enumerated.
-        foreach (var key in assignedQuests)
+        foreach (var pair in assignedQuests)
         {
-            PoolManager.Pools["UIPool"].Despawn(assignedQuests[key.Key].transform);
+            PoolManager.Pools["UIPool"].Despawn(assignedQuests[pair.Key].transform);
         }
         assignedQuests.Clear();
         noQuestTxt.SetActive(assignedQuests.Count <= 0);
@@ -107,9 +107,9 @@ public class QuestAssignmentWindow : MonoBehaviour
 
     public void ActivateAll()
     {
-        foreach (var key in assignedQuests)
+        foreach (var pair in assignedQuests)
         {
-            key.Value.Activate();
+            pair.Value.Activate();
         }
 
         noSlotMsg.gameObject.SetActive(assignedQuests.Count > 0 && Singleton<QuestManager>.Instance.availableSlots == 0);
@@ -117,9 +117,9 @@ public class QuestAssignmentWindow : MonoBehaviour
 
     public void DeactivateAll()
     {
-        foreach (var key in assignedQuests)
+        foreach (var pair in assignedQuests)
         {
-            key.Value.Deactivate();
+            pair.Value.Deactivate();
         }
 
         noSlotMsg.gameObject.SetActive(assignedQuests.Count > 0 && Singleton<QuestManager>.Instance.availableSlots == 0);
