@@ -192,13 +192,13 @@ public class PopUpManager : Singleton<PopUpManager>
         switch (Store)
         {
             case TargetStore.AppStore:
-                link = (string)Singleton<LoginHandler>.Instance.IOSLink;
+                link = Singleton<LoginHandler>.Instance.IOSLink;
                 break;
             case TargetStore.PlayPhone:
-                link = (string)Singleton<LoginHandler>.Instance.PlayPhoneLink;
+                link = Singleton<LoginHandler>.Instance.PlayPhoneLink;
                 break;
             default:
-                link = (string)Singleton<LoginHandler>.Instance.GooglePlayLink;
+                link = Singleton<LoginHandler>.Instance.GooglePlayLink;
                 break;
         }
 
