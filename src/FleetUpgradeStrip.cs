@@ -586,7 +586,7 @@ public class FleetUpgradeStrip : MonoBehaviour
 		if (attachedShip.ShipIndex == 1)
 		{
 			InfoIndicator.gameObject.SetActive(true);
-			DG.Tweening.ShortcutExtensions46.DOFade(InfoIndicator, 1, 1.5f)
+			InfoIndicator.DOFade(1, 1.5f)
 			  .SetLoops(6, LoopType.Yoyo)
 			  .OnComplete(() => { InfoIndicator.gameObject.SetActive(false); });
 		}
