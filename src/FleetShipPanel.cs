@@ -55,8 +55,8 @@ public class FleetShipPanel : MonoBehaviour
 		shipName.text = Language.Get(ship.Name);
 		shipDescription.text = Language.Get(ship.Description);
 		shipLvl.text = Language.Get("INFO_LVL") + ship.LevelData.CurrentLevel;
-		shipClass.text = HNExtensions.ToNewColoredString(HNExtensions.ConvertToNewFleetClassName(ship.LevelData.Class));
-		dps.text = HNExtensions.DoubleToFormattedString(ship.GetCurrentShipDPS());
+		shipClass.text = HNExtensions.ToNewColoredString(ship.LevelData.Class.ConvertToNewFleetClassName());
+		dps.text = ship.GetCurrentShipDPS().DoubleToFormattedString();
 		// A rate of 0.125 is shown as "12.5" followed by a grey percent sign.
 		critRate.text = (ship.GetTotalCriticalRate() * 100f).ToString("F1") + "<color=#BBBBBB>%</color>";
 		critDmg.text = ship.GetShipCriticalDamageMultiplier().ToString("F2") + "<color=#BBBBBB>x</color>";
@@ -85,7 +85,7 @@ public class FleetShipPanel : MonoBehaviour
 			ship.Perks[i].name = Singleton<GameManager>.Instance.Config.GetFleetPerkName(ship.Perks[i].statType, num);
 			milestoneStrips[i].MilestoneName.text = ship.Perks[i].name;
 			// Amount is a fraction, so 0.25 is shown as "+25% ".
-			milestoneStrips[i].Description.text = "<b><color=white>+" + (float)ship.Perks[i].Amount * 100f + "% </color></b>" + Singleton<GameManager>.Instance.Config.GetFleetPerkDescription(ship.Perks[i].statType);
+			milestoneStrips[i].Description.text = "<b><color=white>+" + ship.Perks[i].Amount * 100f + "% </color></b>" + Singleton<GameManager>.Instance.Config.GetFleetPerkDescription(ship.Perks[i].statType);
 			// Stat types not listed here leave the background sprite from the previous ship in
 			// this strip.
 			switch (ship.Perks[i].statType)
