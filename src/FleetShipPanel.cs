@@ -62,7 +62,7 @@ public class FleetShipPanel : MonoBehaviour
 		critDmg.text = ship.GetShipCriticalDamageMultiplier().ToString("F2") + "<color=#BBBBBB>x</color>";
 		// Counts how many times each stat type has appeared so far, so the second perk of one stat
 		// gets tier 2 for its name, background and border.
-		Dictionary<FleetShipUpgradeStats, int> dictionary = new Dictionary<FleetShipUpgradeStats, int>();
+		Dictionary<FleetShipUpgradeStats, int> statCounts = new Dictionary<FleetShipUpgradeStats, int>();
 		for (int i = 0; i < milestoneStrips.Length; i++)
 		{
 			if (i >= ship.Perks.Count)
@@ -70,19 +70,19 @@ public class FleetShipPanel : MonoBehaviour
 				milestoneStrips[i].gameObject.SetActive(false);
 				continue;
 			}
-			if (dictionary.ContainsKey(ship.Perks[i].statType))
+			if (statCounts.ContainsKey(ship.Perks[i].statType))
 			{
-				dictionary[ship.Perks[i].statType]++;
+				statCounts[ship.Perks[i].statType]++;
 			}
 			else
 			{
-				dictionary.Add(ship.Perks[i].statType, 1);
+				statCounts.Add(ship.Perks[i].statType, 1);
 			}
-			int num = dictionary[ship.Perks[i].statType];
+			int tier = statCounts[ship.Perks[i].statType];
 			milestoneStrips[i].gameObject.SetActive(true);
 			// Writes the generated name back onto the perk itself, so the ship's data changes as a
 			// side effect of showing the panel.
-			ship.Perks[i].name = Singleton<GameManager>.Instance.Config.GetFleetPerkName(ship.Perks[i].statType, num);
+			ship.Perks[i].name = Singleton<GameManager>.Instance.Config.GetFleetPerkName(ship.Perks[i].statType, tier);
 			milestoneStrips[i].MilestoneName.text = ship.Perks[i].name;
 			// Amount is a fraction, so 0.25 is shown as "+25% ".
 			milestoneStrips[i].Description.text = "<b><color=white>+" + ship.Perks[i].Amount * 100f + "% </color></b>" + Singleton<GameManager>.Instance.Config.GetFleetPerkDescription(ship.Perks[i].statType);
@@ -96,29 +96,29 @@ public class FleetShipPanel : MonoBehaviour
 			case FleetShipUpgradeStats.SelfASMultiplier:
 			case FleetShipUpgradeStats.AllASMultiplier:
 			case FleetShipUpgradeStats.SelfProjectileSpeed:
-				milestoneStrips[i].BG.sprite = Singleton<GameManager>.Instance.Config.AllStatIconData.GetBackground(ShipClass.None, num);
+				milestoneStrips[i].BG.sprite = Singleton<GameManager>.Instance.Config.AllStatIconData.GetBackground(ShipClass.None, tier);
 				break;
 			case FleetShipUpgradeStats.ClassDamageMultiplierArcane:
 			case FleetShipUpgradeStats.ClassCriticalRateArcane:
 			case FleetShipUpgradeStats.ClassCriticalDamageMultiplierArcane:
 			case FleetShipUpgradeStats.ClassASMultiplierArcane:
-				milestoneStrips[i].BG.sprite = Singleton<GameManager>.Instance.Config.AllStatIconData.GetBackground(ShipClass.Arcane, num);
+				milestoneStrips[i].BG.sprite = Singleton<GameManager>.Instance.Config.AllStatIconData.GetBackground(ShipClass.Arcane, tier);
 				break;
 			case FleetShipUpgradeStats.ClassDamageMultiplierVoid:
 			case FleetShipUpgradeStats.ClassCriticalRateVoid:
 			case FleetShipUpgradeStats.ClassCriticalDamageMultiplierVoid:
 			case FleetShipUpgradeStats.ClassASMultiplierVoid:
-				milestoneStrips[i].BG.sprite = Singleton<GameManager>.Instance.Config.AllStatIconData.GetBackground(ShipClass.Void, num);
+				milestoneStrips[i].BG.sprite = Singleton<GameManager>.Instance.Config.AllStatIconData.GetBackground(ShipClass.Void, tier);
 				break;
 			case FleetShipUpgradeStats.ClassDamageMultiplierInfernal:
 			case FleetShipUpgradeStats.ClassCriticalRateInfernal:
 			case FleetShipUpgradeStats.ClassCriticalDamageMultiplierInfernal:
 			case FleetShipUpgradeStats.ClassASMultiplierInfernal:
-				milestoneStrips[i].BG.sprite = Singleton<GameManager>.Instance.Config.AllStatIconData.GetBackground(ShipClass.Infernal, num);
+				milestoneStrips[i].BG.sprite = Singleton<GameManager>.Instance.Config.AllStatIconData.GetBackground(ShipClass.Infernal, tier);
 				break;
 			}
 			milestoneStrips[i].Icon.sprite = Singleton<GameManager>.Instance.Config.GetFleetPerkIcon(ship.Perks[i].statType);
-			milestoneStrips[i].Border.sprite = Singleton<GameManager>.Instance.Config.AllStatIconData.GetBorder(num);
+			milestoneStrips[i].Border.sprite = Singleton<GameManager>.Instance.Config.AllStatIconData.GetBorder(tier);
 			if (ship.Perks[i].IsActivated)
 			{
 				// Each branch sets the tint, label and tab, because strips are reused between
