@@ -83,7 +83,7 @@ public class ShopItemBar : MonoBehaviour
         {
             // The effect comes from the "UIPool" pool, and its rotation and scale are copied from
             // the prefab so the pooled copy matches it.
-            var obj = (Transform)PoolManager.Pools["UIPool"].Spawn(itemData.uiEffect.transform);
+            var obj = PoolManager.Pools["UIPool"].Spawn(itemData.uiEffect.transform);
             obj.SetParent(this.transform);
             obj.SetAsLastSibling();
             obj.rotation = itemData.uiEffect.transform.rotation;
@@ -177,7 +177,7 @@ public class ShopItemBar : MonoBehaviour
                 buyTxt.text = Language.Get("INFO_USE");
                 // The "X" in the localized description is replaced with enemy gold value times
                 // GoldBurstMultiplier, for example 500 gold times 10 gives 5000.
-                descTxt.text = Language.Get(itemData.Description).Replace("X", HNExtensions.DoubleToFormattedString(Singleton<EnemyShipManager>.Instance.GetEnemyShipGoldValue() * Singleton<GameManager>.Instance.Config.GameConstants.GoldBurstMultiplier));
+                descTxt.text = Language.Get(itemData.Description).Replace("X", (Singleton<EnemyShipManager>.Instance.GetEnemyShipGoldValue() * Singleton<GameManager>.Instance.Config.GameConstants.GoldBurstMultiplier).DoubleToFormattedString());
                 break;
             case ShopItemType.AbilityRefresh:
             case ShopItemType.EnemyKiller:
