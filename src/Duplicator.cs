@@ -41,7 +41,7 @@ public class Duplicator : MonoBehaviour {
     public GameObject Duplicate(GameObject obj, bool hidePointers, bool hideOnRemove) {
         ShowOverlay();
         //Create a clone object, set the parent, scale and anchor proprties to match
-        GameObject clone = Instantiate(obj, obj.transform.position, obj.transform.rotation) as GameObject;
+        GameObject clone = Instantiate(obj, obj.transform.position, obj.transform.rotation);
         RectTransform rt1 = obj.GetComponent<RectTransform>();
         RectTransform rt2 = clone.GetComponent<RectTransform>();
 
