@@ -58,7 +58,7 @@ public class MenuPanel : MonoBehaviour
     [SerializeField]
     private Animator animator;
 
-    float SettingsTimer;
+    float StatsTimer;
 
     private void Start()
     {
@@ -70,7 +70,7 @@ public class MenuPanel : MonoBehaviour
     {
         // This timer runs all the time, but ShowStats resets it on opening, so the value sent on
         // close is the number of seconds the stats panel stayed open.
-        SettingsTimer += Time.deltaTime;
+        StatsTimer += Time.deltaTime;
     }
 
     #region Buttons
@@ -165,14 +165,14 @@ public class MenuPanel : MonoBehaviour
     {
         if (statsPanel.gameObject.activeInHierarchy)
         {
-            // SettingsTimer was set to 0 when the panel opened, so this sends how long the stats
+            // StatsTimer was set to 0 when the panel opened, so this sends how long the stats
             // panel stayed open.
-            AnalyticsHandler.Instance.RaiseAnalyticsEvent("UIEvent:StatsPanelClosed", SettingsTimer);
+            AnalyticsHandler.Instance.RaiseAnalyticsEvent("UIEvent:StatsPanelClosed", StatsTimer);
             HideStats();
         }
         else
         {
-            SettingsTimer = 0;
+            StatsTimer = 0;
             AnalyticsHandler.Instance.RaiseAnalyticsEvent("UIEvent:StatsPanelOpened");
             AudioManager.Instance.PlaySFX(AudioConstants.UI_STATS_OPEN);
             HideMenu();
