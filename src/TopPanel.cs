@@ -38,7 +38,7 @@ public class TopPanel : MonoBehaviour
     [SerializeField]
     private GameObject arrowPointer;
 
-    private ObscuredDouble maxHp_Rounded;
+    private ObscuredDouble enemyMaxHp;
     private RectTransform selfRect;
     private float startY;
     private Tweener BossSliderTweener, BossTimerTweener;
@@ -95,7 +95,7 @@ public class TopPanel : MonoBehaviour
 
     public void SetMaxHP(double maxHp)
     {
-        maxHp_Rounded = maxHp;
+        enemyMaxHp = maxHp;
         HPText.text = maxHp.DoubleToFormattedString() + " HP";
         HPSlider.fillAmount = 1;
         DelayedHPSlider.fillAmount = 1;
@@ -113,9 +113,9 @@ public class TopPanel : MonoBehaviour
             HPSlider.fillAmount = 0;
         }
 
-        // This overwrites the zero set above; because maxHp_Rounded is set by SetMaxHP, calling
+        // This overwrites the zero set above; because enemyMaxHp is set by SetMaxHP, calling
         // this first divides by zero.
-        HPSlider.fillAmount = (float) (currentHP / maxHp_Rounded);
+        HPSlider.fillAmount = (float) (currentHP / enemyMaxHp);
     }
 
     public void GetIn()
