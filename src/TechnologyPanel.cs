@@ -168,16 +168,16 @@ public class TechnologyPanel : MonoBehaviour {
 		Singleton<AudioManager>.Instance.PlaySFX(AudioConstants.UI_SET_COMPLETE);
 	}
 
-	public void ShowTechnologyFeedback(Sprite icon, string shipName, Color color) {
-		StartCoroutine(ShowDelayedTechnologyFeedback(icon, shipName, color));
+	public void ShowTechnologyFeedback(Sprite icon, string technologyName, Color color) {
+		StartCoroutine(ShowDelayedTechnologyFeedback(icon, technologyName, color));
 	}
 
 	/// <summary>
 	/// Waits while a previous feedback is playing, so concurrent unlocks show one after another.
 	/// </summary>
-	private IEnumerator ShowDelayedTechnologyFeedback(Sprite icon, string shipName, Color color) {
+	private IEnumerator ShowDelayedTechnologyFeedback(Sprite icon, string technologyName, Color color) {
 		WaitUntil wait = new WaitUntil(() => !feedbackObj.isPlaying);
 		yield return wait;
-		feedbackObj.GetComponent<TechnologyFeedbackObj>().Show(icon, shipName, color);
+		feedbackObj.GetComponent<TechnologyFeedbackObj>().Show(icon, technologyName, color);
 	}
 }
