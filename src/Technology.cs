@@ -81,7 +81,7 @@ public class Technology
             TechChangedEvent();
         }
 
-        UIComponent.UpdateInfoWidow();
+        UIComponent.UpdateInfoWindow();
         
         Singleton<AudioManager>.Instance.PlaySFX(AudioConstants.UI_RESEARCH_LVL_UP);
     }
@@ -98,7 +98,7 @@ public class Technology
         // before the set state is rechecked.
         Disable();
 
-        UIComponent.UpdateInfoWidow();
+        UIComponent.UpdateInfoWindow();
         UIComponent.Revoke();
         
         Singleton<TechnologyHandler>.Instance.Sets[setIndex].CheckSetState();

@@ -119,11 +119,11 @@ public class TechnologyElement : MonoBehaviour {
 		}
 	}
 
-	public void UpdateInfoWidow() {
+	public void UpdateInfoWindow() {
 		Singleton<UIManager>.Instance.TechnologyPanel.TechnologyInfoWindow.UpdateValues(Technology);
 	}
 
-	public void ShowInfoWidow() {
+	public void ShowInfoWindow() {
 		Singleton<UIManager>.Instance.TechnologyPanel.ShowTechnologyInfo(Technology);
 		InfoIndicator.DOKill(true);
 	}

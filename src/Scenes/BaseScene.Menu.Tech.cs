@@ -50,7 +50,7 @@ public static partial class BaseScene
 
         element.unlockedStrip = SceneKit.Ui("Unlocked", t).gameObject;
         Transform unlocked = element.unlockedStrip.transform;
-        Button info = SceneKit.Button("InfoBtn", unlocked, element.ShowInfoWidow);
+        Button info = SceneKit.Button("InfoBtn", unlocked, element.ShowInfoWindow);
         element.iconBg = info.GetComponent<Image>();
         element.TechnologyIcon = SceneKit.Image("Icon", info.transform);
         element.InfoIndicator = SceneKit.Ui<CanvasGroup>("InfoIndicator", info.transform);
