@@ -62,7 +62,7 @@ public class Q_UseShopItem : QuestBase
     /// </summary>
     protected override void StartQuest()
     {
-        shopItemToCheck.UIComponent.OnShipItemUsedEvent += ShopItemUsed;
+        shopItemToCheck.UIComponent.OnShopItemUsedEvent += ShopItemUsed;
         base.StartQuest();
     }
 
@@ -74,19 +74,19 @@ public class Q_UseShopItem : QuestBase
 
     protected override void CloseQuest()
     {
-        shopItemToCheck.UIComponent.OnShipItemUsedEvent -= ShopItemUsed;
+        shopItemToCheck.UIComponent.OnShopItemUsedEvent -= ShopItemUsed;
         base.CloseQuest();
     }
 
     protected override void FinishQuest()
     {
-        shopItemToCheck.UIComponent.OnShipItemUsedEvent -= ShopItemUsed;
+        shopItemToCheck.UIComponent.OnShopItemUsedEvent -= ShopItemUsed;
         base.FinishQuest();
     }
 
     protected override void DiscardQuest()
     {
-        shopItemToCheck.UIComponent.OnShipItemUsedEvent -= ShopItemUsed;
+        shopItemToCheck.UIComponent.OnShopItemUsedEvent -= ShopItemUsed;
         base.DiscardQuest();
     }
 }

@@ -18,8 +18,8 @@ public class ShopItemBar : MonoBehaviour
     private ShopItem itemData;
     private ParticleSystem uiEffect;
 
-    public delegate void OnShipItemUsed();
-    public OnShipItemUsed OnShipItemUsedEvent;
+    public delegate void OnShopItemUsed();
+    public OnShopItemUsed OnShopItemUsedEvent;
 
     private void OnEnable()
     {
@@ -104,9 +104,9 @@ public class ShopItemBar : MonoBehaviour
 
     public void BuyItem()
     {
-        if (OnShipItemUsedEvent != null)
+        if (OnShopItemUsedEvent != null)
         {
-            OnShipItemUsedEvent();
+            OnShopItemUsedEvent();
         }
         // ForceEnabled is handed to UseItem once and then cleared, so a forced use applies to one
         // purchase only.
