@@ -232,7 +232,7 @@ public class SpaceTitanAchievement
         // Reward is read before Level++, so it pays for the milestone just completed. Level must
         // be below Milestones.Count here.
         Singleton<CrystalSpawner>.Instance.ExplodeFromPosition(Milestones[Level].Reward, buttonPosition,
-            Singleton<UIManager>.Instance.menuPanel.achievementPanel.crystaTargetPosiion, true);
+            Singleton<UIManager>.Instance.menuPanel.achievementPanel.crystalTargetPosition, true);
         // LoyalAdViewer keeps its Level and restarts Progress from 0.
         if (Type != AchievementType.LoyalAdViewer)
             Level++;

@@ -10,7 +10,7 @@ public class AchievementPanel : MonoBehaviour
     /// <summary>
     /// World position the claimed crystals fly to.
     /// </summary>
-    public Vector3 crystaTargetPosiion { get { return crystalTarget.position; } }
+    public Vector3 crystalTargetPosition { get { return crystalTarget.position; } }
 
     public void Hide()
     {
