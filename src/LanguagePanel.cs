@@ -13,7 +13,7 @@ public class LanguagePanel : MonoBehaviour
     private string langCode;
     private bool initDone;
 
-    public string GetSelectedLangugage
+    public string GetSelectedLanguage
     {
         get { return langCode; }
     }

@@ -37,7 +37,7 @@ public class SceneLoader : MonoBehaviour
     public void LanguageSelected()
     {
         Singleton<AnalyticsHandler>.Instance.RaiseAnalyticsEvent("UIEvent:FirstLangugagePanelCompleted");
-        Singleton<AnalyticsHandler>.Instance.RaiseAnalyticsEvent("UIEvent:FirstLangugageSelected:" + LanguageSelectPanel.GetSelectedLangugage);
+        Singleton<AnalyticsHandler>.Instance.RaiseAnalyticsEvent("UIEvent:FirstLangugageSelected:" + LanguageSelectPanel.GetSelectedLanguage);
         LanguageSelectPanel.Hide();
         DOVirtual.DelayedCall(0.5f, delegate {
             LoadingScreenParent.gameObject.SetActive(true);
