@@ -16,19 +16,19 @@ public class CharacterCounter : MonoBehaviour
         char[] allChars = txtFile.text.ToCharArray();
         int charInt = -1;
     
-        foreach (char i in allChars)
+        foreach (char c in allChars)
         {
-            charInt = (int)i;
+            charInt = c;
             if (!uniqueChars.ContainsKey(charInt))
             {
-                uniqueChars.Add(charInt, i);
+                uniqueChars.Add(charInt, c);
             }
         }
 
         string uniques = string.Empty;
-        foreach(char i in uniqueChars.Values)
+        foreach(char c in uniqueChars.Values)
         {
-            uniques += i;
+            uniques += c;
         }
         Debug.Log(uniques);
     }
