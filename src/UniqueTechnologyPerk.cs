@@ -109,56 +109,43 @@ public class UniqueTechnologyPerk
             case UniqueTechnologyType.LaserCooldownReductionMultiplier:
                 // Ability bonuses live on the ability objects under AbilityManager, not in
                 // GameBonuses.
-                Laser laser = AbilityManager.Instance.LaserAbility;
-                laser.PercentageCooldownReduction = laser.PercentageCooldownReduction + Amount;
+                AbilityManager.Instance.LaserAbility.PercentageCooldownReduction += Amount;
                 break;
             case UniqueTechnologyType.SalvoCooldownReductionMultiplier:
-                MissileSalvo missileSalvo = AbilityManager.Instance.MissileSalvoAbility;
-                missileSalvo.PercentageCooldownReduction = missileSalvo.PercentageCooldownReduction + Amount;
+                AbilityManager.Instance.MissileSalvoAbility.PercentageCooldownReduction += Amount;
                 break;
             case UniqueTechnologyType.BuffCooldownReductionMultiplier:
-                Buff buff = AbilityManager.Instance.BuffAbility;
-                buff.PercentageCooldownReduction = buff.PercentageCooldownReduction + Amount;
+                AbilityManager.Instance.BuffAbility.PercentageCooldownReduction += Amount;
                 break;
             case UniqueTechnologyType.DebuffCooldownReductionMultiplier:
-                Debuff debuff = AbilityManager.Instance.DebuffAbility;
-                debuff.PercentageCooldownReduction = debuff.PercentageCooldownReduction + Amount;
+                AbilityManager.Instance.DebuffAbility.PercentageCooldownReduction += Amount;
                 break;
             case UniqueTechnologyType.DoubleAtkCooldownReductionMultiplier:
-                DoubleAttack doubleAttack = AbilityManager.Instance.DoubleAttackAbility;
-                doubleAttack.PercentageCooldownReduction = doubleAttack.PercentageCooldownReduction + Amount;
+                AbilityManager.Instance.DoubleAttackAbility.PercentageCooldownReduction += Amount;
                 break;
             case UniqueTechnologyType.SpiritBombCooldownReductionMultiplier:
-                SpiritBomb spiritBomb = AbilityManager.Instance.SpiritBombAbility;
-                spiritBomb.PercentageCooldownReduction = spiritBomb.PercentageCooldownReduction + Amount;
+                AbilityManager.Instance.SpiritBombAbility.PercentageCooldownReduction += Amount;
                 break;
             case UniqueTechnologyType.LaserDurationMultiplier:
-                Laser laser1 = AbilityManager.Instance.LaserAbility;
-                laser1.PercentageEffectTimeIncrease = laser1.PercentageEffectTimeIncrease + Amount;
+                AbilityManager.Instance.LaserAbility.PercentageEffectTimeIncrease += Amount;
                 break;
             case UniqueTechnologyType.SalvoDurationMultiplier:
-                MissileSalvo missileSalvo1 = AbilityManager.Instance.MissileSalvoAbility;
-                missileSalvo1.PercentageEffectTimeIncrease = missileSalvo1.PercentageEffectTimeIncrease + Amount;
+                AbilityManager.Instance.MissileSalvoAbility.PercentageEffectTimeIncrease += Amount;
                 break;
             case UniqueTechnologyType.BuffDurationMultiplier:
-                Buff buff1 = AbilityManager.Instance.BuffAbility;
-                buff1.PercentageEffectTimeIncrease = buff1.PercentageEffectTimeIncrease + Amount;
+                AbilityManager.Instance.BuffAbility.PercentageEffectTimeIncrease += Amount;
                 break;
             case UniqueTechnologyType.DebuffDurationMultiplier:
-                Debuff debuff1 = AbilityManager.Instance.DebuffAbility;
-                debuff1.PercentageEffectTimeIncrease = debuff1.PercentageEffectTimeIncrease + Amount;
+                AbilityManager.Instance.DebuffAbility.PercentageEffectTimeIncrease += Amount;
                 break;
             case UniqueTechnologyType.DoubleAtkDurationMultiplier:
-                DoubleAttack doubleAttack1 = AbilityManager.Instance.DoubleAttackAbility;
-                doubleAttack1.PercentageEffectTimeIncrease = doubleAttack1.PercentageEffectTimeIncrease + Amount;
+                AbilityManager.Instance.DoubleAttackAbility.PercentageEffectTimeIncrease += Amount;
                 break;
             case UniqueTechnologyType.SpiritBombDurationMultiplier:
-                SpiritBomb spiritBomb1 = AbilityManager.Instance.SpiritBombAbility;
-                spiritBomb1.PercentageEffectTimeIncrease = spiritBomb1.PercentageEffectTimeIncrease + Amount;
+                AbilityManager.Instance.SpiritBombAbility.PercentageEffectTimeIncrease += Amount;
                 break;
             case UniqueTechnologyType.SpiritBombGoldMultiplier:
-                SpiritBomb spiritBomb2 = AbilityManager.Instance.SpiritBombAbility;
-                spiritBomb2.BonusPercentageIncreasePerTap = spiritBomb2.BonusPercentageIncreasePerTap + Amount;
+                AbilityManager.Instance.SpiritBombAbility.BonusPercentageIncreasePerTap += Amount;
                 break;
             case UniqueTechnologyType.BossHPReduction:
                 GameManager.Instance.GameBonuses.BonusBossHPReduction += Amount;
@@ -267,56 +254,43 @@ public class UniqueTechnologyPerk
                 GameManager.Instance.GameBonuses.BonusClassASMultiplierInfernal -= Amount;
                 break;
             case UniqueTechnologyType.LaserCooldownReductionMultiplier:
-                Laser laser = AbilityManager.Instance.LaserAbility;
-                laser.PercentageCooldownReduction = laser.PercentageCooldownReduction - Amount;
+                AbilityManager.Instance.LaserAbility.PercentageCooldownReduction -= Amount;
                 break;
             case UniqueTechnologyType.SalvoCooldownReductionMultiplier:
-                MissileSalvo missileSalvo = AbilityManager.Instance.MissileSalvoAbility;
-                missileSalvo.PercentageCooldownReduction = missileSalvo.PercentageCooldownReduction - Amount;
+                AbilityManager.Instance.MissileSalvoAbility.PercentageCooldownReduction -= Amount;
                 break;
             case UniqueTechnologyType.BuffCooldownReductionMultiplier:
-                Buff buff = AbilityManager.Instance.BuffAbility;
-                buff.PercentageCooldownReduction = buff.PercentageCooldownReduction - Amount;
+                AbilityManager.Instance.BuffAbility.PercentageCooldownReduction -= Amount;
                 break;
             case UniqueTechnologyType.DebuffCooldownReductionMultiplier:
-                Debuff debuff = AbilityManager.Instance.DebuffAbility;
-                debuff.PercentageCooldownReduction = debuff.PercentageCooldownReduction - Amount;
+                AbilityManager.Instance.DebuffAbility.PercentageCooldownReduction -= Amount;
                 break;
             case UniqueTechnologyType.DoubleAtkCooldownReductionMultiplier:
-                DoubleAttack doubleAttack = AbilityManager.Instance.DoubleAttackAbility;
-                doubleAttack.PercentageCooldownReduction = doubleAttack.PercentageCooldownReduction - Amount;
+                AbilityManager.Instance.DoubleAttackAbility.PercentageCooldownReduction -= Amount;
                 break;
             case UniqueTechnologyType.SpiritBombCooldownReductionMultiplier:
-                SpiritBomb spiritBomb = AbilityManager.Instance.SpiritBombAbility;
-                spiritBomb.PercentageCooldownReduction = spiritBomb.PercentageCooldownReduction - Amount;
+                AbilityManager.Instance.SpiritBombAbility.PercentageCooldownReduction -= Amount;
                 break;
             case UniqueTechnologyType.LaserDurationMultiplier:
-                Laser laser1 = AbilityManager.Instance.LaserAbility;
-                laser1.PercentageEffectTimeIncrease = laser1.PercentageEffectTimeIncrease - Amount;
+                AbilityManager.Instance.LaserAbility.PercentageEffectTimeIncrease -= Amount;
                 break;
             case UniqueTechnologyType.SalvoDurationMultiplier:
-                MissileSalvo missileSalvo1 = AbilityManager.Instance.MissileSalvoAbility;
-                missileSalvo1.PercentageEffectTimeIncrease = missileSalvo1.PercentageEffectTimeIncrease - Amount;
+                AbilityManager.Instance.MissileSalvoAbility.PercentageEffectTimeIncrease -= Amount;
                 break;
             case UniqueTechnologyType.BuffDurationMultiplier:
-                Buff buff1 = AbilityManager.Instance.BuffAbility;
-                buff1.PercentageEffectTimeIncrease = buff1.PercentageEffectTimeIncrease - Amount;
+                AbilityManager.Instance.BuffAbility.PercentageEffectTimeIncrease -= Amount;
                 break;
             case UniqueTechnologyType.DebuffDurationMultiplier:
-                Debuff debuff1 = AbilityManager.Instance.DebuffAbility;
-                debuff1.PercentageEffectTimeIncrease = debuff1.PercentageEffectTimeIncrease - Amount;
+                AbilityManager.Instance.DebuffAbility.PercentageEffectTimeIncrease -= Amount;
                 break;
             case UniqueTechnologyType.DoubleAtkDurationMultiplier:
-                DoubleAttack doubleAttack1 = AbilityManager.Instance.DoubleAttackAbility;
-                doubleAttack1.PercentageEffectTimeIncrease = doubleAttack1.PercentageEffectTimeIncrease - Amount;
+                AbilityManager.Instance.DoubleAttackAbility.PercentageEffectTimeIncrease -= Amount;
                 break;
             case UniqueTechnologyType.SpiritBombDurationMultiplier:
-                SpiritBomb spiritBomb1 = AbilityManager.Instance.SpiritBombAbility;
-                spiritBomb1.PercentageEffectTimeIncrease = spiritBomb1.PercentageEffectTimeIncrease - Amount;
+                AbilityManager.Instance.SpiritBombAbility.PercentageEffectTimeIncrease -= Amount;
                 break;
             case UniqueTechnologyType.SpiritBombGoldMultiplier:
-                SpiritBomb spiritBomb2 = AbilityManager.Instance.SpiritBombAbility;
-                spiritBomb2.BonusPercentageIncreasePerTap = spiritBomb2.BonusPercentageIncreasePerTap - Amount;
+                AbilityManager.Instance.SpiritBombAbility.BonusPercentageIncreasePerTap -= Amount;
                 break;
             case UniqueTechnologyType.BossHPReduction:
                 GameManager.Instance.GameBonuses.BonusBossHPReduction -= Amount;
