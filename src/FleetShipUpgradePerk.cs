@@ -37,8 +37,7 @@ public class FleetShipUpgradePerk
 			case FleetShipUpgradeStats.SelfDamageMultiplier:
 				// Self bonuses are read from the owner's entry in FleetShipBonus, so the owner
 				// must already have one.
-				ShipSpecificBonuses bonuses1 = Singleton<GameManager>.Instance.GameBonuses.FleetShipBonus[FleetShipObject];
-				bonuses1.BonusDamageMultiplier += (float)Amount;
+				Singleton<GameManager>.Instance.GameBonuses.FleetShipBonus[FleetShipObject].BonusDamageMultiplier += (float)Amount;
 				break;
 			case FleetShipUpgradeStats.AllDamageMultiplier:
 				Singleton<GameManager>.Instance.GameBonuses.BonusAllDamageMultiplier += (float) Amount;
@@ -74,8 +73,7 @@ public class FleetShipUpgradePerk
 				Singleton<GameManager>.Instance.GameBonuses.BonusGoldDropMultiplier += (float)Amount;
 				break;
 			case FleetShipUpgradeStats.SelfASMultiplier:
-				ShipSpecificBonuses bonuses2 = Singleton<GameManager>.Instance.GameBonuses.FleetShipBonus[FleetShipObject];
-				bonuses2.BonusAttackSpeed += (float)Amount;
+				Singleton<GameManager>.Instance.GameBonuses.FleetShipBonus[FleetShipObject].BonusAttackSpeed += (float)Amount;
 				break;
 			case FleetShipUpgradeStats.AllASMultiplier:
 				Singleton<GameManager>.Instance.GameBonuses.BonusAllASMultiplier += (float) Amount;
@@ -107,8 +105,7 @@ public class FleetShipUpgradePerk
 		{
 			case FleetShipUpgradeStats.SelfDamageMultiplier:
 				// Subtracts from the same per-ship entry that Activate added to.
-				ShipSpecificBonuses bonuses1 = Singleton<GameManager>.Instance.GameBonuses.FleetShipBonus[FleetShipObject];
-				bonuses1.BonusDamageMultiplier -= (float)Amount;
+				Singleton<GameManager>.Instance.GameBonuses.FleetShipBonus[FleetShipObject].BonusDamageMultiplier -= (float)Amount;
 				break;
 			case FleetShipUpgradeStats.AllDamageMultiplier:
 				Singleton<GameManager>.Instance.GameBonuses.BonusAllDamageMultiplier -= (float) Amount;
@@ -144,8 +141,7 @@ public class FleetShipUpgradePerk
 				Singleton<GameManager>.Instance.GameBonuses.BonusGoldDropMultiplier -= (float)Amount;
 				break;
 			case FleetShipUpgradeStats.SelfASMultiplier:
-				ShipSpecificBonuses bonuses2 = Singleton<GameManager>.Instance.GameBonuses.FleetShipBonus[FleetShipObject];
-				bonuses2.BonusAttackSpeed -= (float)Amount;
+				Singleton<GameManager>.Instance.GameBonuses.FleetShipBonus[FleetShipObject].BonusAttackSpeed -= (float)Amount;
 				break;
 			case FleetShipUpgradeStats.AllASMultiplier:
 				Singleton<GameManager>.Instance.GameBonuses.BonusAllASMultiplier -= (float) Amount;
