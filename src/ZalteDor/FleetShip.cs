@@ -27,26 +27,26 @@ namespace ZalteDor
                 // Multipliers are summed, not compounded: with BonusAttackSpeed 1, a class value
                 // 0.5 and AllASMultiplier 0.25, a base of 2 attacks per second becomes 2 * 1.75 =
                 // 3.5.
-                float ali = BonusAttackSpeed;
+                float attackSpeedMultiplier = BonusAttackSpeed;
 
                 // Classes without a case here add no class multiplier.
                 switch (shipClass)
                 {
                     case ShipClass.ARCANE:
-                        ali += Game.Instance.ClassASMultiplierArcane;
+                        attackSpeedMultiplier += Game.Instance.ClassASMultiplierArcane;
                         break;
                     case ShipClass.VOID:
-                        ali += Game.Instance.ClassASMultiplierVoid;
+                        attackSpeedMultiplier += Game.Instance.ClassASMultiplierVoid;
                         break;
                     case ShipClass.INFERNAL:
-                        ali += Game.Instance.ClassASMultiplierInfernal;
+                        attackSpeedMultiplier += Game.Instance.ClassASMultiplierInfernal;
                         break;
                 }
 
-                ali += Game.Instance.AllASMultiplier;
+                attackSpeedMultiplier += Game.Instance.AllASMultiplier;
 
                 // If the summed multiplier is zero, the ship never attacks.
-                return BaseAttacksPerSecond * ali;
+                return BaseAttacksPerSecond * attackSpeedMultiplier;
             }
         }
 
