@@ -181,7 +181,7 @@ public class EnemyShip : BaseShip {
 		if (destroy) {
 			// Normal (enum value 0) and golden enemies blast at once; bosses shake for 0.8 s
 			// first.
-			StartCoroutine(ShowExplosionEffect((int)Singleton<EnemyShipManager>.Instance.CurrentEnemyType == 0 || Singleton<EnemyShipManager>.Instance.CurrentEnemyType == EnemyType.GoldenEnemy ? 0f : 0.8f));
+			StartCoroutine(ShowExplosionEffect(Singleton<EnemyShipManager>.Instance.CurrentEnemyType == EnemyType.Normal || Singleton<EnemyShipManager>.Instance.CurrentEnemyType == EnemyType.GoldenEnemy ? 0f : 0.8f));
 			if(Singleton<EnemyShipManager>.Instance.CurrentEnemyType == EnemyType.MegaBoss)
 				isMegaBossWaiting = false;
 		}
