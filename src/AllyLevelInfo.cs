@@ -43,13 +43,13 @@ public class AllyLevelInfo : LevelInfo
         // Both branches compute the same values; ShipClass does not change the damage curve.
         if (Class == ShipClass.None)
         {
-            CurrentLevelDamage = (double) ((double) BaseDamage).GetCompoundedValueSummated(DamageIncrementCoefficient, CurrentLevel - 1);
-            NextLevelDamage = (double) ((double) BaseDamage).GetCompoundedValueSummated(DamageIncrementCoefficient, CurrentLevel);
+            CurrentLevelDamage = ((double) BaseDamage).GetCompoundedValueSummated(DamageIncrementCoefficient, CurrentLevel - 1);
+            NextLevelDamage = ((double) BaseDamage).GetCompoundedValueSummated(DamageIncrementCoefficient, CurrentLevel);
         }
         else
         {
-            CurrentLevelDamage = (double) ((double) BaseDamage).GetCompoundedValueSummated(DamageIncrementCoefficient, CurrentLevel - 1);
-            NextLevelDamage = (double) ((double) BaseDamage).GetCompoundedValueSummated(DamageIncrementCoefficient, CurrentLevel);
+            CurrentLevelDamage = ((double) BaseDamage).GetCompoundedValueSummated(DamageIncrementCoefficient, CurrentLevel - 1);
+            NextLevelDamage = ((double) BaseDamage).GetCompoundedValueSummated(DamageIncrementCoefficient, CurrentLevel);
         }
     }
 }

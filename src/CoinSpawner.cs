@@ -100,7 +100,7 @@ public class CoinSpawner : Singleton<CoinSpawner> {
                 CoinComp.GetComponent<SpriteRenderer> ().sprite = sprites[UnityEngine.Random.Range (0, sprites.Length)];
             }
             // Only the last coin carries the remainder, so the coin values add up to the total.
-            CoinComp.Gold = ((CoinCount == realCoin - 1) ? (ObscuredDouble)goldForLastCoin : (ObscuredDouble)goldPerCoin);
+            CoinComp.Gold = ((CoinCount == realCoin - 1) ? goldForLastCoin : (ObscuredDouble)goldPerCoin);
 
             ActiveCoins.Add (CoinComp);
             o_coin.position = explosionPoint;
@@ -123,7 +123,7 @@ public class CoinSpawner : Singleton<CoinSpawner> {
 
             // Unlike the spirit bomb spawner, the travel time here is fixed at 1 s.
             o_coin.DOMove (randomPoint, 1f - randomDelay).SetDelay (randomDelay).SetEase (Ease.OutExpo).OnComplete (() => OnCoinStationary (CoinComp));
-            o_coin.DORotate (new Vector3 (0f, 0f, (float)UnityEngine.Random.Range (120, 360)), 1f - randomDelay, RotateMode.LocalAxisAdd).SetDelay (randomDelay).SetEase (Ease.OutSine);
+            o_coin.DORotate (new Vector3 (0f, 0f, UnityEngine.Random.Range (120, 360)), 1f - randomDelay, RotateMode.LocalAxisAdd).SetDelay (randomDelay).SetEase (Ease.OutSine);
 
             CoinComp.CoinRenderer.color = new Color (CoinComp.CoinRenderer.color.r, CoinComp.CoinRenderer.color.g, CoinComp.CoinRenderer.color.b, 0f);
             CoinComp.CoinRenderer.DOFade (1, 1f - randomDelay).SetEase (Ease.OutExpo).SetDelay (randomDelay);

@@ -114,7 +114,7 @@ public class FleetManager : Singleton<FleetManager>, ISaveable
 			Ships[i].Init(fsData, config.CommonData);
 
 			// configure FleetStrip
-			GameObject fleetUpgradeObject = Instantiate(fleetStripPrefab.gameObject, Vector3.zero, Quaternion.identity, fleetShipHolder) as GameObject;
+			GameObject fleetUpgradeObject = Instantiate(fleetStripPrefab.gameObject, Vector3.zero, Quaternion.identity, fleetShipHolder);
 			fleetUpgradeObject.transform.SetAsLastSibling();
 
 			FleetUpgradeStrip fleetUpgradeStrip = fleetUpgradeObject.GetComponent<FleetUpgradeStrip>();

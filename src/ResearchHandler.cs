@@ -97,11 +97,11 @@ public class ResearchHandler : Singleton<ResearchHandler>, ISaveable
             AnalyticsHandler.Instance.RaiseAnalyticsEvent("ResearchEvent:Normal:TimeBetweenResearch" + ResearchLevel,
                 (float)timeDifference.TotalSeconds);
             AnalyticsHandler.Instance.RaiseAnalyticsEvent("ResearchEvent:Normal:Distance" + ResearchLevel,
-                (float)(int)EnemyShipManager.Instance.LevelData.CurrentLevel);
+                (int)EnemyShipManager.Instance.LevelData.CurrentLevel);
             AnalyticsHandler.Instance.RaiseAnalyticsEvent("ResearchEvent:Normal:FleetLevels" + ResearchLevel,
                 FleetManager.Instance.CumulativeLevels);
             AnalyticsHandler.Instance.RaiseAnalyticsEvent("ResearchEvent:Normal:PlayerShipLevel" + ResearchLevel,
-                (float)(int)GameManager.Instance.PlayerShipObject.LevelData.CurrentLevel);
+                (int)GameManager.Instance.PlayerShipObject.LevelData.CurrentLevel);
         }
 
         // Stamped before the increment, so the next research measures its interval from this one.
@@ -134,11 +134,11 @@ public class ResearchHandler : Singleton<ResearchHandler>, ISaveable
                 AnalyticsHandler.Instance.RaiseAnalyticsEvent("ResearchEvent:Advanced:TimeBetweenResearch" + ResearchLevel,
                     (float)timeDifference.TotalSeconds);
                 AnalyticsHandler.Instance.RaiseAnalyticsEvent("ResearchEvent:Advanced:Distance" + ResearchLevel,
-                    (float)(int)EnemyShipManager.Instance.LevelData.CurrentLevel);
+                    (int)EnemyShipManager.Instance.LevelData.CurrentLevel);
                 AnalyticsHandler.Instance.RaiseAnalyticsEvent("ResearchEvent:Advanced:FleetLevels" + ResearchLevel,
                     FleetManager.Instance.CumulativeLevels);
                 AnalyticsHandler.Instance.RaiseAnalyticsEvent("ResearchEvent:Advanced:PlayerShipLevel" + ResearchLevel,
-                    (float)(int)GameManager.Instance.PlayerShipObject.LevelData.CurrentLevel);
+                    (int)GameManager.Instance.PlayerShipObject.LevelData.CurrentLevel);
             }
 
             TimeSinceLastResearch = TimeManager.Instance.ServerTime;

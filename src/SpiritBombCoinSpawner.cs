@@ -109,7 +109,7 @@ public class SpiritBombCoinSpawner : MonoBehaviour {
             // The travel time is shortened by the delay so every coin lands near
             // coinTravelDuration. When the tween ends the coin starts drifting.
             o_coin.DOMove (randomPoint, coinTravelDuration - randomDelay).SetDelay (randomDelay).SetEase (Ease.OutExpo).OnComplete (() => OnCoinStationary (CoinComp));
-            o_coin.DORotate (new Vector3 (0f, 0f, (float)Random.Range (120, 360)), 1f - randomDelay, RotateMode.LocalAxisAdd).SetDelay (randomDelay).SetEase (Ease.OutSine);
+            o_coin.DORotate (new Vector3 (0f, 0f, Random.Range (120, 360)), 1f - randomDelay, RotateMode.LocalAxisAdd).SetDelay (randomDelay).SetEase (Ease.OutSine);
 
             // The coin starts fully transparent and fades in during its flight.
             CoinComp.CoinRenderer.color = new Color (CoinComp.CoinRenderer.color.r, CoinComp.CoinRenderer.color.g, CoinComp.CoinRenderer.color.b, 0f);

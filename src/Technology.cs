@@ -182,6 +182,6 @@ public class Technology
     int GetTechnologyUpgradeCost(int nextLevel)
     {
         // Ceil of level^Exponent / Factor; e.g. Factor 0.5, Exponent 2, level 3 gives 18.
-        return Mathf.CeilToInt((1.0f / Factor) * Mathf.Pow((float) nextLevel, Exponent));
+        return Mathf.CeilToInt((1.0f / Factor) * Mathf.Pow(nextLevel, Exponent));
     }
 }

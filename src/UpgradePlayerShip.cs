@@ -347,7 +347,7 @@ public class UpgradePlayerShip : MonoBehaviour
         {
             // The first segment runs from level 0. For example, level 15 toward an unlock at 25
             // fills 0.6.
-            upgradeProgress.fillAmount = (float)(int)attachedShip.LevelData.CurrentLevel / (float)attachedShip.config.ModuleSets[(int)attachedShip.ModuleHandlerObject.ActivatedModules].RequiredUnlockLevel;
+            upgradeProgress.fillAmount = (float)(int)attachedShip.LevelData.CurrentLevel / attachedShip.config.ModuleSets[(int)attachedShip.ModuleHandlerObject.ActivatedModules].RequiredUnlockLevel;
 
             if (upgradeProgress.fillAmount >= 1.0f)
             {
@@ -362,7 +362,7 @@ public class UpgradePlayerShip : MonoBehaviour
         {
             // Later segments measure from the previous unlock level. For example, with unlocks at
             // 25 and 50, level 30 fills 5/25 = 0.2.
-            upgradeProgress.fillAmount = (float)((int)attachedShip.LevelData.CurrentLevel - attachedShip.config.ModuleSets[(int)attachedShip.ModuleHandlerObject.ActivatedModules - 1].RequiredUnlockLevel) / (float)(attachedShip.config.ModuleSets[(int)attachedShip.ModuleHandlerObject.ActivatedModules].RequiredUnlockLevel - attachedShip.config.ModuleSets[(int)attachedShip.ModuleHandlerObject.ActivatedModules - 1].RequiredUnlockLevel);
+            upgradeProgress.fillAmount = (float)((int)attachedShip.LevelData.CurrentLevel - attachedShip.config.ModuleSets[(int)attachedShip.ModuleHandlerObject.ActivatedModules - 1].RequiredUnlockLevel) / (attachedShip.config.ModuleSets[(int)attachedShip.ModuleHandlerObject.ActivatedModules].RequiredUnlockLevel - attachedShip.config.ModuleSets[(int)attachedShip.ModuleHandlerObject.ActivatedModules - 1].RequiredUnlockLevel);
             if (upgradeProgress.fillAmount >= 1.0f)
             {
                 if (attachedShip.ModuleHandlerObject.ModuleSets[(int)attachedShip.ModuleHandlerObject.ActivatedModules].DoesTransformation == true)
@@ -667,7 +667,7 @@ public class UpgradePlayerShip : MonoBehaviour
         }
 
         Singleton<AnalyticsHandler>.Instance.RaiseAnalyticsEvent("ModuleEvent:" + (moduleIndex == 0 ? "UnlockedLeft" : "UnlockedRight"));
-        Singleton<AnalyticsHandler>.Instance.RaiseAnalyticsEvent("ShipEvent:ModuleUnlocked" + (int)attachedShip.ModuleHandlerObject.ActivatedModules, (float)(int)Singleton<EnemyShipManager>.Instance.LevelData.CurrentLevel);
+        Singleton<AnalyticsHandler>.Instance.RaiseAnalyticsEvent("ShipEvent:ModuleUnlocked" + (int)attachedShip.ModuleHandlerObject.ActivatedModules, (int)Singleton<EnemyShipManager>.Instance.LevelData.CurrentLevel);
 
         HideModuleButtons();
 
