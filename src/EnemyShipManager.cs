@@ -594,20 +594,20 @@ public class EnemyShipManager : Singleton<EnemyShipManager>, ISaveable
         // Ratio of this hit to max HP, used only to pick the damage text pitch. Under 0.03 gives
         // 0.5 and over 0.5 gives 1.1. Between those, it lerps on (ratio - 0.03) / 0.5, so a ratio
         // of 0.28 gives t = 0.5 and a pitch of 0.8.
-        double test = damage / HealthData.MaximumHealth;
+        double damageRatio = damage / HealthData.MaximumHealth;
         float pitchDownNum = 0;
-        if (test < 0.03f)
+        if (damageRatio < 0.03f)
         {
             pitchDownNum = 0.5f;
         }
-        else if (test > 0.5)
+        else if (damageRatio > 0.5)
         {
             pitchDownNum = 1.1f;
         }
         else
         {
-            test = test - 0.03f;
-            pitchDownNum = Mathf.Lerp(0.5f, 1.1f, (float)(test / 0.5));
+            damageRatio = damageRatio - 0.03f;
+            pitchDownNum = Mathf.Lerp(0.5f, 1.1f, (float)(damageRatio / 0.5));
         }
 
         switch (type)
