@@ -64,10 +64,9 @@ public class DoubleAttack : AbilityBase
         // Stored so the cooldown removes exactly the amount added here.
         AffectedValue = (float)CurrentStatValue / 100f;
 
-        ShipSpecificBonuses playerShipBonus = GameManager.Instance.GameBonuses.PlayerShipBonus;
         // The bonus goes onto the shared PlayerShipBonus object, so it must be removed in
         // TriggerCooldown to avoid stacking.
-        playerShipBonus.BonusDamageMultiplier += AffectedValue;
+        GameManager.Instance.GameBonuses.PlayerShipBonus.BonusDamageMultiplier += AffectedValue;
 
         // The flag is cleared again in TriggerCooldown, so the two must stay paired.
         GameManager.Instance.PlayerShipObject.IsDoubleAttackActive = true;
@@ -79,8 +78,7 @@ public class DoubleAttack : AbilityBase
     {
         base.TriggerCooldown();
 
-        ShipSpecificBonuses playerShipBonus = GameManager.Instance.GameBonuses.PlayerShipBonus;
-        playerShipBonus.BonusDamageMultiplier -= AffectedValue;
+        GameManager.Instance.GameBonuses.PlayerShipBonus.BonusDamageMultiplier -= AffectedValue;
 
         GameManager.Instance.PlayerShipObject.IsDoubleAttackActive = false;
     }

@@ -22,17 +22,13 @@ public class ModulePerk
         switch (this.statType)
         {
             case ModuleUpgradeStats.SelfDamageMultiplier:
-                ShipSpecificBonuses damageBonus = Singleton<GameManager>.Instance.GameBonuses.PlayerShipBonus;
-                // The shared bonus object is changed in place through the local reference.
-                damageBonus.BonusDamageMultiplier += this.Amount;
+                Singleton<GameManager>.Instance.GameBonuses.PlayerShipBonus.BonusDamageMultiplier += this.Amount;
                 break;
             case ModuleUpgradeStats.SelfCriticalRate:
-                ShipSpecificBonuses critRateBonus = Singleton<GameManager>.Instance.GameBonuses.PlayerShipBonus;
-                critRateBonus.BonusCriticalRate += this.Amount;
+                Singleton<GameManager>.Instance.GameBonuses.PlayerShipBonus.BonusCriticalRate += this.Amount;
                 break;
             case ModuleUpgradeStats.SelfCriticalDamageMultiplier:
-                ShipSpecificBonuses critDamageBonus = Singleton<GameManager>.Instance.GameBonuses.PlayerShipBonus;
-                critDamageBonus.BonusCriticalDamageMultiplier += this.Amount;
+                Singleton<GameManager>.Instance.GameBonuses.PlayerShipBonus.BonusCriticalDamageMultiplier += this.Amount;
                 break;
             case ModuleUpgradeStats.GoldDroppedMultiplier:
                 Singleton<GameManager>.Instance.GameBonuses.BonusGoldDropMultiplier += this.Amount;
@@ -58,16 +54,13 @@ public class ModulePerk
         switch (this.statType)
         {
             case ModuleUpgradeStats.SelfDamageMultiplier:
-                ShipSpecificBonuses damageBonus = Singleton<GameManager>.Instance.GameBonuses.PlayerShipBonus;
-                damageBonus.BonusDamageMultiplier -= this.Amount;
+                Singleton<GameManager>.Instance.GameBonuses.PlayerShipBonus.BonusDamageMultiplier -= this.Amount;
                 break;
             case ModuleUpgradeStats.SelfCriticalRate:
-                ShipSpecificBonuses critRateBonus = Singleton<GameManager>.Instance.GameBonuses.PlayerShipBonus;
-                critRateBonus.BonusCriticalRate -= this.Amount;
+                Singleton<GameManager>.Instance.GameBonuses.PlayerShipBonus.BonusCriticalRate -= this.Amount;
                 break;
             case ModuleUpgradeStats.SelfCriticalDamageMultiplier:
-                ShipSpecificBonuses critDamageBonus = Singleton<GameManager>.Instance.GameBonuses.PlayerShipBonus;
-                critDamageBonus.BonusCriticalDamageMultiplier -= this.Amount;
+                Singleton<GameManager>.Instance.GameBonuses.PlayerShipBonus.BonusCriticalDamageMultiplier -= this.Amount;
                 break;
             case ModuleUpgradeStats.GoldDroppedMultiplier:
                 Singleton<GameManager>.Instance.GameBonuses.BonusGoldDropMultiplier -= this.Amount;

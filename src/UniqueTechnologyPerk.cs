@@ -65,10 +65,7 @@ public class UniqueTechnologyPerk
             case UniqueTechnologyType.NONE:
                 break;
             case UniqueTechnologyType.PlayerShipDamageMultiplier:
-                // This is read, changed and written back through a local because PlayerShipBonus
-                // is reached through a property.
-                ShipSpecificBonuses shipSpecificBonuses = GameManager.Instance.GameBonuses.PlayerShipBonus;
-                shipSpecificBonuses.BonusDamageMultiplier = shipSpecificBonuses.BonusDamageMultiplier + Amount;
+                GameManager.Instance.GameBonuses.PlayerShipBonus.BonusDamageMultiplier += Amount;
                 break;
             case UniqueTechnologyType.ClassCriticalRateArcane:
                 GameManager.Instance.GameBonuses.BonusClassCriticalRateArcane += Amount;
@@ -214,8 +211,7 @@ public class UniqueTechnologyPerk
             case UniqueTechnologyType.NONE:
                 break;
             case UniqueTechnologyType.PlayerShipDamageMultiplier:
-                ShipSpecificBonuses shipSpecificBonuses = GameManager.Instance.GameBonuses.PlayerShipBonus;
-                shipSpecificBonuses.BonusDamageMultiplier = shipSpecificBonuses.BonusDamageMultiplier - Amount;
+                GameManager.Instance.GameBonuses.PlayerShipBonus.BonusDamageMultiplier -= Amount;
                 break;
             case UniqueTechnologyType.ClassCriticalRateArcane:
                 GameManager.Instance.GameBonuses.BonusClassCriticalRateArcane -= Amount;
