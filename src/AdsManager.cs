@@ -33,8 +33,8 @@ public class AdsManager : Singleton<AdsManager>
     /// Does not check IsAdReady or the session limit itself, so callers must do that first. The
     /// callback receives the ad outcome.
     /// </summary>
-    public void ShowRewardedAd(System.Action<ShowResult> callBck) {
-        var options = new ShowOptions { resultCallback = callBck };
+    public void ShowRewardedAd(System.Action<ShowResult> callback) {
+        var options = new ShowOptions { resultCallback = callback };
         Advertisement.Show(options);
     }
 }
