@@ -281,10 +281,10 @@ public class AnalyticsHandler : Singleton<AnalyticsHandler>, ISaveable
             return;
         }
         // Colons, used as design event separators, are replaced for the PlayFab event name.
-        var stripedName = eventName.Replace(':', '_');
+        var playFabEventName = eventName.Replace(':', '_');
         var request = new WriteClientPlayerEventRequest
         {
-            EventName = stripedName,
+            EventName = playFabEventName,
             Body = new Dictionary<string, object>(),
             Timestamp = Singleton<TimeManager>.Instance.ServerTime
         };
