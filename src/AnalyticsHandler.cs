@@ -266,9 +266,9 @@ public class AnalyticsHandler : Singleton<AnalyticsHandler>, ISaveable
     {
         // Safe to iterate directly because IsAnalyticsInitialized is already true, so
         // RaiseAnalyticsEvent sends instead of adding to this dictionary.
-        foreach (var key in QueuedEvents)
+        foreach (var queuedEvent in QueuedEvents)
         {
-            RaiseAnalyticsEvent(key.Key, key.Value);
+            RaiseAnalyticsEvent(queuedEvent.Key, queuedEvent.Value);
         }
 
         QueuedEvents.Clear();
