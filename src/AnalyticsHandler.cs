@@ -119,7 +119,7 @@ public class AnalyticsHandler : Singleton<AnalyticsHandler>, ISaveable
     {
         // The custom id must be set before the flag flips and the queue is flushed, so queued
         // events go out under the player's id.
-        GameAnalytics.SetCustomId((string)Singleton<LoginHandler>.Instance.PlayFabID);
+        GameAnalytics.SetCustomId(Singleton<LoginHandler>.Instance.PlayFabID);
 
         IsAnalyticsInitialized = true;
 
