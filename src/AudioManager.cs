@@ -110,10 +110,10 @@ public class AudioManager : Singleton<AudioManager>, ISaveable
     
     public void UnMuteBGM()
     {
-        var range = AudioController.GetCategory("BGM").Volume;
+        var startVolume = AudioController.GetCategory("BGM").Volume;
         // Fades back over 5 seconds from whatever the volume is now; music turned off meanwhile
         // stays silent.
-        DOVirtual.Float(range, currentBGMVolume, 5, f =>
+        DOVirtual.Float(startVolume, currentBGMVolume, 5, f =>
         {
             AudioController.GetCategory("BGM").Volume = isMusicOn ? f : 0;
         });
@@ -126,16 +126,16 @@ public class AudioManager : Singleton<AudioManager>, ISaveable
         // fade still running has only partly raised.
         currentSFXVolume = isSFXOn ? defaultSFXVolume : 0;
         AudioController.GetCategory("UI").parentCategory = null;
-        var range = AudioController.GetCategory("SFX").Volume;
-        DOVirtual.Float(range, currentSFXVolume * 0.2f, 0.4f, f =>
+        var startVolume = AudioController.GetCategory("SFX").Volume;
+        DOVirtual.Float(startVolume, currentSFXVolume * 0.2f, 0.4f, f =>
         {
             AudioController.GetCategory("SFX").Volume = f;
         });
     }
     public void ResetVolume()
     {
-        var range = AudioController.GetCategory("SFX").Volume;
-        DOVirtual.Float(range, currentSFXVolume, 0.4f, f =>
+        var startVolume = AudioController.GetCategory("SFX").Volume;
+        DOVirtual.Float(startVolume, currentSFXVolume, 0.4f, f =>
         {
             AudioController.GetCategory("SFX").Volume = f;
         }).OnComplete(() =>
