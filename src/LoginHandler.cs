@@ -160,8 +160,8 @@ public class LoginHandler : Singleton<LoginHandler>
 
         if (result.InfoResultPayload.TitleData.ContainsKey("min_version"))
         {
-            int versionNumber = result.InfoResultPayload.TitleData["min_version"].CompareVersion(Application.version);
-            if (versionNumber < 0)
+            int versionComparison = result.InfoResultPayload.TitleData["min_version"].CompareVersion(Application.version);
+            if (versionComparison < 0)
             {
                 Singleton<PopUpManager>.Instance.ShowForceUpdatePopup();
                 return;
