@@ -387,7 +387,7 @@ public class LoginHandler : Singleton<LoginHandler>
         Singleton<TimeManager>.Instance.SetServerTime(result.Time);
     }
 
-    private void OnReceivedServerTimeError(PlayFabError erro)
+    private void OnReceivedServerTimeError(PlayFabError error)
     {
         Debug.LogError("Server time failed");
         TrustLocalTime();
