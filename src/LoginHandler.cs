@@ -336,12 +336,12 @@ public class LoginHandler : Singleton<LoginHandler>
             UnlinkCustomFailed);
     }
 
-    private void UnlinkCustomFailed(PlayFabError obj)
+    private void UnlinkCustomFailed(PlayFabError error)
     {
-        Debug.Log("Failed to unlink custom ID " + obj.ErrorMessage);
+        Debug.Log("Failed to unlink custom ID " + error.ErrorMessage);
     }
 
-    private void UnlinkCustomSuccess(UnlinkCustomIDResult obj)
+    private void UnlinkCustomSuccess(UnlinkCustomIDResult result)
     {
         Debug.Log("Successfully unlinked custom ID");
     }
