@@ -54,7 +54,7 @@ public class SceneLoader : MonoBehaviour
         ObscuredPrefs.SetBool("HasSelectedLanguage", true);
         // A quality of 0 means no test has run yet. Any stored value of 1 to 3 skips the
         // benchmark.
-        if (ObscuredPrefs.GetInt("Quality", 0) == 0)
+        if (ObscuredPrefs.GetInt("Quality", (int)QualityMode.NotBenchmarked) == (int)QualityMode.NotBenchmarked)
         {
             StartCoroutine(FirstTest());
         }
@@ -103,7 +103,7 @@ public class SceneLoader : MonoBehaviour
             // Failing the unloaded test stores 3, which the analytics event labels low. Passing
             // both tests stores 1, labelled high, and passing only the first stores 2, labelled
             // medium.
-            ObscuredPrefs.SetInt("Quality", 3);
+            ObscuredPrefs.SetInt("Quality", (int)QualityMode.Low);
             Singleton<AnalyticsHandler>.Instance.RaiseAnalyticsEvent("QualityEvent:Low");
             NextScene();
         }
@@ -114,12 +114,12 @@ public class SceneLoader : MonoBehaviour
         float fPS = 1.0f / Time.deltaTime;
         if (fPS >= 59)
         {
-            ObscuredPrefs.SetInt("Quality", 1);
+            ObscuredPrefs.SetInt("Quality", (int)QualityMode.High);
             Singleton<AnalyticsHandler>.Instance.RaiseAnalyticsEvent("QualityEvent:High");
         }
         else
         {
-            ObscuredPrefs.SetInt("Quality", 2);
+            ObscuredPrefs.SetInt("Quality", (int)QualityMode.Medium);
             Singleton<AnalyticsHandler>.Instance.RaiseAnalyticsEvent("QualityEvent:Medium");
         }
         NextScene();
