@@ -119,7 +119,7 @@ public class AnalyticsHandler : Singleton<AnalyticsHandler>, ISaveable
     {
         // The custom id must be set before the flag flips and the queue is flushed, so queued
         // events go out under the player's id.
-        GameAnalytics.SetCustomId((string)Singleton<LoginHandler>.Instance.PlayFabID);
+        GameAnalytics.SetCustomId(Singleton<LoginHandler>.Instance.PlayFabID);
 
         IsAnalyticsInitialized = true;
 
@@ -266,9 +266,9 @@ public class AnalyticsHandler : Singleton<AnalyticsHandler>, ISaveable
     {
         // Safe to iterate directly because IsAnalyticsInitialized is already true, so
         // RaiseAnalyticsEvent sends instead of adding to this dictionary.
-        foreach (var key in QueuedEvents)
+        foreach (var queuedEvent in QueuedEvents)
         {
-            RaiseAnalyticsEvent(key.Key, key.Value);
+            RaiseAnalyticsEvent(queuedEvent.Key, queuedEvent.Value);
         }
 
         QueuedEvents.Clear();
@@ -281,10 +281,10 @@ public class AnalyticsHandler : Singleton<AnalyticsHandler>, ISaveable
             return;
         }
         // Colons, used as design event separators, are replaced for the PlayFab event name.
-        var stripedName = eventName.Replace(':', '_');
+        var playFabEventName = eventName.Replace(':', '_');
         var request = new WriteClientPlayerEventRequest
         {
-            EventName = stripedName,
+            EventName = playFabEventName,
             Body = new Dictionary<string, object>(),
             Timestamp = Singleton<TimeManager>.Instance.ServerTime
         };

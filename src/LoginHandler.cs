@@ -160,8 +160,8 @@ public class LoginHandler : Singleton<LoginHandler>
 
         if (result.InfoResultPayload.TitleData.ContainsKey("min_version"))
         {
-            int versionNumber = result.InfoResultPayload.TitleData["min_version"].CompareVersion(Application.version);
-            if (versionNumber < 0)
+            int versionComparison = result.InfoResultPayload.TitleData["min_version"].CompareVersion(Application.version);
+            if (versionComparison < 0)
             {
                 Singleton<PopUpManager>.Instance.ShowForceUpdatePopup();
                 return;
@@ -336,12 +336,12 @@ public class LoginHandler : Singleton<LoginHandler>
             UnlinkCustomFailed);
     }
 
-    private void UnlinkCustomFailed(PlayFabError obj)
+    private void UnlinkCustomFailed(PlayFabError error)
     {
-        Debug.Log("Failed to unlink custom ID " + obj.ErrorMessage);
+        Debug.Log("Failed to unlink custom ID " + error.ErrorMessage);
     }
 
-    private void UnlinkCustomSuccess(UnlinkCustomIDResult obj)
+    private void UnlinkCustomSuccess(UnlinkCustomIDResult result)
     {
         Debug.Log("Successfully unlinked custom ID");
     }
@@ -387,7 +387,7 @@ public class LoginHandler : Singleton<LoginHandler>
         Singleton<TimeManager>.Instance.SetServerTime(result.Time);
     }
 
-    private void OnReceivedServerTimeError(PlayFabError erro)
+    private void OnReceivedServerTimeError(PlayFabError error)
     {
         Debug.LogError("Server time failed");
         TrustLocalTime();
