@@ -251,9 +251,9 @@ public class QuestManager : Singleton<QuestManager>
 
     void PopulateScriptedQuests()
     {
-        SQ_FTUE_Tap _squad = gameObject.AddComponent<SQ_FTUE_Tap>();
-        _squad.SetParams(config.scriptedQuests.Find(x => x.QuestID == (int)ScriptedQuestType.FTUE_Tap));
-        AddToScriptedList(_squad);
+        SQ_FTUE_Tap _sqTap = gameObject.AddComponent<SQ_FTUE_Tap>();
+        _sqTap.SetParams(config.scriptedQuests.Find(x => x.QuestID == (int)ScriptedQuestType.FTUE_Tap));
+        AddToScriptedList(_sqTap);
 
         SQ_FTUE_KillEnemies _sqke = gameObject.AddComponent<SQ_FTUE_KillEnemies>();
         _sqke.SetParams(config.scriptedQuests.Find(x => x.QuestID == (int)ScriptedQuestType.FTUE_KillEnemy), EnemyType.None);
@@ -279,9 +279,9 @@ public class QuestManager : Singleton<QuestManager>
         _F_quadUnlock.SetParams(config.scriptedQuests.Find(x => x.QuestID == (int)ScriptedQuestType.FTUE_UnlockQuadrupo), Singleton<FleetManager>.Instance.Ships[0]);
         AddToScriptedList(_F_quadUnlock);
 
-        SQ_LevelUpMainShip _squp3 = gameObject.AddComponent<SQ_LevelUpMainShip>();
-        _squp3.SetParams(config.scriptedQuests.Find(x => x.QuestID == (int)ScriptedQuestType.LevelUpMainShip));
-        AddToScriptedList(_squp3);
+        SQ_LevelUpMainShip _sqLevelUp = gameObject.AddComponent<SQ_LevelUpMainShip>();
+        _sqLevelUp.SetParams(config.scriptedQuests.Find(x => x.QuestID == (int)ScriptedQuestType.LevelUpMainShip));
+        AddToScriptedList(_sqLevelUp);
 
         //quad module
         SQ_FTUE_Module _sq_fm = gameObject.AddComponent<SQ_FTUE_Module>();
@@ -310,9 +310,9 @@ public class QuestManager : Singleton<QuestManager>
         _sqUl.SetParams(config.scriptedQuests.Find(x => x.QuestID == (int)ScriptedQuestType.UnlockLaser), Singleton<AbilityManager>.Instance.LaserAbility);
         AddToScriptedList(_sqUl);
 
-        SQ_FTUE_UseLaser _squl2 = gameObject.AddComponent<SQ_FTUE_UseLaser>();
-        _squl2.SetParams(config.scriptedQuests.Find(x => x.QuestID == (int)ScriptedQuestType.FTUE_UseLaser), Singleton<AbilityManager>.Instance.LaserAbility);
-        AddToScriptedList(_squl2);
+        SQ_FTUE_UseLaser _sqUseLaser = gameObject.AddComponent<SQ_FTUE_UseLaser>();
+        _sqUseLaser.SetParams(config.scriptedQuests.Find(x => x.QuestID == (int)ScriptedQuestType.FTUE_UseLaser), Singleton<AbilityManager>.Instance.LaserAbility);
+        AddToScriptedList(_sqUseLaser);
 
         SQ_FTUE_PerformResearch _sqpr = gameObject.AddComponent<SQ_FTUE_PerformResearch>();
         _sqpr.SetParams(config.scriptedQuests.Find(x => x.QuestID == (int)ScriptedQuestType.PerformResearch));
