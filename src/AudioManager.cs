@@ -122,9 +122,8 @@ public class AudioManager : Singleton<AudioManager>, ISaveable
     {
         // Detaching UI from SFX keeps button sounds at full level while SFX ducks to 20%, e.g. 0.8
         // to 0.16 over 0.4 seconds.
-        // The target is the level the sound setting gives, not the volume now, which a restore
-        // fade still running has only partly raised.
-        currentSFXVolume = isSFXOn ? defaultSFXVolume : 0;
+        // The target comes from currentSFXVolume, the level SetSFX gives for the sound setting, not
+        // from the volume now, which a restore fade still running has only partly raised.
         AudioController.GetCategory("UI").parentCategory = null;
         var startVolume = AudioController.GetCategory("SFX").Volume;
         DOVirtual.Float(startVolume, currentSFXVolume * 0.2f, 0.4f, f =>
