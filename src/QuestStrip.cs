@@ -120,8 +120,7 @@ public class QuestStrip : MonoBehaviour
 			DOTween.Kill(tab.progressBar);
 			progressBar.fillAmount = newValue;
 			tab.progressBar.fillAmount = newValue;
-			progressBar.color = ((newValue >= 1) ? Singleton<QuestManager>.Instance.completeProgressColor : Singleton<QuestManager>.Instance.defaultProgressColor);
-			tab.progressBar.color = ((newValue >= 1) ? Singleton<QuestManager>.Instance.completeProgressColor : Singleton<QuestManager>.Instance.defaultProgressColor2);
+			SetBarColors();
 		}
 		else {
 			// Kills any running fill tween first so a rapid series of updates cannot leave an
@@ -131,8 +130,7 @@ public class QuestStrip : MonoBehaviour
 			// value. Example: 50 of 50 gives fill 1, complete colour, then 4 yoyo loops of 0.05 s
 			// flashing white.
 			progressBar.DOFillAmount(newValue, 0.15f).OnComplete(() => {
-				progressBar.color = ((progressBar.fillAmount >= 1) ? Singleton<QuestManager>.Instance.completeProgressColor : Singleton<QuestManager>.Instance.defaultProgressColor);
-				tab.progressBar.color = ((progressBar.fillAmount >= 1) ? Singleton<QuestManager>.Instance.completeProgressColor : Singleton<QuestManager>.Instance.defaultProgressColor2);
+				SetBarColors();
 
 				if(progressBar.fillAmount >= 1) {
 					progressBar.DOColor(Color.white, 0.05f).SetLoops(4, LoopType.Yoyo);
@@ -148,6 +146,12 @@ public class QuestStrip : MonoBehaviour
 		}
 		
 		progressTxt.text = HNExtensions.DoubleToFormattedString(progressedAmt).Trim() + "/" + HNExtensions.DoubleToFormattedString(quest.Target).Trim();
+	}
+
+	// Both bars take the complete colour once the strip's bar is full, else their default ones.
+	void SetBarColors() {
+		progressBar.color = ((progressBar.fillAmount >= 1) ? Singleton<QuestManager>.Instance.completeProgressColor : Singleton<QuestManager>.Instance.defaultProgressColor);
+		tab.progressBar.color = ((progressBar.fillAmount >= 1) ? Singleton<QuestManager>.Instance.completeProgressColor : Singleton<QuestManager>.Instance.defaultProgressColor2);
 	}
 
 	public void SetComplete() {
