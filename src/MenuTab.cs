@@ -247,6 +247,8 @@ public class MenuTab : MonoBehaviour
         }
 
         Rect scrollWindow = ScrollPanels[castIndex].GetComponent<RectTransform>().rect;
+        // The offset that puts the window at the end of the content.
+        float endOffset = ScrollPanels[castIndex].content.rect.height - scrollWindow.height - scrollOffset;
 
         // In case the element is below the current visible distance, move the window up.
         if (offset.y <= 0)
@@ -257,9 +259,9 @@ public class MenuTab : MonoBehaviour
         }
 
         // In case the element is too near the end to come to the top, move the window to the end.
-        else if (offset.y > ScrollPanels[castIndex].content.rect.height - scrollWindow.height - scrollOffset)
+        else if (offset.y > endOffset)
         {
-            offset = new Vector2(offset.x, ScrollPanels[castIndex].content.rect.height - scrollWindow.height - scrollOffset);
+            offset = new Vector2(offset.x, endOffset);
         }
 
         // scrollOffset is added here, so the clamped cases above end at 0 or at the content height
